@@ -1846,7 +1846,7 @@ public class GameController : MonoBehaviour
 
                                     if(_timeList.Count - _effectTime >= 0)
                                     {      
-                                        TimeSpan _subTime = UnbiasedTime.Instance.Now() - new TimeSpan(_timeList[_timeList.Count - _effectTime].Ticks);
+                                        TimeSpan _subTime = UnbiasedTime.Instance.Now() - new DateTime(_timeList[_timeList.Count - _effectTime].Ticks);
 
                                         if (_subTime < TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01)))
                                         {
@@ -1875,7 +1875,7 @@ public class GameController : MonoBehaviour
 
                                 if (_timeList.Count - _effectTime >= 0)
                                 {
-                                    TimeSpan _subTime = UnbiasedTime.Instance.Now() - new TimeSpan(_timeList[_timeList.Count - _effectTime].Ticks);
+                                    TimeSpan _subTime = UnbiasedTime.Instance.Now() - new DateTime(_timeList[_timeList.Count - _effectTime].Ticks);
 
                                     if (_subTime < TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01)))
                                     {
@@ -1946,7 +1946,7 @@ public class GameController : MonoBehaviour
                                     {
                                         if (_temp.MinProbability > 0f)
                                         {
-                                            TimeSpan _subTime = UnbiasedTime.Instance.Now() - new TimeSpan(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastLogoutTime.Ticks);
+                                            TimeSpan _subTime = UnbiasedTime.Instance.Now() - new DateTime(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastLogoutTime.Ticks);
 
                                             if (_subTime > TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01)))
                                             {
@@ -1970,7 +1970,7 @@ public class GameController : MonoBehaviour
                                     }
                                     else
                                     {
-                                        TimeSpan _subTime = UnbiasedTime.Instance.Now() - new TimeSpan(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastLogoutTime.Ticks);
+                                        TimeSpan _subTime = UnbiasedTime.Instance.Now() - new DateTime(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastLogoutTime.Ticks);
 
                                         if (_subTime > TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01)))
                                         {
@@ -2220,7 +2220,7 @@ public class GameController : MonoBehaviour
                             {
                                 List<DateTime> _timeList = m_GyroTimeList;
 
-                                TimeSpan _subTime = UnbiasedTime.Instance.Now() - new TimeSpan(_timeList[_timeList.Count - _effectTime].Ticks);
+                                TimeSpan _subTime = UnbiasedTime.Instance.Now() - new DateTime(_timeList[_timeList.Count - _effectTime].Ticks);
 
                                 if (_subTime < TimeSpan.FromSeconds(int.Parse(_temp.EffectValue01)))
                                 {

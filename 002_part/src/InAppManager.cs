@@ -191,7 +191,7 @@ public class InAppManager : MonoBehaviour
 					SingletonMonoBehaviour<GameManager>.Instance.GameController.m_NoAd = true;
 					SingletonMonoBehaviour<GameManager>.Instance.CloseBanner();
 					SingletonMonoBehaviour<GameManager>.Instance.UserInfo.SpecialItem.Add("ad_image_no");
-					SingletonMonoBehaviour<GameManager>.Instance.UIManager.m_UIArdor.GetComponent<UIShop>().ButtonRemove();
+					SingletonMonoBehaviour<GameManager>.Instance.UIManager.m_UIArdor.GetComponent<UIArdor>().ButtonRemove();
 				}
 				SingletonMonoBehaviour<GameManager>.Instance.UIManager.ClosePackageShop();
 				SingletonMonoBehaviour<GameManager>.Instance.GameController.StartCoroutine("StartCloudSave");
@@ -208,7 +208,7 @@ public class InAppManager : MonoBehaviour
 				SingletonMonoBehaviour<GameManager>.Instance.GameController.m_NoAd = true;
 				SingletonMonoBehaviour<GameManager>.Instance.CloseBanner();
 				SingletonMonoBehaviour<GameManager>.Instance.UserInfo.SpecialItem.Add(shop.Idx);
-				SingletonMonoBehaviour<GameManager>.Instance.UIManager.m_UIArdor.GetComponent<UIShop>().ButtonRemove();
+				SingletonMonoBehaviour<GameManager>.Instance.UIManager.m_UIArdor.GetComponent<UIArdor>().ButtonRemove();
 				SingletonMonoBehaviour<GameManager>.Instance.GameController.StartCoroutine("StartCloudSave");
 				for (int m = 0; m < SingletonMonoBehaviour<AndroidPluginManager>.Instance.m_InappItemList.Count; m++)
 				{

@@ -262,7 +262,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
             text = textData.Trim();
         }
 
-        if( text == string.Empty )
+        if( string.IsNullOrEmpty( text ) )
             return false;
 
         // The whole text is decrypted before any parsing, so the header search below works on

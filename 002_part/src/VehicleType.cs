@@ -1,0 +1,9 @@
+public enum VehicleType
+{
+    Car,
+    Train,
+    Ship,
+    Helicopter,
+    LightPlane,
+    Plane
+}

@@ -1,0 +1,115 @@
+// Stand-in for the device the game runs on: loads a scene the host registered and runs the
+// commands read from standard input (see README), one line each, advancing game time frame by frame.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Stubs
+{
+    public static class Player
+    {
+        /// <summary>The game's screen base class, listed by `print` when active (the host sets it).</summary>
+        public static Type ScreenType;
+
+        public static void Run(string scene, TextReader input, TextWriter output)
+        {
+            Engine.LoadScene(scene);
+            Engine.Step();
+            string line;
+            while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                Engine.Guard(() => Command(line, output));
+            }
+            if (!Engine.QuitRequested && !Engine.Quit())
+                for (int i = 0; i < 60 * 30 && !Engine.QuitRequested; i++) Engine.Step();
+        }
+
+        static void Command(string line, TextWriter output)
+        {
+            int space = line.IndexOf(' ');
+            string verb = space < 0 ? line : line.Substring(0, space);
+            string rest = space < 0 ? string.Empty : line.Substring(space + 1).Trim();
+            string last = rest.Contains(' ') ? rest.Substring(rest.LastIndexOf(' ') + 1) : rest;
+            string head = rest.Contains(' ') ? rest.Substring(0, rest.LastIndexOf(' ')) : rest;
+            switch (verb)
+            {
+                case "wait": Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture)); return;
+                case "tap": Input.Device.Tap(rest); break;
+                case "click": Click(rest); break;
+                case "type": Type(rest.Split(' ')[0], rest.Contains(' ') ? rest.Substring(rest.IndexOf(' ') + 1) : string.Empty); break;
+                case "choose": Find<UIPopupList>(rest.Split(' ')[0]).value = rest.Substring(rest.IndexOf(' ') + 1); break;
+                case "slide": Find<UISlider>(head).value = float.Parse(last, CultureInfo.InvariantCulture); break;
+                case "key": Input.Device.Key(rest); break;
+                case "keydown": Input.Device.KeyDown(rest); break;
+                case "keyup": Input.Device.KeyUp(rest); break;
+                case "axis": Input.Device.SetAxis(head, float.Parse(last, CultureInfo.InvariantCulture)); break;
+                case "print": Print(output); return;
+                case "pause": Engine.Pause(true); break;
+                case "resume": Engine.Pause(false); break;
+                case "quit":
+                    if (!Engine.Quit()) break;
+                    return;
+                default: throw new ArgumentException("Unknown command: " + line);
+            }
+            Engine.Step();
+        }
+
+        static T Find<T>(string path) where T : Component
+        {
+            T found = Engine.AllObjects.Where(o => o.activeInHierarchy && SceneObjects.PathEndsWith(o.transform, path))
+                .Select(o => o.m_Components.OfType<T>().FirstOrDefault(c => !c.m_Destroyed)).FirstOrDefault(c => c != null);
+            if (found == null) throw new ArgumentException("No active " + typeof(T).Name + " named " + path);
+            return found;
+        }
+
+        /// <summary>Fires the onClick of the first active, enabled button with that name (or path).</summary>
+        public static void Click(string path)
+        {
+            UIButton button = Engine.AllObjects.Where(o => o.activeInHierarchy && SceneObjects.PathEndsWith(o.transform, path))
+                .Select(o => o.m_Components.OfType<UIButton>().FirstOrDefault(b => !b.m_Destroyed && b.isEnabled)).FirstOrDefault(b => b != null);
+            if (button == null) throw new ArgumentException("No active, enabled button named " + path);
+            EventDelegate.Execute(button.onClick);
+        }
+
+        static void Type(string path, string text)
+        {
+            GameObject go = Engine.AllObjects.FirstOrDefault(o => o.activeInHierarchy && SceneObjects.PathEndsWith(o.transform, path)
+                && (o.m_Components.OfType<UIInput>().Any() || o.m_Components.OfType<UILabel>().Any()));
+            if (go == null) throw new ArgumentException("No active input or label named " + path);
+            UIInput input = go.m_Components.OfType<UIInput>().FirstOrDefault();
+            if (input != null) input.value = text;
+            else go.m_Components.OfType<UILabel>().First().text = text;
+        }
+
+        public static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        }
+
+        /// <summary>The screen: labels, open screens, cameras and root objects.</summary>
+        public static void Print(TextWriter output)
+        {
+            output.WriteLine("== screen at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s (" + Engine.LoadedScene + ")");
+            List<GameObject> active = Engine.AllObjects.Where(o => o.activeInHierarchy).ToList();
+            foreach (GameObject o in active)
+                foreach (UILabel label in o.m_Components.OfType<UILabel>().Where(l => !l.m_Destroyed && l.enabled && l.text.Length > 0))
+                    output.WriteLine("label " + PathOf(o.transform) + ": " + label.text.Replace("\n", "\\n"));
+            if (ScreenType != null)
+                foreach (GameObject o in active)
+                    foreach (Component c in o.m_Components.Where(c => ScreenType.IsInstanceOfType(c)))
+                        output.WriteLine("screen " + c.GetType().Name + " (" + PathOf(o.transform) + ")");
+            foreach (GameObject o in active)
+                foreach (Camera cam in o.m_Components.OfType<Camera>())
+                    output.WriteLine(string.Format(CultureInfo.InvariantCulture, "camera {0}: {1}, size {2:0.##}, fov {3:0.##}, at {4}, yaw {5:0.##}",
+                        PathOf(o.transform), cam.enabled ? "enabled" : "disabled", cam.orthographicSize, cam.fieldOfView,
+                        o.transform.position, o.transform.eulerAngles.y));
+            foreach (GameObject o in active.Where(o => o.transform.parent == null))
+                output.WriteLine("object " + o.name + " at " + o.transform.position);
+        }
+    }
+}

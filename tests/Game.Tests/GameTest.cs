@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using Stubs;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior( DisableTestParallelization = true )]
+
+/// <summary>
+/// Each test starts from a reset engine, an empty data folder and the host's scenes, with the log
+/// captured.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly StringWriter Log = new StringWriter();
+    readonly TextWriter m_Console = Console.Out;
+    protected readonly string DataPath = Path.Combine( Path.GetTempPath(), "citygame-" + Guid.NewGuid().ToString( "N" ) );
+
+    protected GameTest()
+    {
+        Engine.Reset();
+        UnityEngine.Random.InitState( 1 );
+        Environment.SetEnvironmentVariable( "UNITY_DATA_PATH", DataPath );
+        Environment.SetEnvironmentVariable( "UNITY_SYSTEM_LANGUAGE", null );
+        Console.SetOut( Log );
+        Scenes.Register();
+    }
+
+    public void Dispose()
+    {
+        Console.SetOut( m_Console );
+        Engine.Reset();
+        if( Directory.Exists( DataPath ) )
+            Directory.Delete( DataPath, true );
+    }
+
+    protected static void Frames( float seconds ) { Engine.Run( seconds ); }
+
+    protected static void Load( string scene )
+    {
+        Engine.LoadScene( scene );
+        Engine.Step();
+    }
+
+    protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+    /// <summary>The text of the active label at that path (or ending in it).</summary>
+    protected static string Label( string path )
+    {
+        StringWriter screen = new StringWriter();
+        Player.Print( screen );
+        foreach( string line in screen.ToString().Split( '\n' ).Where( l => l.StartsWith( "label " ) ) )
+        {
+            int colon = line.IndexOf( ": " );
+            string labelPath = line.Substring( 6, colon - 6 );
+            if( labelPath == path || labelPath.EndsWith( "/" + path ) )
+                return line.Substring( colon + 2 ).TrimEnd( '\r' );
+        }
+        return null;
+    }
+
+    protected int Count( string text ) { return Log.ToString().Split( text ).Length - 1; }
+
+    protected void NoExceptions()
+    {
+        Assert.True( Engine.Exceptions.Count == 0, string.Join( "\n", Engine.Exceptions.Select( e => e.ToString() ) ) );
+    }
+}
