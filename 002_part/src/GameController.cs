@@ -1426,6 +1426,8 @@ public class GameController : MonoBehaviour
                 SingletonMonoBehaviour<GameManager>.Instance.CameraController.MoveCameraPos();
             }
         }    
+
+        BuildingUp(setPos);
     }
 
     public bool GetPossibleCityUpgrade()

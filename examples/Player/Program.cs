@@ -134,7 +134,12 @@ public static class Scenes
         {
             Block block = SceneObjects.Add<Block>( "Block" + ( i + 1 ), blockManager.transform );
             for( int j = 0; j < 5; j++ )
-                block.m_BuilingList.Add( SceneObjects.Add<Building>( "Building" + ( i * 5 + j + 1 ), block.transform ) );
+            {
+                Building building = SceneObjects.Add<Building>( "Building" + ( i * 5 + j + 1 ), block.transform );
+                // The building's model stands as a label naming it.
+                building.m_Build.gameObject.AddComponent<UILabel>().text = building.name;
+                block.m_BuilingList.Add( building );
+            }
             blockManager.m_BlockList.Add( block );
         }
         blockManager.SetBlock();
@@ -163,21 +168,26 @@ public static class Scenes
     /// </summary>
     static void CameraControlRig()
     {
-        GameObject root = SceneObjects.Create( "CameraRig" );
-        Camera main = SceneObjects.Create( "MainCamera", root.transform ).AddComponent<Camera>();
-        main.transform.position = new Vector3( 0f, 10f, -10f );
+        GameObject root = new GameObject( "CameraRig" );
+        root.transform.position = new Vector3( 0f, 10f, -10f );
+        Camera main = new GameObject( "MainCamera" ).AddComponent<Camera>();
+        main.transform.parent = root.transform;
         main.orthographic = true;
-        Camera second = SceneObjects.Create( "SecondCamera", root.transform ).AddComponent<Camera>();
+        Camera second = new GameObject( "SecondCamera" ).AddComponent<Camera>();
+        second.transform.parent = root.transform;
         second.transform.position = new Vector3( 0f, 20f, -20f );
-        Transform target = SceneObjects.Create( "Target" ).transform;
-        Transform location = SceneObjects.Create( "Location1" ).transform;
+        Transform target = new GameObject( "Target" ).transform;
+        Transform location = new GameObject( "Location1" ).transform;
         location.position = new Vector3( 50f, 0f, 50f );
 
-        CameraControl control = SceneObjects.Add<CameraControl>( "CameraControl" );
+        GameObject rig = new GameObject( "CameraControl" );
+        rig.SetActive( false );
+        CameraControl control = rig.AddComponent<CameraControl>();
         control.mainCamera = main;
         control.secondCamera = second;
         control.mainCameraTransform = main.transform;
         control.targetObjectTransform = target;
         control.moveToLocation1 = location;
+        rig.SetActive( true );
     }
 }

@@ -43,6 +43,40 @@ public abstract class GameTest : IDisposable
         Engine.Step();
     }
 
+    protected static UserInfo User { get { return SingletonMonoBehaviour<GameManager>.Instance.UserInfo; } }
+
+    protected static GameController Game { get { return SingletonMonoBehaviour<GameManager>.Instance.GameController; } }
+
+    /// <summary>The Game scene with the first login's game tip closed.</summary>
+    protected static void StartGame()
+    {
+        Load( "Game" );
+        Click( "UIGameTip/CloseButton" );
+    }
+
+    /// <summary>A save the test writes before the Game scene loads it.</summary>
+    protected static void StartGameWithSave( Action<UserInfo> edit )
+    {
+        Load( "Intro" );
+        User.LoginCount = 1;
+        edit( User );
+        Singleton<DataManager>.Instance.Save();
+        Engine.LoadScene( "Game" );
+        Engine.Step();
+    }
+
+    protected static void Click( string path )
+    {
+        Player.Click( path );
+        Engine.Step();
+    }
+
+    protected static void Tap( string target = null )
+    {
+        Input.Device.Tap( target );
+        Engine.Step();
+    }
+
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
     /// <summary>The text of the active label at that path (or ending in it).</summary>
