@@ -41,6 +41,10 @@ public class UIOption : UIMenu
 				m_UISoundOn.SetActive(false);
 				m_UISoundOff.SetActive(true);
 			}
+
+			EventDelegate volume = new EventDelegate(this, "OnValueChanged");
+			volume.parameters[0] = new EventDelegate.Parameter(m_UISliderVolue, "value");
+			EventDelegate.Add(m_UISliderVolue.onChange, volume);
 		}	
 		
 		if(SingletonMonoBehaviour<TableManager>.Instance.Language == "US") 

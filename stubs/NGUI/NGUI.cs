@@ -20,6 +20,21 @@ public class EventDelegate
         public Parameter() { }
 
         public Parameter(object value) { this.value = value; }
+
+        /// <summary>A parameter read from the object's field or property when the delegate runs.</summary>
+        public Parameter(UnityEngine.Object obj, string field)
+        {
+            this.obj = obj;
+            this.field = field;
+        }
+
+        internal object Read()
+        {
+            if (obj == null || string.IsNullOrEmpty(field)) return value ?? obj;
+            BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            PropertyInfo property = obj.GetType().GetProperty(field, flags);
+            return property != null ? property.GetValue(obj) : obj.GetType().GetField(field, flags).GetValue(obj);
+        }
     }
 
     public delegate void Callback();
@@ -74,7 +89,7 @@ public class EventDelegate
         for (int i = 0; i < ps.Length; i++)
         {
             Parameter p = i < parameters.Length ? parameters[i] : null;
-            if (p != null && (p.value != null || p.obj != null)) args[i] = p.value ?? p.obj;
+            if (p != null && (p.value != null || p.obj != null)) args[i] = p.Read();
             else if (ps[i].HasDefaultValue) args[i] = ps[i].DefaultValue;
             else args[i] = ps[i].ParameterType.IsValueType ? Activator.CreateInstance(ps[i].ParameterType) : null;
         }
