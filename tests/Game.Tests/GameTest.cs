@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Stubs;
 using UnityEngine;
 using Xunit;
@@ -25,6 +26,9 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable( "UNITY_SYSTEM_LANGUAGE", null );
         Console.SetOut( Log );
         Scenes.Register();
+        // The game's plain singletons live as long as the process; each test starts without them.
+        foreach( Type type in new[] { typeof( Singleton<GooglePlayManager> ), typeof( Singleton<DataManager> ) } )
+            type.GetField( "instance", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, null );
     }
 
     public void Dispose()
@@ -58,6 +62,7 @@ public abstract class GameTest : IDisposable
     protected static void StartGameWithSave( Action<UserInfo> edit )
     {
         Load( "Intro" );
+        Frames( 1 );
         User.LoginCount = 1;
         edit( User );
         Singleton<DataManager>.Instance.Save();
