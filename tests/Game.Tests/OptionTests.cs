@@ -109,4 +109,17 @@ public class OptionTests : GameTest
         Engine.Pause( false );
         NoExceptions();
     }
+
+    [Fact]
+    public void AchievementsAreUnlockedAndShownWithTheLeaderboard()
+    {
+        StartGameWithSave( user => user.Secretary = "Npc02" );
+        Frames( 8 );
+        Assert.Contains( "(unlocked)", Log.ToString() );
+        Assert.DoesNotContain( false, User.Acheivement.Values );
+        Click( "UIButtonAcheivement" );
+        Click( "UIButtonLeaderBoard" );
+        Assert.Contains( "[GooglePlay] ShowAchievementsUI 1 unlocked", Log.ToString() );
+        Assert.Contains( "[GooglePlay] ShowLeaderboardUIForWeek", Log.ToString() );
+    }
 }
