@@ -145,7 +145,47 @@ public static class Scenes
         blockManager.SetBlock();
 
         Add<GameController>( "GameController", game => game.m_BlockList = new List<Block>( blockManager.m_BlockList ) );
-        SceneObjects.Add<UIManager>( "UIManager" );
+        Add<UIManager>( "UIManager", ui =>
+        {
+            // Each shop tab's rows lie under its page, and the notice markers stand as labels.
+            Tabs( ui.m_UIArdor.GetComponent<UIArdor>() );
+            UIShopVehicle shopVehicle = ui.m_UIShopVehicle.GetComponent<UIShopVehicle>();
+            Tabs( shopVehicle );
+            foreach( GameObject notice in new[] { ui.VehicleNotice, shopVehicle.CarNotice, shopVehicle.EtcVehicleNotice } )
+                notice.AddComponent<UILabel>().text = "New";
+            // The package shop's value labels, one for each item of the set.
+            UIPackageShop package = ui.m_UIPackageShop.GetComponent<UIPackageShop>();
+            package.m_UILabelRubyValue = new[] { Label( "RubyValue", package.transform ) };
+            package.m_UILabelFestivalValue = new[] { Label( "FestivalValue", package.transform ) };
+            package.m_UILabelArdorValue = new[] { Label( "ArdorValue", package.transform ) };
+            package.m_UILabelAutoTouchValue = new[] { Label( "AutoTouchValue", package.transform ) };
+        } );
+    }
+
+    static void Tabs( UIArdor shop )
+    {
+        Page( shop.m_UIGridCar, shop.m_CarParent );
+        Page( shop.m_UIGridTSP, shop.m_TSPParent );
+        Page( shop.m_UIGridETC, shop.m_ETCParent );
+        Page( shop.m_UIGridRuby, shop.m_RubyParent );
+    }
+
+    static void Tabs( UIShopVehicle shop )
+    {
+        Page( shop.m_UIGridCar, shop.m_CarParent );
+        Page( shop.m_UIGridTSP, shop.m_TSPParent );
+        Page( shop.m_UIGridETC, shop.m_ETCParent );
+        Page( shop.m_UIGridRuby, shop.m_RubyParent );
+    }
+
+    static void Page( UIGrid grid, GameObject page )
+    {
+        grid.transform.parent = page.transform;
+    }
+
+    static UILabel Label( string name, Transform parent )
+    {
+        return SceneObjects.Create( name, parent ).AddComponent<UILabel>();
     }
 
     static void Lanes( Transform parent, string type, int count, float z, List<Transform> starts, List<Transform> ends )
