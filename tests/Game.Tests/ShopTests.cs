@@ -83,4 +83,35 @@ public class ShopTests : GameTest
         Assert.Contains( Manager.VehicleManager.m_ArdorVehicleList, v => v.m_ArdorKey == "ardor_train01" );
         NoExceptions();
     }
+
+    [Fact]
+    public void CountShopPopsAtTheLoginAfterARuinAndSellsForTheStoreOrRubies()
+    {
+        StartAfterIntro( user =>
+        {
+            user.CityLevel = 15;
+            user.Ruby = 5;
+            user.EventProgress["Event05"] = 1f;
+            foreach( string coupon in user.CouponUseage.Keys.ToList() )
+                user.CouponUseage[coupon] = true;
+        } );
+        Frames( 4 );
+        Click( "UIImageMessage/CloseButton" );
+        Frames( 6 );
+        Click( "UITextMessage/OKButton" );
+        Assert.Equal( "3", Label( "UIAcountShop/UILabelUseCount" ) );
+        long ruby = User.Ruby;
+        Click( "UIAcountShop/Goods1" );
+        Frames( 0.1f );
+        Assert.Contains( "purchase of count_ruby01 not paid", Log.ToString() );
+        Assert.Equal( ruby, User.Ruby );
+
+        long ardor = User.PassionPoint;
+        Buy( "UIAcountShop/Goods4", false );
+        Assert.Equal( ardor + 15, User.PassionPoint );
+        Assert.Equal( ruby - 5, User.Ruby );
+        Assert.Equal( 1, User.CountShopUsedCount );
+        Assert.Null( Label( "UIAcountShop/UILabelUseCount" ) );
+        NoExceptions();
+    }
 }
