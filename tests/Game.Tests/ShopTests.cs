@@ -114,4 +114,156 @@ public class ShopTests : GameTest
         Assert.Null( Label( "UIAcountShop/UILabelUseCount" ) );
         NoExceptions();
     }
+
+    [Fact]
+    public void PackageShopOpensAtItsPopupRatioWithTheSetsItemsAndBuysThroughTheStore()
+    {
+        StartAfterIntro( user => { } );
+        Manager.PopupCount = 14;
+        Click( "UIButtonUpgrade" );
+        Assert.Null( Find<UIUpgrade>() );
+        Assert.Equal( "30", Label( "UIPackageShop/RubyValue" ) );
+        Assert.Equal( "5", Label( "UIPackageShop/FestivalValue" ) );
+        Assert.Equal( "30", Label( "UIPackageShop/ArdorValue" ) );
+        Assert.Equal( "5", Label( "UIPackageShop/AutoTouchValue" ) );
+        Click( "UIPackageShop/UIButtonBuyItem" );
+        Frames( 0.1f );
+        Assert.Contains( "purchase of onetime_set01 not paid", Log.ToString() );
+        Click( "UIPackageShop/CloseButton" );
+        Assert.NotNull( Find<UIUpgrade>() );
+        NoExceptions();
+    }
+
+    [Fact]
+    public void InterstitialShowsAtItsPopupRatioBeforeTheScreenOpens()
+    {
+        StartAfterIntro( user => { } );
+        Manager.PopupCount = 9;
+        Player.Click( "UIButtonArdor" );
+        Assert.Equal( 1, Count( "Interstitial interstitial-unit Show" ) );
+        Assert.Null( Find<UIArdor>() );
+        Engine.Step();
+        Assert.Equal( 1, Count( "Interstitial interstitial-unit closed" ) );
+        Assert.NotNull( Find<UIArdor>() );
+        NoExceptions();
+    }
+
+    [Fact]
+    public void PaidPurchasesCreditRubiesTheSetAndRemoveAdsWithTheirTransactions()
+    {
+        StartAfterIntro( user => { } );
+        AndroidDevice.PurchaseAnswer = product => true;
+        Click( "UIButtonArdor" );
+        Click( "UIArdor/UIButtonRuby" );
+        Click( "UIArdor/RubyParent/UIGridRuby/UIButtonBuyRuby" );
+        Click( "UIArdor/RubyParent/UIGridRuby/UIButtonNoAd" );
+        Frames( 0.1f );
+        Assert.Equal( 10, User.Ruby );
+        Assert.True( Game.m_NoAd );
+        Assert.Contains( "[AdMob] Banner banner-unit Hide", Log.ToString() );
+        Assert.Null( Label( "UIButtonNoAd/UILabelCostPoint" ) );
+        Click( "UIArdor/CloseButton" );
+        Manager.PopupCount = 9;
+        Click( "UIButtonArdor" );
+        Assert.Equal( 0, Count( "Interstitial interstitial-unit Show" ) );
+        Assert.NotNull( Find<UIArdor>() );
+
+        Click( "UIArdor/CloseButton" );
+        Manager.PopupCount = 14;
+        long festival = User.FestivalPoint;
+        Click( "UIButtonArdor" );
+        Click( "UIPackageShop/UIButtonBuyItem" );
+        Frames( 0.1f );
+        Assert.Equal( 10 + 30 + 15, User.Ruby );
+        Assert.Equal( 30, User.PassionPoint );
+        Assert.Equal( 5, User.AutoCount );
+        Assert.Equal( festival + 5, User.FestivalPoint );
+        Assert.True( Game.m_BoughtPackage01 );
+        Assert.NotNull( Find<UIArdor>() );
+        Assert.Equal( 3, Count( "LogTransaction" ) );
+        NoExceptions();
+    }
+
+    [Fact]
+    public void ShortOfArdorOrRubiesTheShopTellsHowMuchIsMissingAlsoWhenItDroppedBeforeOK()
+    {
+        StartAfterIntro( user => { user.PassionPoint = 8; user.Ruby = 15; } );
+        Click( "UIButtonShopVehicle" );
+        Click( "ardor_car02" );
+        Assert.Equal( "You need 5 more rubies.", Label( "UITextMessage/UILabelText" ) );
+        Click( "UITextMessage/OKButton" );
+        Click( "ardor_car01" );
+        User.PassionPoint = 5;
+        Click( "UITextMessage/OKButton" );
+        Assert.Equal( "You need 3 more ardor.", Label( "UITextMessage/UILabelText" ) );
+        Assert.Empty( User.ArdorCarList );
+        Click( "UITextMessage/OKButton" );
+
+        Click( "UIShopVehicle/UIButtonTSP" );
+        Click( "ardor_train01" );
+        Assert.Equal( "You need 15 more ardor.", Label( "UITextMessage/UILabelText" ) );
+        NoExceptions();
+    }
+
+    [Fact]
+    public void WhatIsOwnedOrAtItsMaxLevelIsRefused()
+    {
+        StartAfterIntro( user =>
+        {
+            user.PassionPoint = 100;
+            user.ArdorCarList.Add( "ardor_car01" );
+            user.ArdorAdditive = true;
+            user.AutoConditionLevel = 5;
+        } );
+        Click( "UIButtonArdor" );
+        Click( "ardor_car01" );
+        Assert.Equal( "Already purchased.", Label( "UITextMessage/UILabelText" ) );
+        Click( "UITextMessage/OKButton" );
+        Click( "UIArdor/UIButtonETC" );
+        Assert.Equal( "Max Level", Label( "UIButtonArdorAuto/UILabelMax" ) );
+        Click( "UIButtonArdorAuto" );
+        Assert.Equal( "Already at the highest level.", Label( "UITextMessage/UILabelText" ) );
+        Click( "UITextMessage/OKButton" );
+        Click( "UIButtonArdorPoint" );
+        Assert.Equal( "Already purchased.", Label( "UITextMessage/UILabelText" ) );
+        Assert.Equal( 100, User.PassionPoint );
+        NoExceptions();
+    }
+
+    [Fact]
+    public void AdRewardsWaitForTheirCooldown()
+    {
+        StartAfterIntro( user => user.AdViewRubyGetTime = UnbiasedTime.Instance.Now().AddSeconds( -120 ) );
+        Click( "UIButtonArdor" );
+        Click( "UIArdor/UIButtonRuby" );
+        Assert.Matches( "^(7:59|8:00)$", Label( "UIButton_AD_Ruby/UILabelCountDown" ) );
+        Assert.Throws<ArgumentException>( () => Click( "UIButton_AD_Ruby" ) );
+
+        Click( "UIArdor/UIButtonETC" );
+        Click( "UIButton_AD_Ardor" );
+        Frames( 0.1f );
+        Assert.Equal( 3, User.PassionPoint );
+        Assert.Matches( "^(4:59|5:00)$", Label( "UIButton_AD_Ardor/UILabelCountDown" ) );
+        Assert.Throws<ArgumentException>( () => Click( "UIButton_AD_Ardor" ) );
+        NoExceptions();
+    }
+
+    [Fact]
+    public void OpeningTheInvestmentOrArdorScreenCountsTowardsThePopupRatios()
+    {
+        StartAfterIntro( user => { } );
+        for( int i = 1; i <= 30; i++ )
+        {
+            Click( i % 2 == 0 ? "UIButtonArdor" : "UIButtonUpgrade" );
+            Frames( 0.1f );
+            if( i == 15 )
+                Click( "UIPackageShop/CloseButton" );
+            Click( i % 2 == 0 ? "UIArdor/CloseButton" : "UIUpgrade/CloseButton" );
+        }
+        Assert.Equal( 30, Manager.PopupCount );
+        Assert.Equal( 3, Count( "Interstitial interstitial-unit Show" ) );
+        Assert.Equal( 2, Count( "팝업_패키지" ) );
+        Assert.True( User.ShowPackageShopPerDay );
+        NoExceptions();
+    }
 }
