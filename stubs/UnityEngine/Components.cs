@@ -42,6 +42,7 @@ namespace UnityEngine
         public static float volume = 1f;
     }
 
+    [Stubs.MadeOnGet]
     public sealed class Animator : Behaviour
     {
         public readonly List<string> Played = new List<string>();
