@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's input: a device fed by the player's commands (taps, keys, axes);
-// a tap is a touch in phase Began, the Fire1 button and mouse button 0 for one frame.
+// a tap is a touch in phase Began, the Fire1 button and mouse button 0 for one frame; the axis
+// Acceleration is the device's acceleration along x.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -112,7 +113,8 @@ namespace UnityEngine
         }
 
         public static Vector3 mousePosition { get { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0); } }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
+        /// <summary>The device's acceleration: the axis named Acceleration along x (`axis Acceleration 3` shakes it).</summary>
+        public static Vector3 acceleration { get { return new Vector3(GetAxis("Acceleration"), 0f, 0f); } }
         public static int touchCount { get { return Device.Tapped ? 1 : 0; } }
         public static Touch[] touches { get { return Device.Tapped ? new[] { GetTouch(0) } : new Touch[0]; } }
         public static bool anyKeyDown { get { return Device.Tapped || Device.Down.Count > 0; } }
