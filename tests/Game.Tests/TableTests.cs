@@ -10,7 +10,7 @@ public class TableTests : GameTest
     [Fact]
     public void ShippedTablesLoadThroughResources()
     {
-        Assert.Equal( 15, Tables.GetMaxCityLevel().Idx );
+        Assert.Equal( 40, Tables.GetMaxCityLevel().Idx );
         Assert.Equal( 12, Tables.GetMaxPRLevel().Idx );
         Assert.Equal( 10, Tables.GetMaxTapBoosterLevel().Idx );
         Assert.Equal( 10, Tables.GetMaxTaxBoosterLevel().Idx );
