@@ -89,7 +89,7 @@ public class ShopTests : GameTest
     {
         StartAfterIntro( user =>
         {
-            user.CityLevel = 15;
+            user.CityLevel = 40;
             user.Ruby = 5;
             user.EventProgress["Event05"] = 1f;
             foreach( string coupon in user.CouponUseage.Keys.ToList() )
