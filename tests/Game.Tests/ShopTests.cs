@@ -11,7 +11,7 @@ public class ShopTests : GameTest
     /// <summary>The Game scene from an edited save, after the intro's plug-ins answered (the store's product list).</summary>
     static void StartAfterIntro( Action<UserInfo> edit )
     {
-        StartGameWithSave( user => { Frames( 1 ); edit( user ); } );
+        StartGameWithSave( edit );
         Frames( 1.5f );
     }
 
