@@ -59,10 +59,16 @@ namespace Stubs
             Engine.Step();
         }
 
+        /// <summary>The live components of type T on the active objects with that name (or path).</summary>
+        static IEnumerable<T> Named<T>(string path) where T : Component
+        {
+            return Engine.AllObjects.Where(o => o.activeInHierarchy && SceneObjects.PathEndsWith(o.transform, path))
+                .SelectMany(o => o.m_Components.OfType<T>().Where(c => !c.m_Destroyed));
+        }
+
         static T Find<T>(string path) where T : Component
         {
-            T found = Engine.AllObjects.Where(o => o.activeInHierarchy && SceneObjects.PathEndsWith(o.transform, path))
-                .Select(o => o.m_Components.OfType<T>().FirstOrDefault(c => !c.m_Destroyed)).FirstOrDefault(c => c != null);
+            T found = Named<T>(path).FirstOrDefault();
             if (found == null) throw new ArgumentException("No active " + typeof(T).Name + " named " + path);
             return found;
         }
@@ -70,20 +76,16 @@ namespace Stubs
         /// <summary>Fires the onClick of the first active, enabled button with that name (or path).</summary>
         public static void Click(string path)
         {
-            UIButton button = Engine.AllObjects.Where(o => o.activeInHierarchy && SceneObjects.PathEndsWith(o.transform, path))
-                .Select(o => o.m_Components.OfType<UIButton>().FirstOrDefault(b => !b.m_Destroyed && b.isEnabled)).FirstOrDefault(b => b != null);
+            UIButton button = Named<UIButton>(path).FirstOrDefault(b => b.isEnabled);
             if (button == null) throw new ArgumentException("No active, enabled button named " + path);
             EventDelegate.Execute(button.onClick);
         }
 
         static void Type(string path, string text)
         {
-            GameObject go = Engine.AllObjects.FirstOrDefault(o => o.activeInHierarchy && SceneObjects.PathEndsWith(o.transform, path)
-                && (o.m_Components.OfType<UIInput>().Any() || o.m_Components.OfType<UILabel>().Any()));
-            if (go == null) throw new ArgumentException("No active input or label named " + path);
-            UIInput input = go.m_Components.OfType<UIInput>().FirstOrDefault();
+            UIInput input = Named<UIInput>(path).FirstOrDefault();
             if (input != null) input.value = text;
-            else go.m_Components.OfType<UILabel>().First().text = text;
+            else Find<UILabel>(path).text = text;
         }
 
         public static string PathOf(Transform t)
