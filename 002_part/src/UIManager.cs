@@ -323,6 +323,7 @@ public class UIManager : MonoBehaviour
         else if( m_UIFestival.gameObject.activeSelf )
         {
             if( !justValue ) CloseFestival();            
+            return true;
         }
         else if( m_LastPopTr != null && m_LastPopTr.gameObject.activeSelf )
         {

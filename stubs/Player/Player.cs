@@ -93,7 +93,7 @@ namespace Stubs
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
 
-        /// <summary>The screen: labels, open screens, cameras and root objects.</summary>
+        /// <summary>The screen: labels, sliders, lists, playing sounds, open screens, cameras and root objects.</summary>
         public static void Print(TextWriter output)
         {
             output.WriteLine("== screen at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s (" + Engine.LoadedScene + ")");
@@ -101,6 +101,15 @@ namespace Stubs
             foreach (GameObject o in active)
                 foreach (UILabel label in o.m_Components.OfType<UILabel>().Where(l => !l.m_Destroyed && l.enabled && l.text.Length > 0))
                     output.WriteLine("label " + PathOf(o.transform) + ": " + label.text.Replace("\n", "\\n"));
+            foreach (GameObject o in active)
+            {
+                foreach (UISlider slider in o.m_Components.OfType<UISlider>().Where(c => !c.m_Destroyed))
+                    output.WriteLine(string.Format(CultureInfo.InvariantCulture, "slider {0}: {1:0.##}", PathOf(o.transform), slider.value));
+                foreach (UIPopupList list in o.m_Components.OfType<UIPopupList>().Where(c => !c.m_Destroyed))
+                    output.WriteLine("list " + PathOf(o.transform) + ": " + list.value);
+                foreach (AudioSource sound in o.m_Components.OfType<AudioSource>().Where(c => !c.m_Destroyed && c.isPlaying))
+                    output.WriteLine(string.Format(CultureInfo.InvariantCulture, "sound {0}: {1} playing, volume {2:0.##}", PathOf(o.transform), sound.clip.name, sound.volume));
+            }
             if (ScreenType != null)
                 foreach (GameObject o in active)
                     foreach (Component c in o.m_Components.Where(c => ScreenType.IsInstanceOfType(c)))

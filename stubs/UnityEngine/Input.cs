@@ -78,7 +78,6 @@ namespace UnityEngine
                     Held.Remove(k);
                     Up.Add(k);
                 }
-                foreach (string axis in Axes.Keys.Where(a => a.StartsWith("Mouse")).ToList()) Axes[axis] = 0f;
             }
 
             internal static void Reset()

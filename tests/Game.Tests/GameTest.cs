@@ -20,13 +20,19 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
-        Engine.Reset();
         UnityEngine.Random.InitState( 1 );
         Environment.SetEnvironmentVariable( "UNITY_DATA_PATH", DataPath );
         Environment.SetEnvironmentVariable( "UNITY_SYSTEM_LANGUAGE", null );
         Console.SetOut( Log );
+        Restart();
+    }
+
+    /// <summary>The program starts again on the same data folder.</summary>
+    protected static void Restart()
+    {
+        Engine.Reset();
         Scenes.Register();
-        // The game's plain singletons live as long as the process; each test starts without them.
+        // The game's plain singletons live as long as the process; each start is without them.
         foreach( Type type in new[] { typeof( Singleton<GooglePlayManager> ), typeof( Singleton<DataManager> ) } )
             type.GetField( "instance", BindingFlags.NonPublic | BindingFlags.Static ).SetValue( null, null );
     }
@@ -73,6 +79,12 @@ public abstract class GameTest : IDisposable
     protected static void Click( string path )
     {
         Player.Click( path );
+        Engine.Step();
+    }
+
+    protected static void Key( string name )
+    {
+        Input.Device.Key( name );
         Engine.Step();
     }
 
