@@ -57,6 +57,11 @@ public abstract class GameTest : IDisposable
 
     protected static GameController Game { get { return SingletonMonoBehaviour<GameManager>.Instance.GameController; } }
 
+    protected static UIManager UI { get { return SingletonMonoBehaviour<GameManager>.Instance.UIManager; } }
+
+    /// <summary>The sound manager's own source, which plays the background music.</summary>
+    protected static AudioSource BGM { get { return Find<SoundManager>().GetComponent<AudioSource>(); } }
+
     /// <summary>The Game scene with the first login's game tip closed.</summary>
     protected static void StartGame()
     {

@@ -150,7 +150,7 @@ public class GameTests : GameTest
         Engine.LoadScene( "Game" );
         Engine.Step();
         InAppManager inApp = SingletonMonoBehaviour<GameManager>.Instance.InAppManager;
-        UIAcountShop countShop = SingletonMonoBehaviour<GameManager>.Instance.UIManager.m_UIAcountShop.GetComponent<UIAcountShop>();
+        UIAcountShop countShop = UI.m_UIAcountShop.GetComponent<UIAcountShop>();
         countShop.m_BuyCountRuby = true;
         inApp.BuyProductID( "ruby01" );
         Frames( 0.1f );

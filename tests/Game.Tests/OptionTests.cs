@@ -5,11 +5,7 @@ using Xunit;
 
 public class OptionTests : GameTest
 {
-    static UIOption Option { get { return SingletonMonoBehaviour<GameManager>.Instance.UIManager.m_UIOption.GetComponent<UIOption>(); } }
-
-    static UIManager UI { get { return SingletonMonoBehaviour<GameManager>.Instance.UIManager; } }
-
-    static AudioSource BGM { get { return Find<SoundManager>().GetComponent<AudioSource>(); } }
+    static UIOption Option { get { return UI.m_UIOption.GetComponent<UIOption>(); } }
 
     [Fact]
     public void VolumeSliderSetsAllVolumesAndTheSoundIconAndOutlastsARestart()

@@ -6,11 +6,7 @@ using Xunit;
 
 public class TimedJobTests : GameTest
 {
-    static UIManager UI { get { return SingletonMonoBehaviour<GameManager>.Instance.UIManager; } }
-
     static AdjustMent Adjust { get { return SingletonMonoBehaviour<GameManager>.Instance.AdjustMent; } }
-
-    static string BGM { get { return Find<SoundManager>().GetComponent<AudioSource>().clip.name; } }
 
     /// <summary>A save at a later login: the welcome coupons received, today's missions given.</summary>
     static void StartWithSave( Action<UserInfo> edit )
@@ -63,7 +59,7 @@ public class TimedJobTests : GameTest
         Assert.True( UI.m_FestivalLogo.activeSelf );
         Assert.Equal( "Festival x" + Adjust.FestivalRatio, Label( "UILableFestvialProgress" ) );
         Assert.InRange( Adjust.FestivalRatio, 2f, 3f );
-        Assert.Equal( "FestivalBGM", BGM );
+        Assert.Equal( "FestivalBGM", BGM.clip.name );
 
         long gold = User.TotalGold;
         long tap = SingletonMonoBehaviour<GameManager>.Instance.VehicleManager.GetTapGold();
@@ -72,7 +68,7 @@ public class TimedJobTests : GameTest
 
         Frames( 16 );
         Assert.Equal( 1f, Adjust.FestivalRatio );
-        Assert.Equal( "GameBGM", BGM );
+        Assert.Equal( "GameBGM", BGM.clip.name );
         Assert.True( UI.m_UIButtonFestival.isEnabled );
 
         Click( "UIButtonFestivalLevelEffect" );
