@@ -9,8 +9,8 @@ using UnityEngine;
 public class GooglePlayManager
 {
     private const string m_SaveName = "CitySave";
-    private const string m_LeaderBoardScore = "CgkI1fqwjcAOEAIQAQ";
-    private const string m_LeaderBoardTime = "CgkI1fqwjcAOEAIQAg";
+    private const string m_LeaderBoardScore = "leaderboard-score";
+    private const string m_LeaderBoardTime = "leaderboard-time";
 
     public bool bLogin;
 

@@ -66,6 +66,7 @@ public class UIUpgrade : UIMenu
             SetRowTap();
             SetRowTax();
             SetRowTimeResult();
+            SingletonMonoBehaviour<GameManager>.Instance.UIManager.UpdateMayorBank(true);
 
             m_UIResurrection.gameObject.SetActive(true);
             m_UIResurrection.Popup(true);

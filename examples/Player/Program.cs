@@ -25,6 +25,7 @@ public static class Scenes
     {
         SceneObjects.MakesGameType = type => typeof( UIMenu ).IsAssignableFrom( type );
         Player.ScreenType = typeof( UIMenu );
+        Player.VehicleType = typeof( VehicleController );
         SceneObjects.RegisterPrefab( DirectoryPath.Prefabs_UI + "LoadingImage", typeof( UILoadingImageTextSet ) );
         SceneObjects.RegisterPrefab( DirectoryPath.Prefabs_Particle, typeof( DespawnReservation ) );
         SceneObjects.RegisterPrefab( DirectoryPath.Prefabs_Vehicle, typeof( VehicleController ), typeof( BoxCollider ) );
@@ -147,12 +148,15 @@ public static class Scenes
         Add<GameController>( "GameController", game => game.m_BlockList = new List<Block>( blockManager.m_BlockList ) );
         Add<UIManager>( "UIManager", ui =>
         {
-            // Each shop tab's rows lie under its page, and the notice markers stand as labels.
+            // Each shop tab's rows lie under its page, and the notice and sound markers stand as labels.
             Tabs( ui.m_UIArdor.GetComponent<UIArdor>() );
             UIShopVehicle shopVehicle = ui.m_UIShopVehicle.GetComponent<UIShopVehicle>();
             Tabs( shopVehicle );
             foreach( GameObject notice in new[] { ui.VehicleNotice, shopVehicle.CarNotice, shopVehicle.EtcVehicleNotice } )
                 notice.AddComponent<UILabel>().text = "New";
+            UIOption option = ui.m_UIOption.GetComponent<UIOption>();
+            option.m_UISoundOn.AddComponent<UILabel>().text = "On";
+            option.m_UISoundOff.AddComponent<UILabel>().text = "Off";
             // The package shop's value labels, one for each item of the set.
             UIPackageShop package = ui.m_UIPackageShop.GetComponent<UIPackageShop>();
             package.m_UILabelRubyValue = new[] { Label( "RubyValue", package.transform ) };

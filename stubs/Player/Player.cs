@@ -14,6 +14,9 @@ namespace Stubs
         /// <summary>The game's screen base class, listed by `print` when active (the host sets it).</summary>
         public static Type ScreenType;
 
+        /// <summary>The game's vehicle class, listed by `print` with each vehicle's position (the host sets it).</summary>
+        public static Type VehicleType;
+
         public static void Run(string scene, TextReader input, TextWriter output)
         {
             Engine.LoadScene(scene);
@@ -73,11 +76,20 @@ namespace Stubs
             return found;
         }
 
-        /// <summary>Fires the onClick of the first active, enabled button with that name (or path).</summary>
+        /// <summary>
+        /// Fires the onClick of an active, enabled button with that name (or path): the N-th of
+        /// them in the order `print` lists objects when the path ends with " N", else the first.
+        /// </summary>
         public static void Click(string path)
         {
-            UIButton button = Named<UIButton>(path).FirstOrDefault(b => b.isEnabled);
-            if (button == null) throw new ArgumentException("No active, enabled button named " + path);
+            int place = 1;
+            int space = path.LastIndexOf(' ');
+            if (space > 0 && int.TryParse(path.Substring(space + 1), NumberStyles.None, CultureInfo.InvariantCulture, out place))
+                path = path.Substring(0, space);
+            else
+                place = 1;
+            UIButton button = Named<UIButton>(path).Where(b => b.isEnabled).ElementAtOrDefault(place - 1);
+            if (button == null) throw new ArgumentException("No active, enabled button named " + path + (place == 1 ? string.Empty : " (number " + place + ")"));
             EventDelegate.Execute(button.onClick);
         }
 
@@ -93,7 +105,7 @@ namespace Stubs
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
         }
 
-        /// <summary>The screen: labels, sliders, lists, playing sounds, open screens, cameras and root objects.</summary>
+        /// <summary>The screen: labels, sliders, lists, playing sounds, open screens, cameras, vehicles and root objects.</summary>
         public static void Print(TextWriter output)
         {
             output.WriteLine("== screen at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s (" + Engine.LoadedScene + ")");
@@ -119,6 +131,9 @@ namespace Stubs
                     output.WriteLine(string.Format(CultureInfo.InvariantCulture, "camera {0}: {1}, size {2:0.##}, fov {3:0.##}, at {4}, yaw {5:0.##}",
                         PathOf(o.transform), cam.enabled ? "enabled" : "disabled", cam.orthographicSize, cam.fieldOfView,
                         o.transform.position, o.transform.eulerAngles.y));
+            if (VehicleType != null)
+                foreach (GameObject o in active.Where(o => o.m_Components.Any(c => VehicleType.IsInstanceOfType(c))))
+                    output.WriteLine("vehicle " + o.name + " at " + o.transform.position);
             foreach (GameObject o in active.Where(o => o.transform.parent == null))
                 output.WriteLine("object " + o.name + " at " + o.transform.position);
         }

@@ -29,6 +29,7 @@ namespace Stubs
         public static string LoadedScene { get; private set; } = string.Empty;
         public static bool QuitRequested { get; internal set; }
         internal static bool QuitCancelled;
+        static bool s_QuitSent;
 
         public static IEnumerable<GameObject> AllObjects { get { return Objects.Where(o => !o.m_Destroyed).ToList(); } }
 
@@ -56,6 +57,7 @@ namespace Stubs
             LoadedScene = string.Empty;
             QuitRequested = false;
             QuitCancelled = false;
+            s_QuitSent = false;
             Time.Reset();
             Input.Device.Reset();
             PlayerPrefs.Forget();
@@ -140,11 +142,19 @@ namespace Stubs
             for (int i = 0; i < frames && !QuitRequested; i++) Step();
         }
 
-        /// <summary>Sends OnApplicationQuit to every behaviour; answers whether the run ends.</summary>
+        /// <summary>
+        /// A quit from the OS or from Application.Quit: sends OnApplicationQuit to every behaviour
+        /// (once a run) and writes PlayerPrefs; answers whether the run ends, that is no script
+        /// called Application.CancelQuit during this quit.
+        /// </summary>
         public static bool Quit()
         {
             QuitCancelled = false;
-            foreach (MonoBehaviour mb in Live().ToList()) Send(mb, "OnApplicationQuit", null, false);
+            if (!s_QuitSent)
+            {
+                s_QuitSent = true;
+                foreach (MonoBehaviour mb in Live().ToList()) Send(mb, "OnApplicationQuit", null, false);
+            }
             PlayerPrefs.Save();
             if (QuitCancelled && !QuitRequested) return false;
             QuitRequested = true;

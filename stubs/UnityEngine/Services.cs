@@ -92,7 +92,7 @@ namespace UnityEngine
         public static void Quit()
         {
             Debug.Log("[Application] Quit");
-            Stubs.Engine.QuitRequested = true;
+            Stubs.Engine.Quit();
         }
 
         public static void CancelQuit()

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Stubs;
 using UnityEngine;
@@ -51,7 +52,19 @@ public class GameTests : GameTest
         Assert.Equal( 10, User.TotalGold );
         Assert.Equal( 10, User.EXP );
         Assert.Equal( "20", Label( "UILabelPopulation" ) );
+        string vehicles = Vehicles();
+        Assert.StartsWith( "vehicle Car01 at (", vehicles );
+        Frames( 1 );
+        Assert.NotEqual( vehicles, Vehicles() );
         NoExceptions();
+    }
+
+    /// <summary>The vehicles that `print` shows, with their positions.</summary>
+    static string Vehicles()
+    {
+        StringWriter screen = new StringWriter();
+        Player.Print( screen );
+        return string.Join( "\n", screen.ToString().Split( '\n' ).Where( line => line.StartsWith( "vehicle " ) ) );
     }
 
     [Fact]
@@ -78,6 +91,7 @@ public class GameTests : GameTest
         Click( "UIUpgrade/CloseButton" );
         Frames( 2 );
         Assert.Equal( "Building2", Label( "Building2/Build" ) );
+        Assert.Equal( "4", Label( "MayerBank/ArdorText" ) );
         Assert.Equal( 1, SingletonMonoBehaviour<GameManager>.Instance.VehicleManager.m_TrainLaneNumber );
         NoExceptions();
     }

@@ -12,11 +12,12 @@ public class OptionTests : GameTest
     {
         StartGame();
         Click( "UIButtonOption" );
+        Assert.Equal( "On", Label( "UIOption/UISoundOn" ) );
         Option.m_UISliderVolue.value = 0f;
         Assert.Equal( 0f, PlayerPrefs.GetFloat( "config_sound_bgm", 1f ) );
         Assert.Equal( 0f, BGM.volume );
-        Assert.True( Option.m_UISoundOff.activeSelf );
-        Assert.False( Option.m_UISoundOn.activeSelf );
+        Assert.Equal( "Off", Label( "UIOption/UISoundOff" ) );
+        Assert.Null( Label( "UIOption/UISoundOn" ) );
 
         Engine.Quit();
         Frames( 2 );
@@ -153,6 +154,7 @@ public class OptionTests : GameTest
         StartGameWithSave( user => user.CouponUseage["AUTO_WELCOME01"] = user.CouponUseage["AUTO_WELCOME02"] = true );
         Frames( 3 );
         User.TotalGold = 1234;
+        Option.m_UISliderVolue.value = 0.5f;
         Key( "Escape" );
         Assert.Null( Label( "UIMission/UILabelTitle" ) );
         Assert.Null( Label( "UILabelQuit" ) );
@@ -170,6 +172,10 @@ public class OptionTests : GameTest
         Frames( 2 );
         Assert.True( Engine.QuitRequested );
         Assert.Contains( "\"TotalGold\":1234", File.ReadAllText( Path.Combine( DataPath, "UserInfo.sav" ) ) );
+        Assert.Equal( 1, Count( "[Analytics] Dispose" ) );
+        Restart();
+        Load( "Game" );
+        Assert.Equal( 0.5f, BGM.volume );
     }
 
     [Fact]

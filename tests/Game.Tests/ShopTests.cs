@@ -27,7 +27,7 @@ public class ShopTests : GameTest
     [Fact]
     public void ArdorShopSellsOnItsFourTabs()
     {
-        StartAfterIntro( user => { user.PassionPoint = 48; user.Ruby = 40; } );
+        StartAfterIntro( user => { user.PassionPoint = 63; user.Ruby = 40; } );
         Click( "UIButtonArdor" );
         Click( "UIArdor/CarParent/UIGridCar/ardor_car01" );
         Assert.Equal( "Spend 8 ardor?", Label( "UITextMessage/UILabelSubText" ) );
@@ -39,10 +39,12 @@ public class ShopTests : GameTest
         Click( "UIArdor/UIButtonETC" );
         Buy( "UIArdor/ETCParent/UIGridETC/UIButtonArdorAutoBuy" );
         Buy( "UIArdor/ETCParent/UIGridETC/UIButtonArdorAuto", false );
+        Buy( "UIArdor/ETCParent/UIGridETC/UIButtonArdorAuto 2", false );
         Buy( "UIArdor/ETCParent/UIGridETC/UIButtonArdorPoint", false );
         Buy( "UIArdor/ETCParent/UIGridETC/UIButtonArdorPointPluck" );
         Assert.Equal( 5, User.AutoCount );
         Assert.Equal( 2, User.AutoConditionLevel );
+        Assert.Equal( 2, User.AutoTimeLevel );
         Assert.True( User.ArdorAdditive );
         Assert.Equal( 30, User.Ruby );
         Assert.InRange( User.PassionPoint, 5, 15 );

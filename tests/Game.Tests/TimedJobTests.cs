@@ -166,7 +166,7 @@ public class TimedJobTests : GameTest
         Assert.Equal( 1, User.FestivalPoint );
         Assert.Equal( 2, User.RevivalCount );
         Assert.Equal( 1, User.RevivalPoint );
-        Assert.Contains( "[GooglePlay] ReportScore 55 on ", Log.ToString() );
+        Assert.Contains( "[GooglePlay] ReportScore 55 on leaderboard-score", Log.ToString() );
 
         Click( "UIImageMessage/CloseButton" );
         Frames( 5 );
