@@ -12,11 +12,7 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public bool orthographic;
 
-        public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled); } }
-
-        public Ray ScreenPointToRay(Vector3 position) { return new Ray(transform.position, Vector3.forward); }
-
-        public Vector3 WorldToViewportPoint(Vector3 position) { return position; }
+        public Ray ScreenPointToRay(Vector3 position) { return new Ray(); }
     }
 
     public sealed class AudioSource : Behaviour
@@ -37,27 +33,18 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip oneShot) { lastOneShot = oneShot; }
     }
 
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume = 1f;
-    }
+    public sealed class AudioListener : Behaviour { }
 
     [Stubs.MadeOnGet]
     public sealed class Animator : Behaviour
     {
-        public readonly List<string> Played = new List<string>();
-        public float speed = 1f;
-
-        public void Play(string stateName) { Played.Add(stateName); }
-        public void Play(string stateName, int layer, float normalizedTime = 0f) { Played.Add(stateName); }
-        public void SetTrigger(string name) { Played.Add(name); }
-        public void SetBool(string name, bool value) { }
+        public void Play(string stateName) { }
+        public void SetTrigger(string name) { }
     }
 
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger = true;
 
         internal virtual Vector3 Extents { get { return Vector3.zero; } }
         internal virtual Vector3 Center { get { return transform.position; } }
@@ -75,9 +62,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Transform transform;
-        public Collider collider;
         public Vector3 point;
-        public float distance;
     }
 
     public struct LayerMask
@@ -85,8 +70,6 @@ namespace UnityEngine
         static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "TapBox", "TapBlock" };
 
         public static int NameToLayer(string name) { return System.Array.IndexOf(s_Names, name); }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < s_Names.Length ? s_Names[layer] : string.Empty; }
     }
 
     public static class Physics
@@ -109,7 +92,6 @@ namespace UnityEngine
                 && (layerMask & (1 << o.layer)) != 0);
             if (target == null) return false;
             hitInfo.transform = target.transform;
-            hitInfo.collider = target.GetComponent<Collider>();
             hitInfo.point = target.transform.position;
             return true;
         }

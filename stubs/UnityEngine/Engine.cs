@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's player loop: the scene's objects, life-cycle messages by method
-// name (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy), coroutines, fixed
-// 1/30 s frames of game time, delayed destruction, scene loading through scenes the host
-// registers, and a reset so that nothing leaks from one run (or test) to the next.
+// name (Awake, OnEnable, Start, Update), coroutines, fixed 1/30 s frames of game time, delayed
+// destruction, scene loading through scenes the host registers, and a reset so that nothing leaks
+// from one run (or test) to the next.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,8 +33,6 @@ namespace Stubs
         public static IEnumerable<GameObject> AllObjects { get { return Objects.Where(o => !o.m_Destroyed).ToList(); } }
 
         public static void RegisterScene(string name, Action build) { s_Scenes[name] = build; }
-
-        public static bool HasScene(string name) { return s_Scenes.ContainsKey(name); }
 
         /// <summary>Runs an action at the start of the next frame (plug-in replies, ad callbacks).</summary>
         public static void NextFrame(Action action) { s_NextFrame.Add(action); }
@@ -96,7 +94,7 @@ namespace Stubs
             return op;
         }
 
-        /// <summary>One frame: queued replies, Start, Update, coroutines, LateUpdate, triggers, end of frame.</summary>
+        /// <summary>One frame: queued replies, Start, Update, coroutines, triggers, end of frame.</summary>
         public static void Step()
         {
             List<Action> next = s_NextFrame.ToList();
@@ -112,8 +110,6 @@ namespace Stubs
             foreach (MonoBehaviour mb in Live().ToList())
                 if (mb.m_Started && mb.isActiveAndEnabled) Send(mb, "Update", null, false);
             RunCoroutines(false);
-            foreach (MonoBehaviour mb in Live().ToList())
-                if (mb.m_Started && mb.isActiveAndEnabled) Send(mb, "LateUpdate", null, false);
             Physics.CheckTriggers();
             RunCoroutines(true);
 
@@ -243,11 +239,7 @@ namespace Stubs
         internal static void Deactivate(GameObject go)
         {
             foreach (Component c in go.m_Components.ToList())
-                if (c is MonoBehaviour mb && !mb.m_Destroyed && mb.m_Awoken)
-                {
-                    if (mb.enabled) Send(mb, "OnDisable", null, false);
-                    StopCoroutines(mb, r => true);
-                }
+                if (c is MonoBehaviour mb && !mb.m_Destroyed && mb.m_Awoken) StopCoroutines(mb, r => true);
             foreach (Transform child in go.transform.m_Children.ToList())
                 if (child.gameObject.m_ActiveSelf) Deactivate(child.gameObject);
         }
@@ -274,26 +266,15 @@ namespace Stubs
 
         static void DestroyComponent(Component c)
         {
-            if (c is MonoBehaviour mb && mb.m_Awoken)
-            {
-                if (mb.enabled && mb.gameObject.activeInHierarchy) Send(mb, "OnDisable", null, false);
-                Send(mb, "OnDestroy", null, false);
-                StopCoroutines(mb, r => true);
-            }
+            if (c is MonoBehaviour mb && mb.m_Awoken) StopCoroutines(mb, r => true);
             c.m_Destroyed = true;
             Components.Remove(c);
             if (!(c is Transform)) c.gameObject.m_Components.Remove(c);
         }
 
-        internal static IEnumerator InvokeLater(MonoBehaviour mb, string name, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Invoke(mb, name, null, true);
-        }
-
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
         {
-            Coroutine c = new Coroutine { m_Owner = owner, m_Name = name, m_Root = routine };
+            Coroutine c = new Coroutine { m_Owner = owner, m_Name = name };
             c.m_Stack.Push(routine);
             if (!owner.gameObject.activeInHierarchy)
             {
@@ -380,7 +361,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour m_Owner;
         internal string m_Name;
-        internal IEnumerator m_Root;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;
         internal int m_WaitFrame;
@@ -409,6 +389,5 @@ namespace UnityEngine
     {
         internal bool m_Done;
         public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : 0f; } }
     }
 }

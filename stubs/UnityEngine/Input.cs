@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's input: a device fed by the player's commands (taps, keys, axes);
-// a tap is a touch in phase Began, the Fire1 button and mouse button 0 for one frame; the axis
-// Acceleration is the device's acceleration along x.
+// a tap is a touch in phase Began and the Fire1 button for one frame; the axis Acceleration is the
+// device's acceleration along x.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,10 +11,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     public enum KeyCode
@@ -117,22 +115,16 @@ namespace UnityEngine
         public static int touchCount { get { return Device.Tapped ? 1 : 0; } }
         public static Touch[] touches { get { return Device.Tapped ? new[] { GetTouch(0) } : new Touch[0]; } }
         public static bool anyKeyDown { get { return Device.Tapped || Device.Down.Count > 0; } }
-        public static bool anyKey { get { return Device.Tapped || Device.Held.Count > 0; } }
 
         public static Touch GetTouch(int index)
         {
             if (index >= touchCount) throw new ArgumentException("Index out of bounds.");
-            return new Touch { position = mousePosition, phase = TouchPhase.Began, tapCount = 1 };
+            return new Touch { position = mousePosition, phase = TouchPhase.Began };
         }
 
         public static bool GetKeyDown(KeyCode key) { return Device.Down.Contains(key); }
         public static bool GetKeyDown(string name) { return GetKeyDown(Device.Parse(name)); }
         public static bool GetKeyUp(KeyCode key) { return Device.Up.Contains(key); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(Device.Parse(name)); }
-        public static bool GetKey(KeyCode key) { return Device.Held.Contains(key); }
-        public static bool GetKey(string name) { return GetKey(Device.Parse(name)); }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && Device.Tapped; }
-        public static bool GetMouseButton(int button) { return button == 0 && Device.Tapped; }
         public static bool GetButtonDown(string name) { return name == "Fire1" && Device.Tapped; }
 
         public static float GetAxis(string name)

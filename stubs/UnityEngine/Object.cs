@@ -21,8 +21,6 @@ namespace UnityEngine
             set { m_Name = value; }
         }
 
-        public int GetInstanceID() { return m_Id; }
-
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
         public static implicit operator bool(Object o) { return !IsNull(o); }
@@ -60,32 +58,13 @@ namespace UnityEngine
             if (go) go.transform.root.gameObject.m_KeepOnLoad = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Stubs.SceneObjects.Clone(original); }
-
         public static Object Instantiate(Object original) { return Stubs.SceneObjects.Clone(original); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object clone = Stubs.SceneObjects.Clone(original);
-            Transform tr = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
-            if (tr != null)
-            {
-                tr.position = position;
-                tr.rotation = rotation;
-            }
-            return clone;
-        }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
         public static Object FindObjectOfType(Type type)
         {
             return Stubs.Engine.Components.FirstOrDefault(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy);
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return Stubs.Engine.Components.Where(c => c is T && c.gameObject.activeInHierarchy).Cast<T>().ToArray();
         }
     }
 
@@ -101,8 +80,6 @@ namespace UnityEngine
         internal bool m_OnDemand;
         public int layer;
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, false) { }
 
@@ -158,12 +135,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() { return m_Components.Where(x => !x.m_Destroyed).OfType<T>().ToArray(); }
 
-        public T GetComponentInChildren<T>()
-        {
-            T found = GetComponentsInChildren<T>().FirstOrDefault();
-            return found;
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> list = new List<T>();
@@ -191,8 +162,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             foreach (MonoBehaviour mb in receivers) Stubs.Engine.Send(mb, methodName, value, false);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
     }
 
     public class Component : Object
@@ -209,24 +178,12 @@ namespace UnityEngine
             set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; }
         }
 
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-
-        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             m_GameObject.SendMessage(methodName, value, options);
         }
-
-        public bool CompareTag(string t) { return m_GameObject.tag == t; }
     }
 
     public class Behaviour : Component
@@ -240,8 +197,8 @@ namespace UnityEngine
             {
                 if (m_Enabled == value) return;
                 m_Enabled = value;
-                if (this is MonoBehaviour mb && mb.m_Awoken && gameObject.activeInHierarchy)
-                    Stubs.Engine.Send(mb, value ? "OnEnable" : "OnDisable", null, false);
+                if (value && this is MonoBehaviour mb && mb.m_Awoken && gameObject.activeInHierarchy)
+                    Stubs.Engine.Send(mb, "OnEnable", null, false);
             }
         }
 
@@ -270,17 +227,7 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) { Stubs.Engine.StopCoroutines(this, c => c.m_Name == methodName); }
 
-        public void StopCoroutine(IEnumerator routine) { Stubs.Engine.StopCoroutines(this, c => c.m_Root == routine); }
-
-        public void StopCoroutine(Coroutine routine) { Stubs.Engine.StopCoroutines(this, c => c == routine); }
-
         public void StopAllCoroutines() { Stubs.Engine.StopCoroutines(this, c => true); }
-
-        public void Invoke(string methodName, float time) { Stubs.Engine.StartCoroutine(this, Stubs.Engine.InvokeLater(this, methodName, time), "Invoke:" + methodName); }
-
-        public void CancelInvoke(string methodName) { StopCoroutine("Invoke:" + methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public sealed class Transform : Component, IEnumerable
@@ -331,21 +278,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 lossyScale
-        {
-            get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); }
-        }
-
-        public int childCount { get { return m_Children.Count; } }
-
-        public Transform GetChild(int index) { return m_Children[index]; }
-
         public Transform Find(string n)
         {
             Transform current = this;
@@ -361,23 +293,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public Transform FindChild(string n) { return Find(n); }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true;
-            return false;
-        }
-
-        public void SetAsLastSibling()
-        {
-            if (m_Parent == null) return;
-            m_Parent.m_Children.Remove(this);
-            m_Parent.m_Children.Add(this);
-        }
-
-        public void Translate(Vector3 v) { localPosition += v; }
 
         public IEnumerator GetEnumerator() { return m_Children.ToList().GetEnumerator(); }
     }

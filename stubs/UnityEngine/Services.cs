@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -13,29 +12,23 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float timeScale = 1f;
         public static int frameCount { get; private set; }
         public static float deltaTime { get { return Stubs.Engine.FrameTime * timeScale; } }
-        public static float unscaledDeltaTime { get { return Stubs.Engine.FrameTime; } }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
 
         internal static void Advance()
         {
             time += deltaTime;
-            unscaledTime += Stubs.Engine.FrameTime;
             frameCount++;
         }
 
         internal static void Reset()
         {
-            time = unscaledTime = 0;
+            time = 0;
             frameCount = 0;
             timeScale = 1f;
         }
     }
-
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor, OSXEditor }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
@@ -51,11 +44,8 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static string version { get { return "1.0"; } }
-        public static bool isPlaying { get { return true; } }
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static string loadedLevelName { get { return Stubs.Engine.LoadedScene; } }
 
         public static SystemLanguage systemLanguage
         {
@@ -76,8 +66,6 @@ namespace UnityEngine
                 return path;
             }
         }
-
-        public static void LoadLevel(string name) { Stubs.Engine.RequestScene(name); }
 
         public static AsyncOperation LoadLevelAsync(string name) { return Stubs.Engine.RequestScene(name); }
 
@@ -126,7 +114,6 @@ namespace UnityEngine
         static void Set(string key, object value) { Values[key] = JsonSerializer.SerializeToElement(value); }
 
         public static void SetString(string key, string value) { Set(key, value); }
-        public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
 
         public static string GetString(string key, string defaultValue = "")
@@ -134,18 +121,11 @@ namespace UnityEngine
             return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
         }
 
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (int)e.GetDouble() : defaultValue;
-        }
-
         public static float GetFloat(string key, float defaultValue = 0f)
         {
             return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
         }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
@@ -157,20 +137,12 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
     }
 
     /// <summary>A blank sound: it has a name and no samples.</summary>
-    public class AudioClip : Object
-    {
-        public float length { get { return 0f; } }
-    }
+    public class AudioClip : Object { }
 
-    public class Texture : Object
-    {
-        public int width { get { return 1; } }
-        public int height { get { return 1; } }
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture { }
 
@@ -183,8 +155,6 @@ namespace UnityEngine
         internal static void Forget() { s_Loaded.Clear(); }
 
         public static Object Load(string path) { return Load(path, null); }
-
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
         public static Object Load(string path, Type type)
         {
@@ -207,16 +177,12 @@ namespace UnityEngine
             s_Loaded[key] = asset;
             return asset;
         }
-
-        public static void UnloadUnusedAssets() { }
     }
 
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-        public static void LogException(Exception e) { Stubs.Engine.LogException(e); }
     }
 
     public static class SleepTimeout
@@ -234,7 +200,6 @@ namespace UnityEngine
 
     public class UnityException : Exception
     {
-        public UnityException() { }
         public UnityException(string message) : base(message) { }
     }
 
@@ -243,16 +208,4 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header) { }
-    }
 }

@@ -6,19 +6,16 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
-        public string url { get; private set; }
         public string text { get; private set; } = string.Empty;
         public string error { get; private set; }
-        public bool isDone { get { return true; } }
         public override bool keepWaiting { get { return false; } }
 
         public WWW(string url)
         {
-            this.url = url;
             try
             {
                 using (HttpResponseMessage response = s_Client.GetAsync(url).GetAwaiter().GetResult())
@@ -35,7 +32,5 @@ namespace UnityEngine
         }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-
-        public void Dispose() { }
     }
 }
