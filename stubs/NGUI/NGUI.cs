@@ -19,8 +19,6 @@ public class EventDelegate
 
         public Parameter() { }
 
-        public Parameter(object value) { this.value = value; }
-
         /// <summary>A parameter read from the object's field or property when the delegate runs.</summary>
         public Parameter(UnityEngine.Object obj, string field)
         {
@@ -37,15 +35,9 @@ public class EventDelegate
         }
     }
 
-    public delegate void Callback();
-
-    readonly Callback m_Callback;
     MonoBehaviour m_Target;
     string m_MethodName;
     Parameter[] m_Parameters;
-    public bool oneShot;
-
-    public EventDelegate(Callback call) { m_Callback = call; }
 
     public EventDelegate(MonoBehaviour target, string methodName)
     {
@@ -53,13 +45,7 @@ public class EventDelegate
         m_MethodName = methodName;
     }
 
-    public MonoBehaviour target { get { return m_Target; } }
-
-    public string methodName { get { return m_MethodName; } }
-
     MethodInfo Method { get { return m_Target == null ? null : Engine.FindMethod(m_Target.GetType(), m_MethodName); } }
-
-    public bool isValid { get { return m_Callback != null || Method != null; } }
 
     /// <summary>One slot per parameter of the target method.</summary>
     public Parameter[] parameters
@@ -77,11 +63,6 @@ public class EventDelegate
 
     public bool Execute()
     {
-        if (m_Callback != null)
-        {
-            m_Callback();
-            return true;
-        }
         MethodInfo m = Method;
         if (m == null || !m_Target) return false;
         ParameterInfo[] ps = m.GetParameters();
@@ -104,11 +85,7 @@ public class EventDelegate
     public static void Execute(List<EventDelegate> list)
     {
         if (list == null) return;
-        foreach (EventDelegate ev in list.ToList())
-        {
-            ev.Execute();
-            if (ev.oneShot) list.Remove(ev);
-        }
+        foreach (EventDelegate ev in list.ToList()) ev.Execute();
     }
 
     public static void Add(List<EventDelegate> list, EventDelegate ev)
@@ -117,23 +94,9 @@ public class EventDelegate
         list.Add(ev);
     }
 
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-    {
-        EventDelegate ev = new EventDelegate(callback);
-        list.Add(ev);
-        return ev;
-    }
-
-    public static void Set(List<EventDelegate> list, EventDelegate ev)
-    {
-        list.Clear();
-        list.Add(ev);
-    }
-
     public override bool Equals(object obj)
     {
         if (!(obj is EventDelegate o)) return false;
-        if (m_Callback != null || o.m_Callback != null) return m_Callback == o.m_Callback;
         return m_Target == o.m_Target && m_MethodName == o.m_MethodName;
     }
 
@@ -144,23 +107,17 @@ public class EventDelegate
 public class UIWidget : MonoBehaviour
 {
     public Color color = Color.white;
-    public int depth;
-    public int width = 100;
-    public int height = 100;
 
     public float alpha
     {
         get { return color.a; }
         set { color.a = value; }
     }
-
-    public void MakePixelPerfect() { }
 }
 
 public class UILabel : UIWidget
 {
     public string text = string.Empty;
-    public int fontSize = 20;
 }
 
 public class UISprite : UIWidget
@@ -193,8 +150,6 @@ public class UISlider : MonoBehaviour
     public List<EventDelegate> onChange = new List<EventDelegate>();
     float m_Value = 1f;
 
-    public static UISlider current;
-
     public float value
     {
         get { return m_Value; }
@@ -203,9 +158,7 @@ public class UISlider : MonoBehaviour
             float v = Mathf.Clamp01(value);
             if (v == m_Value) return;
             m_Value = v;
-            current = this;
             EventDelegate.Execute(onChange);
-            current = null;
         }
     }
 
@@ -219,11 +172,8 @@ public class UISlider : MonoBehaviour
 [MadeOnGet]
 public class UIPopupList : MonoBehaviour
 {
-    public List<string> items = new List<string>();
     public List<EventDelegate> onChange = new List<EventDelegate>();
     string m_Selection;
-
-    public static UIPopupList current;
 
     public string value
     {
@@ -231,18 +181,15 @@ public class UIPopupList : MonoBehaviour
         set { Set(value, true); }
     }
 
-    public void Clear() { items.Clear(); }
+    public void Clear() { }
 
-    public void AddItem(string text) { items.Add(text); }
+    public void AddItem(string text) { }
 
     public void Set(string text, bool notify = true)
     {
         if (m_Selection == text) return;
         m_Selection = text;
-        if (!notify) return;
-        current = this;
-        EventDelegate.Execute(onChange);
-        current = null;
+        if (notify) EventDelegate.Execute(onChange);
     }
 }
 
@@ -250,8 +197,6 @@ public class UIPopupList : MonoBehaviour
 public class UIInput : MonoBehaviour
 {
     public UILabel label;
-    public List<EventDelegate> onSubmit = new List<EventDelegate>();
-    public List<EventDelegate> onChange = new List<EventDelegate>();
     string m_Value = string.Empty;
 
     public string value
@@ -261,7 +206,6 @@ public class UIInput : MonoBehaviour
         {
             m_Value = value;
             if (label != null) label.text = value;
-            EventDelegate.Execute(onChange);
         }
     }
 }
@@ -269,7 +213,6 @@ public class UIInput : MonoBehaviour
 [MadeOnGet]
 public class UIGrid : MonoBehaviour
 {
-    public bool repositionNow;
     public float cellHeight = 100f;
 
     /// <summary>Lays the active children out in one column, in name order as NGUI's sorted grid does.</summary>
@@ -278,7 +221,6 @@ public class UIGrid : MonoBehaviour
         int i = 0;
         foreach (Transform child in transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).OrderBy(t => t.name, StringComparer.Ordinal))
             child.localPosition = new Vector3(0, -cellHeight * i++, 0);
-        repositionNow = false;
     }
 }
 
@@ -286,13 +228,6 @@ public class UIGrid : MonoBehaviour
 public class UIScrollView : MonoBehaviour
 {
     public void ResetPosition() { }
-}
-
-[MadeOnGet]
-public class UIPanel : MonoBehaviour
-{
-    public float alpha = 1f;
-    public int depth;
 }
 
 [MadeOnGet]
