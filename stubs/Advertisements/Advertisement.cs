@@ -14,21 +14,6 @@ namespace UnityEngine.Advertisements
     /// <summary>The ads service; each call is logged as one "[Ads]" line.</summary>
     public static class Advertisement
     {
-        static bool s_Initialized;
-
-        static Advertisement()
-        {
-            Stubs.Engine.ResetHooks += () => s_Initialized = false;
-        }
-
-        public static bool isInitialized { get { return s_Initialized; } }
-
-        public static void Initialize(string gameId, bool testMode = false)
-        {
-            Debug.Log("[Ads] Initialize " + gameId + (testMode ? " (test mode)" : string.Empty));
-            s_Initialized = true;
-        }
-
         /// <summary>Whether the placement (the default one when null) has an ad to show: always.</summary>
         public static bool IsReady(string placement = null) { return true; }
 

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using UnityEngine;
 
 namespace GooglePlayGames
@@ -21,7 +19,7 @@ namespace GooglePlayGames
         readonly PlayGamesLocalUser m_LocalUser = new PlayGamesLocalUser();
         readonly SavedGameClient m_SavedGame;
         readonly Dictionary<string, double> m_Achievements = new Dictionary<string, double>();
-        readonly Dictionary<string, List<KeyValuePair<DateTime, long>>> m_Scores = new Dictionary<string, List<KeyValuePair<DateTime, long>>>();
+        readonly Dictionary<string, long> m_BestScores = new Dictionary<string, long>();
 
         static PlayGamesPlatform()
         {
@@ -56,12 +54,6 @@ namespace GooglePlayGames
         /// <summary>The saved-games (cloud save) client.</summary>
         public SavedGameClient SavedGame { get { return m_SavedGame; } }
 
-        public void SignOut()
-        {
-            Debug.Log("[GooglePlay] SignOut " + m_LocalUser.userName);
-            m_LocalUser.SignOut();
-        }
-
         /// <summary>
         /// Sets an achievement's progress in percent (100 unlocks it, 0 reveals it); progress never goes
         /// back. The callback answers whether the report was accepted.
@@ -88,10 +80,9 @@ namespace GooglePlayGames
             bool ok = m_LocalUser.authenticated && !string.IsNullOrEmpty(board);
             if (ok)
             {
-                List<KeyValuePair<DateTime, long>> list;
-                if (!m_Scores.TryGetValue(board, out list)) m_Scores[board] = list = new List<KeyValuePair<DateTime, long>>();
-                list.Add(new KeyValuePair<DateTime, long>(DateTime.Now, score));
-                Debug.Log("[GooglePlay] ReportScore " + score + " on " + board + " (best " + list.Max(p => p.Value) + ")");
+                long best;
+                if (!m_BestScores.TryGetValue(board, out best) || score > best) m_BestScores[board] = best = score;
+                Debug.Log("[GooglePlay] ReportScore " + score + " on " + board + " (best " + best + ")");
             }
             else
                 Debug.Log("[GooglePlay] ReportScore " + score + " on " + board + " failed: " + Reason(board));
@@ -110,33 +101,16 @@ namespace GooglePlayGames
                 + (m_Achievements.Count == 0 ? string.Empty : ": " + string.Join(", ", m_Achievements.Select(a => a.Key + "=" + a.Value + "%"))));
         }
 
-        /// <summary>Shows one leaderboard (or all of them when null) with the player's best score of all time.</summary>
-        public void ShowLeaderboardUI(string leaderboardId = null)
-        {
-            ShowLeaderboards("ShowLeaderboardUI", leaderboardId, DateTime.MinValue);
-        }
-
-        /// <summary>Shows every leaderboard with the player's best score of the last seven days.</summary>
+        /// <summary>Shows every leaderboard with the player's best score (kept for this run, so of the last seven days).</summary>
         public void ShowLeaderboardUIForWeek()
-        {
-            ShowLeaderboards("ShowLeaderboardUIForWeek", null, DateTime.Now.AddDays(-7));
-        }
-
-        void ShowLeaderboards(string call, string only, DateTime since)
         {
             if (!m_LocalUser.authenticated)
             {
-                Debug.Log("[GooglePlay] " + call + " failed: not signed in");
+                Debug.Log("[GooglePlay] ShowLeaderboardUIForWeek failed: not signed in");
                 return;
             }
-            List<string> rows = new List<string>();
-            foreach (var board in m_Scores.Where(b => only == null || b.Key == only))
-            {
-                var inSpan = board.Value.Where(p => p.Key >= since).ToList();
-                rows.Add(board.Key + "=" + (inSpan.Count == 0 ? "-" : inSpan.Max(p => p.Value).ToString()));
-            }
-            Debug.Log("[GooglePlay] " + call + (only != null ? " " + only : string.Empty) + " " + m_LocalUser.userName
-                + (rows.Count == 0 ? ": no scores" : ": " + string.Join(", ", rows)));
+            Debug.Log("[GooglePlay] ShowLeaderboardUIForWeek " + m_LocalUser.userName
+                + (m_BestScores.Count == 0 ? ": no scores" : ": " + string.Join(", ", m_BestScores.Select(b => b.Key + "=" + b.Value))));
         }
 
         string Reason(string id)
@@ -155,15 +129,11 @@ namespace GooglePlayGames
     {
         bool m_Authenticated;
         string m_UserName = string.Empty;
-        string m_Id = string.Empty;
 
         public bool authenticated { get { return m_Authenticated; } }
 
         /// <summary>The player's display name; empty until signed in.</summary>
         public string userName { get { return m_UserName; } }
-
-        /// <summary>The player's id ("g" and 20 digits, the same for the same name); empty until signed in.</summary>
-        public string id { get { return m_Id; } }
 
         /// <summary>Signs in; the callback (next frame) answers whether the player is signed in.</summary>
         public void Authenticate(Action<bool> callback)
@@ -175,28 +145,11 @@ namespace GooglePlayGames
                 {
                     string name = Environment.GetEnvironmentVariable("UNITY_PLAYER_NAME");
                     m_UserName = string.IsNullOrEmpty(name) ? "Player" : name;
-                    m_Id = MakeId(m_UserName);
                     m_Authenticated = true;
-                    Debug.Log("[GooglePlay] Signed in as " + m_UserName + " (" + m_Id + ")");
+                    Debug.Log("[GooglePlay] Signed in as " + m_UserName);
                 }
                 callback?.Invoke(true);
             });
-        }
-
-        internal void SignOut()
-        {
-            m_Authenticated = false;
-            m_UserName = string.Empty;
-            m_Id = string.Empty;
-        }
-
-        static string MakeId(string name)
-        {
-            byte[] hash;
-            using (SHA256 sha = SHA256.Create()) hash = sha.ComputeHash(Encoding.UTF8.GetBytes(name));
-            StringBuilder sb = new StringBuilder("g");
-            for (int i = 0; sb.Length < 21; i++) sb.Append((char)('0' + hash[i] % 10));
-            return sb.ToString();
         }
     }
 

@@ -6,7 +6,6 @@ using UnityEngine;
 
 public class AdFinishedEventArgs : EventArgs
 {
-    public bool WasCallToActionClicked { get; set; }
     /// <summary>Whether the player watched the ad to the end.</summary>
     public bool IsCompletedView { get; set; }
 }
@@ -22,11 +21,6 @@ public static class Vungle
     /// <summary>Raised when an ad closes, with how it was watched.</summary>
     public static event Action<AdFinishedEventArgs> onAdFinishedEvent;
 
-    public static void init(string androidAppId, string iosAppId = null, string winAppId = null)
-    {
-        Debug.Log("[Vungle] init " + androidAppId);
-    }
-
     /// <summary>Whether an ad is downloaded and ready to play: always.</summary>
     public static bool isAdvertAvailable() { return true; }
 
@@ -37,7 +31,7 @@ public static class Vungle
         Debug.Log("[Vungle] playAdWithOptions" + settings);
         Stubs.Engine.NextFrame(() =>
         {
-            AdFinishedEventArgs args = new AdFinishedEventArgs { IsCompletedView = true, WasCallToActionClicked = false };
+            AdFinishedEventArgs args = new AdFinishedEventArgs { IsCompletedView = true };
             Debug.Log("[Vungle] ad finished: completed view");
             onAdFinishedEvent?.Invoke(args);
         });
