@@ -12,8 +12,6 @@ public class Building : MonoBehaviour
     public Transform m_Build;
     public float m_GrowUpTime = 1.0f;
 
-    [HideInInspector] public bool m_IsGrowUp;
-
     private Vector3 m_BuildScale = Vector3.one;
 
     void Awake()
@@ -31,7 +29,6 @@ public class Building : MonoBehaviour
 
     public void SetGrowUp(bool growUp)
     {
-        m_IsGrowUp = growUp;
         if (m_Build != null)
         {
             m_Build.localScale = m_BuildScale;
@@ -47,7 +44,6 @@ public class Building : MonoBehaviour
             return;
         }
 
-        m_IsGrowUp = false;
         m_Build.gameObject.SetActive(true);
         m_Build.localScale = new Vector3(m_BuildScale.x, 0f, m_BuildScale.z);
 
@@ -55,14 +51,7 @@ public class Building : MonoBehaviour
         hash.Add("scale", m_BuildScale);
         hash.Add("time", m_GrowUpTime);
         hash.Add("easetype", iTween.EaseType.easeInOutSine);
-        hash.Add("oncomplete", "EndGrowUp");
-        hash.Add("oncompletetarget", gameObject);
 
         iTween.ScaleTo(m_Build.gameObject, hash);
-    }
-
-    void EndGrowUp()
-    {
-        m_IsGrowUp = true;
     }
 }
