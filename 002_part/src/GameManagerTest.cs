@@ -2,14 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// A developer's aid, absent in play: enabled on the GameManager object, it has GameController fill the
-/// save with these amounts when the game scene starts, to try the upgrades and shops.
+/// save with the amounts its scene sets when the game scene starts, to try the upgrades and shops.
 /// </summary>
 public class GameManagerTest : MonoBehaviour
 {
-    public long m_TotalGold = 1000000;
-    public long m_EXP = 100000;
-    public long m_Ruby = 1000;
-    public long m_PassionPoint = 1000;
+    public long m_TotalGold;
+    public long m_EXP;
+    public long m_Ruby;
+    public long m_PassionPoint;
 
     public void SetTestData()
     {
