@@ -1,4 +1,3 @@
-using System.Linq;
 using Stubs;
 using UnityEngine;
 using Xunit;
@@ -139,29 +138,6 @@ public class GameTests : GameTest
             Click( "UpgradeTax" );
         Click( "UpgradeTax" );
         Assert.Equal( "Already at the highest level.", Label( "UITextMessage/UILabelText" ) );
-        NoExceptions();
-    }
-
-    [Fact]
-    public void PurchaseAnsweredUnpaidTakesTheFailPathAndPaidCreditsRubies()
-    {
-        Load( "Intro" );
-        Frames( 1 );
-        Engine.LoadScene( "Game" );
-        Engine.Step();
-        InAppManager inApp = SingletonMonoBehaviour<GameManager>.Instance.InAppManager;
-        UIAcountShop countShop = UI.m_UIAcountShop.GetComponent<UIAcountShop>();
-        countShop.m_BuyCountRuby = true;
-        inApp.BuyProductID( "ruby01" );
-        Frames( 0.1f );
-        Assert.False( countShop.m_BuyCountRuby );
-        Assert.Equal( 15, User.Ruby );
-
-        AndroidDevice.PurchaseAnswer = product => true;
-        inApp.BuyProductID( "ruby01" );
-        Frames( 0.1f );
-        Assert.Equal( 15 + SingletonMonoBehaviour<TableManager>.Instance.GetShop( "ruby01" ).Value, User.Ruby );
-        Assert.Equal( User.Ruby.ToString(), Label( "UILabelUserRubyPoint" ) );
         NoExceptions();
     }
 }

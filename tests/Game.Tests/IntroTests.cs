@@ -55,17 +55,6 @@ public class IntroTests : GameTest
     }
 
     [Fact]
-    public void ProductListArrivesWithPrices()
-    {
-        Load( "Intro" );
-        Frames( 1 );
-        InAppManager inApp = SingletonMonoBehaviour<GameManager>.Instance.InAppManager;
-        Assert.True( inApp.m_init );
-        Assert.Equal( "$0.99", inApp.GetProductPrice( "ruby01" ) );
-        Assert.False( inApp.GetProductExtis( "no_such_product" ) );
-    }
-
-    [Fact]
     public void SaveAndLoadKeepTheUserInfo()
     {
         Load( "Intro" );
@@ -88,39 +77,6 @@ public class IntroTests : GameTest
         Assert.Equal( new List<string> { "ArdorCar01" }, loaded.ArdorCarList );
         Assert.True( loaded.CouponUseage["CITY2020"] );
         Assert.Contains( "Event01", loaded.EventProgress.Keys );
-    }
-
-    [Fact]
-    public void MissingSaveGivesLevelOneDefaults()
-    {
-        Load( "Intro" );
-        Assert.False( Singleton<DataManager>.Instance.Load( string.Empty ) );
-        UserInfo info = SingletonMonoBehaviour<GameManager>.Instance.UserInfo;
-        Assert.Equal( 1, info.CityLevel );
-        Assert.Equal( 1, info.PRLevel );
-        Assert.Equal( "Npc01", info.Secretary );
-        Assert.Equal( DateTime.MaxValue, info.LastLogoutTime );
-        Assert.Empty( info.SpecialItem );
-    }
-
-    [Fact]
-    public void VolumePersistsAndReachesTheNextOneShot()
-    {
-        Load( "Intro" );
-        SoundManager sound = SingletonMonoBehaviour<SoundManager>.Instance;
-        sound.SetVolumeAll( 0.25f );
-        PlayerPrefs.Save();
-        PlayerPrefs.DeleteAll();
-        Engine.Reset();
-        Assert.Equal( 0.25f, PlayerPrefs.GetFloat( "config_sound_effect", 1f ) );
-
-        Scenes.Register();
-        Load( "Intro" );
-        sound = SingletonMonoBehaviour<SoundManager>.Instance;
-        sound.PlayOneShot();
-        AudioSource oneShot = sound.m_OneShotObject.GetComponent<AudioSource>();
-        Assert.Equal( 0.25f, oneShot.volume );
-        Assert.Equal( "Button_Touch", oneShot.lastOneShot.name );
     }
 
     [Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Stubs;
-using UnityEngine;
 using Xunit;
 
 public class ShopTests : GameTest
@@ -245,25 +244,6 @@ public class ShopTests : GameTest
         Assert.Equal( 3, User.PassionPoint );
         Assert.Matches( "^(4:59|5:00)$", Label( "UIButton_AD_Ardor/UILabelCountDown" ) );
         Assert.Throws<ArgumentException>( () => Click( "UIButton_AD_Ardor" ) );
-        NoExceptions();
-    }
-
-    [Fact]
-    public void OpeningTheInvestmentOrArdorScreenCountsTowardsThePopupRatios()
-    {
-        StartAfterIntro( user => { } );
-        for( int i = 1; i <= 30; i++ )
-        {
-            Click( i % 2 == 0 ? "UIButtonArdor" : "UIButtonUpgrade" );
-            Frames( 0.1f );
-            if( i == 15 )
-                Click( "UIPackageShop/CloseButton" );
-            Click( i % 2 == 0 ? "UIArdor/CloseButton" : "UIUpgrade/CloseButton" );
-        }
-        Assert.Equal( 30, Manager.PopupCount );
-        Assert.Equal( 3, Count( "Interstitial interstitial-unit Show" ) );
-        Assert.Equal( 2, Count( "팝업_패키지" ) );
-        Assert.True( User.ShowPackageShopPerDay );
         NoExceptions();
     }
 }

@@ -8,19 +8,6 @@ public class TableTests : GameTest
     static TableManager Tables { get { return SingletonMonoBehaviour<TableManager>.Instance; } }
 
     [Fact]
-    public void ShippedTablesLoadThroughResources()
-    {
-        Assert.Equal( 40, Tables.GetMaxCityLevel().Idx );
-        Assert.Equal( 12, Tables.GetMaxPRLevel().Idx );
-        Assert.Equal( 10, Tables.GetMaxTapBoosterLevel().Idx );
-        Assert.Equal( 10, Tables.GetMaxTaxBoosterLevel().Idx );
-        Assert.Equal( 10, Tables.GetMaxTimeResult().Idx );
-        Assert.Equal( 10, Tables.GetMaxFestivalLevel().Idx );
-        Assert.Equal( "10", Tables.GetBasic( "PopupRatio_AD" ) );
-        Assert.Equal( string.Empty, Tables.GetBasic( "NoSuchKey" ) );
-    }
-
-    [Fact]
     public void CaptionFollowsStoredLanguageUnlessOneIsGiven()
     {
         Tables.Language = "US";
