@@ -26,11 +26,7 @@ namespace UnityEngine
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
-
-        /// <summary>The clip and volume of the last one-shot (a blank sound plays nothing).</summary>
-        public AudioClip lastOneShot { get; private set; }
-
-        public void PlayOneShot(AudioClip oneShot) { lastOneShot = oneShot; }
+        public void PlayOneShot(AudioClip oneShot) { }
     }
 
     public sealed class AudioListener : Behaviour { }

@@ -126,8 +126,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
         }
 
-        public static void DeleteAll() { Values.Clear(); }
-
         public static void Save()
         {
             if (s_Values != null) File.WriteAllText(FilePath, JsonSerializer.Serialize(s_Values));
