@@ -107,7 +107,7 @@ namespace UnityEngine
 
         public static float Range(float min, float max) { return min + (float)s_Random.NextDouble() * (max - min); }
 
-        /// <summary>Seeds the generator (tests and repeatable runs).</summary>
+        /// <summary>Seeds the generator (the tests do; the player leaves it unseeded).</summary>
         public static void InitState(int seed) { s_Random = new System.Random(seed); }
     }
 }
