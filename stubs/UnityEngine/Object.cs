@@ -79,7 +79,6 @@ namespace UnityEngine
         /// <summary>Stands in for an authored scene or prefab object: see Stubs.SceneObjects.</summary>
         internal bool m_OnDemand;
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject(string name) : this(name, false) { }
 

@@ -152,7 +152,7 @@ namespace Stubs
 
         static GameObject CopyHierarchy(GameObject source, Transform parent, Dictionary<object, object> map, string suffix)
         {
-            GameObject copy = new GameObject(source.name + suffix) { m_OnDemand = source.m_OnDemand, layer = source.layer, tag = source.tag };
+            GameObject copy = new GameObject(source.name + suffix) { m_OnDemand = source.m_OnDemand, layer = source.layer };
             copy.m_ActiveSelf = parent != null && source.m_ActiveSelf;
             map[source] = copy;
             map[source.transform] = copy.transform;
