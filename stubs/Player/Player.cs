@@ -84,10 +84,11 @@ namespace Stubs
         {
             int place = 1;
             int space = path.LastIndexOf(' ');
-            if (space > 0 && int.TryParse(path.Substring(space + 1), NumberStyles.None, CultureInfo.InvariantCulture, out place))
+            if (space > 0 && int.TryParse(path.Substring(space + 1), NumberStyles.None, CultureInfo.InvariantCulture, out int n))
+            {
+                place = n;
                 path = path.Substring(0, space);
-            else
-                place = 1;
+            }
             UIButton button = Named<UIButton>(path).Where(b => b.isEnabled).ElementAtOrDefault(place - 1);
             if (button == null) throw new ArgumentException("No active, enabled button named " + path + (place == 1 ? string.Empty : " (number " + place + ")"));
             EventDelegate.Execute(button.onClick);

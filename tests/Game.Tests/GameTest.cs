@@ -101,17 +101,23 @@ public abstract class GameTest : IDisposable
 
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
-    /// <summary>The text of the active label at that path (or ending in it).</summary>
-    protected static string Label( string path )
+    /// <summary>The lines of one kind (label, vehicle ...) that `print` shows now.</summary>
+    protected static string[] Printed( string kind )
     {
         StringWriter screen = new StringWriter();
         Player.Print( screen );
-        foreach( string line in screen.ToString().Split( '\n' ).Where( l => l.StartsWith( "label " ) ) )
+        return screen.ToString().Split( '\n' ).Where( l => l.StartsWith( kind + " " ) ).Select( l => l.TrimEnd( '\r' ) ).ToArray();
+    }
+
+    /// <summary>The text of the active label at that path (or ending in it).</summary>
+    protected static string Label( string path )
+    {
+        foreach( string line in Printed( "label" ) )
         {
             int colon = line.IndexOf( ": " );
             string labelPath = line.Substring( 6, colon - 6 );
             if( labelPath == path || labelPath.EndsWith( "/" + path ) )
-                return line.Substring( colon + 2 ).TrimEnd( '\r' );
+                return line.Substring( colon + 2 );
         }
         return null;
     }

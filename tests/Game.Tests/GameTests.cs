@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Stubs;
 using UnityEngine;
@@ -52,19 +51,11 @@ public class GameTests : GameTest
         Assert.Equal( 10, User.TotalGold );
         Assert.Equal( 10, User.EXP );
         Assert.Equal( "20", Label( "UILabelPopulation" ) );
-        string vehicles = Vehicles();
-        Assert.StartsWith( "vehicle Car01 at (", vehicles );
+        string[] vehicles = Printed( "vehicle" );
+        Assert.StartsWith( "vehicle Car01 at (", vehicles[0] );
         Frames( 1 );
-        Assert.NotEqual( vehicles, Vehicles() );
+        Assert.NotEqual( vehicles, Printed( "vehicle" ) );
         NoExceptions();
-    }
-
-    /// <summary>The vehicles that `print` shows, with their positions.</summary>
-    static string Vehicles()
-    {
-        StringWriter screen = new StringWriter();
-        Player.Print( screen );
-        return string.Join( "\n", screen.ToString().Split( '\n' ).Where( line => line.StartsWith( "vehicle " ) ) );
     }
 
     [Fact]
