@@ -68,7 +68,7 @@ public partial class CameraControl : UnityEngine.MonoBehaviour
 	    
 		//implement camera speed/movement in direction of sight
 		//required for temporariliy speedup and later retun to default mov speed
-		cameraRotation.y = mainCameraTransform.eulerAngles.y;
+		cameraRotation.y = UnityEngine.Mathf.Round(mainCameraTransform.eulerAngles.y) % 360;
 		
 		// Holding Left Shift sets speed to shiftPressed (20 by default).
 		if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.LeftShift)) {
@@ -113,12 +113,12 @@ public partial class CameraControl : UnityEngine.MonoBehaviour
 		mainCameraTransform.position = targetObjectTransform.position + defaultCameraPosition;
 		
 		//orientationLocked
-		updatedCamera.y = mainCameraTransform.eulerAngles.y;
+		updatedCamera.y = UnityEngine.Mathf.Round(mainCameraTransform.eulerAngles.y) % 360;
 		
 		// The bracket keys turn the camera in 90-degree steps; from yaw 0, [ goes to 270 and ]
-		// goes to 90, and the exact equality tests only match yaws set by these steps or by
-		// recentring.
-		if(mainCameraTransform.eulerAngles.y == 0 && (cameraRotation.y <= 89)) {
+		// goes to 90. The yaw is read rounded to whole degrees, so a yaw that reads back a little
+		// off 90 still matches.
+		if(updatedCamera.y == 0 && (cameraRotation.y <= 89)) {
 			      if (UnityEngine.Input.GetKeyDown("[")) {
 					mainCameraTransform.eulerAngles = new UnityEngine.Vector3(0,270,0);
 				}
@@ -126,7 +126,7 @@ public partial class CameraControl : UnityEngine.MonoBehaviour
 				if (UnityEngine.Input.GetKeyDown("]")) {
 					mainCameraTransform.eulerAngles = new UnityEngine.Vector3(0,90,0);
 				}
-		} else if(mainCameraTransform.eulerAngles.y == 90 && (cameraRotation.y <= 179)) {
+		} else if(updatedCamera.y == 90 && (cameraRotation.y <= 179)) {
 			if (UnityEngine.Input.GetKeyDown("[")) {
 					mainCameraTransform.eulerAngles = new UnityEngine.Vector3(0,0,0);
 				}
@@ -134,7 +134,7 @@ public partial class CameraControl : UnityEngine.MonoBehaviour
 				if (UnityEngine.Input.GetKeyDown("]")) {
 					mainCameraTransform.eulerAngles = new UnityEngine.Vector3(0,180,0);
 				}
-		} else if((mainCameraTransform.eulerAngles.y >= 180) && (mainCameraTransform.eulerAngles.y <= 269)) {
+		} else if((updatedCamera.y >= 180) && (updatedCamera.y <= 269)) {
 			if (UnityEngine.Input.GetKeyDown("[")) {
 					mainCameraTransform.eulerAngles = new UnityEngine.Vector3(0,90,0);
 				}
@@ -142,7 +142,7 @@ public partial class CameraControl : UnityEngine.MonoBehaviour
 				if (UnityEngine.Input.GetKeyDown("]")) {
 					mainCameraTransform.eulerAngles = new UnityEngine.Vector3(0,270,0);
 				}
-		} else if((mainCameraTransform.eulerAngles.y == 270) && (mainCameraTransform.eulerAngles.y <= 360)) {
+		} else if((updatedCamera.y == 270) && (updatedCamera.y <= 360)) {
 			if (UnityEngine.Input.GetKeyDown("[")) {
 					mainCameraTransform.eulerAngles = new UnityEngine.Vector3(0,180,0);
 				}

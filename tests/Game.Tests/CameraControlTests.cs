@@ -92,5 +92,10 @@ public class CameraControlTests : GameTest
         Assert.Equal( 270f, Rig.mainCameraTransform.eulerAngles.y );
         Key( "]" );
         Assert.Equal( 0f, Rig.mainCameraTransform.eulerAngles.y );
+
+        // A yaw of 90 as the engine reads it back, a little off.
+        Rig.mainCameraTransform.eulerAngles = new Vector3( 0f, 89.99999f, 0f );
+        Key( "]" );
+        Assert.Equal( 180f, Rig.mainCameraTransform.eulerAngles.y );
     }
 }
