@@ -68,7 +68,7 @@ public class AnalyticsManager : SingletonMonoBehaviour<AnalyticsManager>
         {
             TransactionHitBuilder header = new TransactionHitBuilder();
             // SKU, ProductName Must
-            header.SetTransactionID(transID).SetAffiliation(transAffiliation).SetRevenue(transRevenue).SetCurrencyCode(transCurrencyCode);
+            header.SetTransactionID(transID).SetAffiliation(transAffiliation).SetRevenue(transRevenue).SetTax(transTax).SetShipping(transShipping).SetCurrencyCode(transCurrencyCode);
             m_Analytics.LogTransaction(header);
         }
     }

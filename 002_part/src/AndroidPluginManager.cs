@@ -71,7 +71,7 @@ public class AndroidPluginManager : SingletonMonoBehaviour<AndroidPluginManager>
 
     }
 
-    void Destroy()
+    void OnDestroy()
     {
         if (Application.isEditor)
         {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using GoogleMobileAds.Api;
 using UnityEngine.Advertisements;
 
@@ -808,8 +809,8 @@ public class GameController : MonoBehaviour
         {
             m_StartAutoTouch = true;
 
-            float _keepTimeValue = float.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_KeepTime"));
-            float _keepTimeAdditive = float.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_TimeUp_ValueAdditive"));
+            float _keepTimeValue = float.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_KeepTime"), CultureInfo.InvariantCulture);
+            float _keepTimeAdditive = float.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_TimeUp_ValueAdditive"), CultureInfo.InvariantCulture);
 
             float _validTimeResult = 0f;
             float _validTimeResultAdditive = 0f;
@@ -817,7 +818,7 @@ public class GameController : MonoBehaviour
 
             if (_level > 1)
             {
-                _validTimeResult = float.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_TimeUp_Value")) * (_level - 1);
+                _validTimeResult = float.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_TimeUp_Value"), CultureInfo.InvariantCulture) * (_level - 1);
                 if (_level > 2)
                 {
                     for (int i = 1; i < (_level - 1); i++)
@@ -831,7 +832,7 @@ public class GameController : MonoBehaviour
 
             m_CurrentAutoTime = m_FullAutoTime;
 
-            m_AutoTimeUnit = 1f / float.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_ClickPerSecond"));
+            m_AutoTimeUnit = 1f / float.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_ClickPerSecond"), CultureInfo.InvariantCulture);
             m_AutoTimeUnitCurr = 0f;
             SingletonMonoBehaviour<GameManager>.Instance.UserInfo.AutoCount--;
             SingletonMonoBehaviour<GameManager>.Instance.UIManager.UpdateAutoLabel();
@@ -884,7 +885,7 @@ public class GameController : MonoBehaviour
                 {
                     if (m_AutoTimeUnitCurr > m_AutoTimeUnit)
                     {
-                        m_AutoTimeUnitCurr = m_AutoTimeUnitCurr % Time.deltaTime;
+                        m_AutoTimeUnitCurr = m_AutoTimeUnitCurr % m_AutoTimeUnit;
 
                         long _value = SingletonMonoBehaviour<GameManager>.Instance.VehicleManager.GetTapGold();
 						_value += SingletonMonoBehaviour<GameManager>.Instance.GetTapBoost(_value);
@@ -1221,7 +1222,7 @@ public class GameController : MonoBehaviour
             SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalPoint--;
             SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalEXP++;
 
-            if (m_tbFestivalLevel != null && m_tbFestivalLevel.Exp <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalEXP)
+            if (m_tbFestivalLevel != null && m_tbFestivalLevel.Exp <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalEXP && m_tbFestivalLevel.Idx < SingletonMonoBehaviour<TableManager>.Instance.GetMaxFestivalLevel().Idx)
             {
                 SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalEXP -= m_tbFestivalLevel.Exp;
                 SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalLevel++;
@@ -1321,7 +1322,7 @@ public class GameController : MonoBehaviour
                 {
                     SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastMAXCityLevel = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel;
                     TimeSpan challangerTimeSpan = UnbiasedTime.Instance.Now() - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.ChallangeTime;
-                    string challangerTime = challangerTimeSpan.TotalHours.ToString() + " : " + challangerTimeSpan.Minutes.ToString();
+                    string challangerTime = ((int)challangerTimeSpan.TotalHours).ToString() + " : " + challangerTimeSpan.Minutes.ToString();
                     SingletonMonoBehaviour<AnalyticsManager>.Instance.SendEvent("도시레벨갱신", SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel.ToString(), challangerTime);
                 }
             }
@@ -1850,7 +1851,7 @@ public class GameController : MonoBehaviour
                                     {      
                                         TimeSpan _subTime = UnbiasedTime.Instance.Now() - new DateTime(_timeList[_timeList.Count - _effectTime].Ticks);
 
-                                        if (_subTime < TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01)))
+                                        if (_subTime < TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01, CultureInfo.InvariantCulture)))
                                         {
                                             float[] _value = new float[2];
                                             _value[0] = 1f - _temp.MinProbability;
@@ -1879,7 +1880,7 @@ public class GameController : MonoBehaviour
                                 {
                                     TimeSpan _subTime = UnbiasedTime.Instance.Now() - new DateTime(_timeList[_timeList.Count - _effectTime].Ticks);
 
-                                    if (_subTime < TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01)))
+                                    if (_subTime < TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01, CultureInfo.InvariantCulture)))
                                     {
                                         float _compareValue = _temp.Probability;
                                         if (_temp.Challenge > 0f && _temp.Challenge <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount)
@@ -1950,7 +1951,7 @@ public class GameController : MonoBehaviour
                                         {
                                             TimeSpan _subTime = UnbiasedTime.Instance.Now() - new DateTime(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastLogoutTime.Ticks);
 
-                                            if (_subTime > TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01)))
+                                            if (_subTime > TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01, CultureInfo.InvariantCulture)))
                                             {
                                                 float[] _value = new float[2];
                                                 _value[0] = 1f - _temp.MinProbability;
@@ -1974,7 +1975,7 @@ public class GameController : MonoBehaviour
                                     {
                                         TimeSpan _subTime = UnbiasedTime.Instance.Now() - new DateTime(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastLogoutTime.Ticks);
 
-                                        if (_subTime > TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01)))
+                                        if (_subTime > TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01, CultureInfo.InvariantCulture)))
                                         {
                                             float _compareValue = _temp.Probability;
                                             if (_temp.Challenge > 0f && _temp.Challenge <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount)
@@ -2049,7 +2050,7 @@ public class GameController : MonoBehaviour
         SingletonMonoBehaviour<AnalyticsManager>.Instance.SendEvent("망함", SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount.ToString(), index);
 
         TimeSpan challangerTimeSpan = UnbiasedTime.Instance.Now() - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.ChallangeTime;
-        string challangerTime = challangerTimeSpan.TotalHours.ToString() + " : " + challangerTimeSpan.Minutes.ToString();
+        string challangerTime = ((int)challangerTimeSpan.TotalHours).ToString() + " : " + challangerTimeSpan.Minutes.ToString();
         SingletonMonoBehaviour<AnalyticsManager>.Instance.SendEvent("망한시간", SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount.ToString(), challangerTime);
 
         SingletonMonoBehaviour<GameManager>.Instance.UserInfo.ChangeChallangeTime = true;

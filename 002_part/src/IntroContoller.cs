@@ -25,7 +25,7 @@ public class IntroContoller : MonoBehaviour
         {
             if (instance == null)
             {
-                instance = new IntroContoller();
+                instance = (IntroContoller)FindObjectOfType(typeof(IntroContoller));
             }
             return instance;
         }

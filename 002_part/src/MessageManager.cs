@@ -23,7 +23,7 @@ public class MessageManager : SingletonMonoBehaviour<MessageManager>
 		m_MessageList = new List<UIMessage>();
 	}
 
-	private void Awkae()
+	private void Awake()
 	{
 		Object.DontDestroyOnLoad(base.gameObject);
 		List<Transform> list = SingletonMonoBehaviour<SpawnManager>.Instance.Create(2, m_MessagePrefabSort, m_MessagePrefabFileName, m_MessagePrefabDirectory, base.transform);
@@ -85,7 +85,7 @@ public class MessageManager : SingletonMonoBehaviour<MessageManager>
 				}
 			}
 		}
-		Transform transform = SingletonMonoBehaviour<SpawnManager>.Instance.Spawn(m_MessagePrefabSort, m_MessagePrefabFileName, m_MessagePrefabDirectory, base.transform);
+		Transform transform = flag2 ? uIMessage.transform : SingletonMonoBehaviour<SpawnManager>.Instance.Spawn(m_MessagePrefabSort, m_MessagePrefabFileName, m_MessagePrefabDirectory, base.transform);
 		uIMessage = transform.GetComponent<UIMessage>();
 		if (!flag2)
 		{

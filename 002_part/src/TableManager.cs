@@ -12,6 +12,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Text;
@@ -139,6 +140,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
     {
         m_LoadPatchData = true;
         m_PatchData = bytes;
+        Load();
         m_LoadPatchData = false;
         m_PatchData = null;
     }
@@ -354,7 +356,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
         int column = m_ParseColumnDic[columnName];
 
         float returnValue;
-        bool ret = float.TryParse( fields[column], out returnValue );
+        bool ret = float.TryParse( fields[column], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out returnValue );
 
         if( !ret && !fields[column].Equals( string.Empty ) )
             MUtil.LogError( "Parse Error:" + m_AnalysisTableName + " " + columnName.ToString() + " " + fields[column].ToString() );

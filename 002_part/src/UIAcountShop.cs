@@ -81,6 +81,7 @@ public class UIAcountShop : UIMenu
 		m_UILabelGoods1Title.text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption (m_TBShopGoods1.Caption);
 		m_UILabelGoods2Title.text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption (m_TBShopGoods2.Caption);
 		m_UILabelGoods3Title.text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption (m_TBShopGoods3.Caption);
+		m_UILabelGoods4Title.text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption (m_TBShopGoods4.Caption);
 
 		m_UILabelGoods1Value.text = m_TBShopGoods1.Etc01.ToString();
 		m_UILabelGoods2Value.text = m_TBShopGoods2.Etc01.ToString();
@@ -99,6 +100,7 @@ public class UIAcountShop : UIMenu
 		m_UILabelGoods1Description.text = m_TBShopGoods1.Description;
 		m_UILabelGoods2Description.text = m_TBShopGoods2.Description;
 		m_UILabelGoods3Description.text = m_TBShopGoods3.Description;
+		m_UILabelGoods4Description.text = m_TBShopGoods4.Description;
 }
 
 	public void BuyGoods(int number)

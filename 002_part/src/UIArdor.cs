@@ -622,7 +622,7 @@ public class UIArdor : UIMenu {
 						}
 					} else {
 						TBShop shopTable = SingletonMonoBehaviour<TableManager>.Instance.GetShop(productList[i]);
-						if ( shopTable.Item.Equals("RemoveAd") ) {
+						if ( shopTable.Item.Equals("RemoveAD") ) {
 							m_RemoveAdButton.gameObject.SetActive( false );
 						}
 					}

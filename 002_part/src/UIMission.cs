@@ -34,7 +34,7 @@ public class UIMission : UIMenu
 	{	
 		// 첫 시작이거나.. 아니면 날짜가 변경되었을 경우.. Mission Reset
 		if(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList.Count == 0 ||
-			SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionGivenDay != UnbiasedTime.Instance.Now().Day )
+			SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionGivenDay != UnbiasedTime.Instance.Now().Date )
 		{
 			//========================================
 			// Category
@@ -78,7 +78,7 @@ public class UIMission : UIMenu
 			
 			// Set Mission Day & 일일 미션 달성 체크 시작			
 			SingletonMonoBehaviour<GameManager>.Instance.GameController.m_PopDailyMission = true;			
-			SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionGivenDay = UnbiasedTime.Instance.Now().Day;
+			SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionGivenDay = UnbiasedTime.Instance.Now().Date;
 		}	
 		
 		m_MissionPrefabList = new List<Transform>();		

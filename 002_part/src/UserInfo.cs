@@ -62,7 +62,7 @@ public class UserInfo
     public List<int> MissionList = new List<int>();
     public List<bool> MissionCompleteList = new List<bool>();
     public List<long> MissionEffectList = new List<long>();
-    public int MissionGivenDay = 0;
+    public DateTime MissionGivenDay = DateTime.MinValue;
 
     public int CountShopUsedCount = 0;
     public int ShowAdsCount = 0;

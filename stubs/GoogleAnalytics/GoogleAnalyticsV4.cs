@@ -102,6 +102,8 @@ public class TransactionHitBuilder
     string m_TransactionID = string.Empty;
     string m_Affiliation = string.Empty;
     double m_Revenue;
+    double m_Tax;
+    double m_Shipping;
     string m_CurrencyCode = string.Empty;
 
     public TransactionHitBuilder SetTransactionID(string transactionID) { m_TransactionID = transactionID ?? string.Empty; return this; }
@@ -110,11 +112,16 @@ public class TransactionHitBuilder
 
     public TransactionHitBuilder SetRevenue(double revenue) { m_Revenue = revenue; return this; }
 
+    public TransactionHitBuilder SetTax(double tax) { m_Tax = tax; return this; }
+
+    public TransactionHitBuilder SetShipping(double shipping) { m_Shipping = shipping; return this; }
+
     public TransactionHitBuilder SetCurrencyCode(string currencyCode) { m_CurrencyCode = currencyCode ?? string.Empty; return this; }
 
     public override string ToString()
     {
         return "id=\"" + m_TransactionID + "\" affiliation=\"" + m_Affiliation + "\" revenue="
-            + m_Revenue.ToString(CultureInfo.InvariantCulture) + " currency=\"" + m_CurrencyCode + "\"";
+            + m_Revenue.ToString(CultureInfo.InvariantCulture) + " tax=" + m_Tax.ToString(CultureInfo.InvariantCulture)
+            + " shipping=" + m_Shipping.ToString(CultureInfo.InvariantCulture) + " currency=\"" + m_CurrencyCode + "\"";
     }
 }

@@ -218,6 +218,14 @@ public class OptionTests : GameTest
     }
 
     [Fact]
+    public void ASoundFromASubfolderIsFoundAgainInItsSlot()
+    {
+        SoundManager sound = SingletonMonoBehaviour<SoundManager>.Instance;
+        AudioSource first = sound.FindAudioSource( "Effect/InStockEvent" );
+        Assert.Same( first, sound.FindAudioSource( "Effect/InStockEvent" ) );
+    }
+
+    [Fact]
     public void PlaySavesEveryMinuteAndAQuitFromTheSystemSavesFirst()
     {
         StartGame();

@@ -1,5 +1,9 @@
 using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Text;
+using ICSharpCode.SharpZipLib.Zip;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +28,36 @@ public class TableTests : GameTest
         Assert.Equal( "NONE", Tables.Language );
         Assert.Equal( "Touch to start [JP]", Tables.GetCaption( "Intro_StartToTouch" ) );
         Assert.Equal( "JP", PlayerPrefs.GetString( "Language" ) );
+    }
+
+    [Fact]
+    public void FloatCellsReadTheSameInARegionWithADecimalComma()
+    {
+        CultureInfo region = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo( "de-DE" );
+        try
+        {
+            Assert.Equal( 0.02f, Tables.GetCityLevel( 2 ).TapBooster );
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = region;
+        }
+    }
+
+    [Fact]
+    public void APatchZipReplacesTheTablesItHoldsAndKeepsTheOthers()
+    {
+        MemoryStream zip = new MemoryStream();
+        using( ZipOutputStream stream = new ZipOutputStream( zip ) { Password = "1234" } )
+        {
+            stream.PutNextEntry( new ZipEntry( "Table/Festival_Lv.txt" ) );
+            byte[] text = Encoding.UTF8.GetBytes( "IDX\tEXP\tRatio_Min\tRatio_Max\tTime_Min\tTime_Max\tAD_ResultCount_Min\tAD_ResultCount_Max\r\n1\t9\t2\t3\t10\t15\t1\t2\r\n" );
+            stream.Write( text, 0, text.Length );
+        }
+        Tables.LoadPatchData( zip.ToArray() );
+        Assert.Equal( 9, Tables.GetFestivalLevelList().Single().Exp );
+        Assert.Equal( 0.02f, Tables.GetCityLevel( 2 ).TapBooster );
     }
 
     [Fact]

@@ -25,7 +25,7 @@ public class TimedJobTests : GameTest
         user.MissionList = new List<int>( list );
         user.MissionEffectList = new List<long>( progress );
         user.MissionCompleteList = new List<bool>( new bool[list.Length] );
-        user.MissionGivenDay = DateTime.Now.Day;
+        user.MissionGivenDay = DateTime.Now.Date;
     }
 
     [Fact]
@@ -242,6 +242,16 @@ public class TimedJobTests : GameTest
     }
 
     [Fact]
+    public void AtTheLastFestivalLevelFullExpKeepsTheLevel()
+    {
+        StartWithSave( user => { user.FestivalPoint = 1; user.FestivalLevel = 10; user.FestivalEXP = 999998; } );
+        Click( "UIButtonFestival" );
+        Assert.Equal( 10, User.FestivalLevel );
+        Assert.Equal( "10", Label( "UILabelFestivalLevel" ) );
+        NoExceptions();
+    }
+
+    [Fact]
     public void AutoItemConditionShrinksByAGrowingStepEachLevel()
     {
         // 50 taps less 5 a level above the first, less 1 + 2 for the levels above the second.
@@ -257,10 +267,10 @@ public class TimedJobTests : GameTest
             user.CityLevel = 3;
             Missions( user, new[] { 1, 3, 5, 7 }, new long[] { 50, 2, 5, 1 } );
             user.MissionCompleteList = new List<bool> { true, true, true, true };
-            user.MissionGivenDay = DateTime.Now.AddDays( -1 ).Day;
+            user.MissionGivenDay = DateTime.Now.Date.AddDays( -1 );
         } );
         Frames( 1.5f );
-        Assert.Equal( DateTime.Now.Day, User.MissionGivenDay );
+        Assert.Equal( DateTime.Now.Date, User.MissionGivenDay );
         Assert.Equal( 4, User.MissionList.Count );
         Assert.DoesNotContain( true, User.MissionCompleteList );
         Assert.Equal( "0", Label( "UIMission/UILabelSucessCount" ) );
