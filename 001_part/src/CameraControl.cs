@@ -29,11 +29,10 @@ public partial class CameraControl : UnityEngine.MonoBehaviour
 		mainCamera.orthographicSize = heightMainStart;
 		secondCamera.fieldOfView = heightMainStart;
 		targetObjectTransformVector = targetObjectTransform.position;
-		defaultCameraPosition = mainCameraTransform.transform.position;
-		defaultCameraRotation = mainCameraTransform.transform.eulerAngles;
-		float storeY = defaultCameraRotation.y;
+		defaultCameraPosition = mainCameraTransform.position;
+		defaultCameraRotation = mainCameraTransform.eulerAngles;
 		UnityEngine.Vector3 newRotation = mainCameraTransform.eulerAngles;
-		newRotation.y = storeY;
+		newRotation.y = defaultCameraRotation.y;
 		mainCameraTransform.eulerAngles = newRotation;
 		// Saved so that releasing Left Shift can put speed back to its normal value.
 		tempShift = speed;
@@ -41,10 +40,8 @@ public partial class CameraControl : UnityEngine.MonoBehaviour
 	
 	public virtual void Update ()
 	{
-		var isPlay = true;
-		
 		// Tab swaps which camera is enabled, so exactly one stays on after each press.
-		if (UnityEngine.Input.GetKeyDown("tab") && mainCamera.enabled == isPlay) {
+		if (UnityEngine.Input.GetKeyDown("tab") && mainCamera.enabled) {
 			    mainCamera.enabled = false;
 			    secondCamera.enabled = true;
 	    	} else if (UnityEngine.Input.GetKeyDown("tab") && mainCamera.enabled == false) {
@@ -79,7 +76,7 @@ public partial class CameraControl : UnityEngine.MonoBehaviour
 		
 		// Input is read only while followCenter is true; otherwise move keeps its last value and
 		// is still applied below.
-		if(followCenter == true) {
+		if(followCenter) {
 			// The axes are remapped for each quarter of yaw so that pressing forward moves along
 			// the view; for example, at yaw 90 to 179 Vertical drives -x and Horizontal drives z.
 			if ((cameraRotation.y >= 0) && (cameraRotation.y <= 89)) {
@@ -142,7 +139,7 @@ public partial class CameraControl : UnityEngine.MonoBehaviour
 				if (UnityEngine.Input.GetKeyDown("]")) {
 					mainCameraTransform.eulerAngles = new UnityEngine.Vector3(0,270,0);
 				}
-		} else if((updatedCamera.y == 270) && (updatedCamera.y <= 360)) {
+		} else if(updatedCamera.y == 270) {
 			if (UnityEngine.Input.GetKeyDown("[")) {
 					mainCameraTransform.eulerAngles = new UnityEngine.Vector3(0,180,0);
 				}
@@ -151,13 +148,5 @@ public partial class CameraControl : UnityEngine.MonoBehaviour
 					mainCameraTransform.eulerAngles = new UnityEngine.Vector3(0,0,0);
 				}
 		}
-	}
-	
-	/// <summary>
-	/// The body is empty, so calling it has no effect.
-	/// </summary>
-	public virtual void Main ()
-	{
-		
 	}
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class Global
 {
     public const long FirstLoginRewardRuby = 15;
-    public const long FirstLoignRewardAuto = 5;
+    public const long FirstLoginRewardAuto = 5;
     public const long FirstLoginRewardFestival = 5;
     public const long FirstLoginRewardArdor = 8;
 
@@ -14,7 +14,7 @@ public class Global
 
     public static long GetMayorBankAutoCount( long cityLevel )
     {
-        return Mathf.FloorToInt( cityLevel / 3 ) * 1; 
+        return Mathf.FloorToInt( cityLevel / 3 ); 
     }
 
     public static long GetMayorBankFestivalCount( long cityLevel )

@@ -25,45 +25,45 @@ public class MessageManager : SingletonMonoBehaviour<MessageManager>
 
 	private void Awake()
 	{
-		Object.DontDestroyOnLoad(base.gameObject);
-		List<Transform> list = SingletonMonoBehaviour<SpawnManager>.Instance.Create(2, m_MessagePrefabSort, m_MessagePrefabFileName, m_MessagePrefabDirectory, base.transform);
+		Object.DontDestroyOnLoad(gameObject);
+		List<Transform> list = SingletonMonoBehaviour<SpawnManager>.Instance.Create(2, m_MessagePrefabSort, m_MessagePrefabFileName, m_MessagePrefabDirectory, transform);
 		if (list.Count <= 0)
 		{
 			return;
 		}
 		for (int i = 0; i < list.Count; i++)
 		{
-			UIMessage component = list[i].GetComponent<UIMessage>();
-			if (component != null)
+			UIMessage message = list[i].GetComponent<UIMessage>();
+			if (message != null)
 			{
-				m_MessageList.Add(component);
+				m_MessageList.Add(message);
 			}
 		}
 	}
 
-	public UIMessage PopOn(string titleMessage, string MessageText, List<EventDelegate> del = null, bool isOnCancel = false, List<EventDelegate> canceldel = null)
+	public UIMessage PopOn(string titleMessage, string messageText, List<EventDelegate> del = null, bool isOnCancel = false, List<EventDelegate> cancelDel = null)
 	{
 		if (titleMessage == string.Empty)
 		{
 			titleMessage = "Message";
 		}
-		int num = m_DefaultSortNumber;
-		bool flag = false;
+		int maxSortNumber = m_DefaultSortNumber;
+		bool anyPopOn = false;
 		if (m_MessageList.Count > 0)
 		{
 			for (int i = 0; i < m_MessageList.Count; i++)
 			{
 				if (m_MessageList[i].m_IsPopOn)
 				{
-					if (num < m_MessageList[i].m_SortNumber)
+					if (maxSortNumber < m_MessageList[i].m_SortNumber)
 					{
-						num = m_MessageList[i].m_SortNumber;
+						maxSortNumber = m_MessageList[i].m_SortNumber;
 					}
-					flag = true;
+					anyPopOn = true;
 				}
 			}
 		}
-		if (!flag && m_MessageList.Count > 0)
+		if (!anyPopOn && m_MessageList.Count > 0)
 		{
 			for (int j = 0; j < m_MessageList.Count; j++)
 			{
@@ -71,75 +71,75 @@ public class MessageManager : SingletonMonoBehaviour<MessageManager>
 				m_MessageList[j].m_UIPannel.depth = m_DefaultPannelDepthNumber;
 			}
 		}
-		UIMessage uIMessage = null;
-		bool flag2 = false;
+		UIMessage message = null;
+		bool foundFree = false;
 		if (m_MessageList.Count > 0)
 		{
 			for (int k = 0; k < m_MessageList.Count; k++)
 			{
 				if (!m_MessageList[k].m_IsPopOn)
 				{
-					uIMessage = m_MessageList[k];
-					flag2 = true;
+					message = m_MessageList[k];
+					foundFree = true;
 					break;
 				}
 			}
 		}
-		Transform transform = flag2 ? uIMessage.transform : SingletonMonoBehaviour<SpawnManager>.Instance.Spawn(m_MessagePrefabSort, m_MessagePrefabFileName, m_MessagePrefabDirectory, base.transform);
-		uIMessage = transform.GetComponent<UIMessage>();
-		if (!flag2)
+		Transform messageTr = foundFree ? message.transform : SingletonMonoBehaviour<SpawnManager>.Instance.Spawn(m_MessagePrefabSort, m_MessagePrefabFileName, m_MessagePrefabDirectory, transform);
+		message = messageTr.GetComponent<UIMessage>();
+		if (!foundFree)
 		{
-			m_MessageList.Add(uIMessage);
+			m_MessageList.Add(message);
 		}
-		if (uIMessage != null)
+		if (message != null)
 		{
-			uIMessage.m_IsPopOn = true;
-			uIMessage.m_UIMessageBox.SetActive(true);
-			uIMessage.m_UIButtonMessageOK.SetActive(true);
-			uIMessage.m_UIButtonMessageCancel.SetActive(isOnCancel);
-			if ((bool)uIMessage.m_UILabelMessageTitle)
+			message.m_IsPopOn = true;
+			message.m_UIMessageBox.SetActive(true);
+			message.m_UIButtonMessageOK.SetActive(true);
+			message.m_UIButtonMessageCancel.SetActive(isOnCancel);
+			if (message.m_UILabelMessageTitle)
 			{
-				uIMessage.m_UILabelMessageTitle.text = titleMessage;
+				message.m_UILabelMessageTitle.text = titleMessage;
 			}
-			if ((bool)uIMessage.m_UILabelMessage)
+			if (message.m_UILabelMessage)
 			{
-				uIMessage.m_UILabelMessage.text = MessageText;
+				message.m_UILabelMessage.text = messageText;
 			}
-			uIMessage.m_UIPannel.depth = num + 1;
-			uIMessage.m_SortNumber = num + 1;
-			uIMessage.transform.parent = m_MessageParentTr;
-			uIMessage.transform.localScale = Vector3.one;
-			uIMessage.transform.localPosition = new Vector3(0f, 0f, 500f);
+			message.m_UIPannel.depth = maxSortNumber + 1;
+			message.m_SortNumber = maxSortNumber + 1;
+			message.transform.parent = m_MessageParentTr;
+			message.transform.localScale = Vector3.one;
+			message.transform.localPosition = new Vector3(0f, 0f, 500f);
 			if (del != null)
 			{
-				del.Add(GetClosePop(uIMessage));
+				del.Add(GetClosePop(message));
 				del = GetDistinctValues(del);
-				uIMessage.m_UIButtonMessageOK.GetComponent<UIButton>().onClick = del;
+				message.m_UIButtonMessageOK.GetComponent<UIButton>().onClick = del;
 			}
 			else
 			{
 				List<EventDelegate> list = new List<EventDelegate>();
-				list.Add(GetClosePop(uIMessage));
+				list.Add(GetClosePop(message));
 				list = GetDistinctValues(list);
-				uIMessage.m_UIButtonMessageOK.GetComponent<UIButton>().onClick = list;
+				message.m_UIButtonMessageOK.GetComponent<UIButton>().onClick = list;
 			}
 			if (isOnCancel)
 			{
-				if (canceldel != null)
+				if (cancelDel != null)
 				{
-					canceldel.Add(GetClosePop(uIMessage));
-					canceldel = GetDistinctValues(canceldel);
-					uIMessage.m_UIButtonMessageCancel.GetComponent<UIButton>().onClick = canceldel;
+					cancelDel.Add(GetClosePop(message));
+					cancelDel = GetDistinctValues(cancelDel);
+					message.m_UIButtonMessageCancel.GetComponent<UIButton>().onClick = cancelDel;
 				}
 				else
 				{
 					List<EventDelegate> list2 = new List<EventDelegate>();
-					list2.Add(GetClosePop(uIMessage));
+					list2.Add(GetClosePop(message));
 					list2 = GetDistinctValues(list2);
-					uIMessage.m_UIButtonMessageCancel.GetComponent<UIButton>().onClick = list2;
+					message.m_UIButtonMessageCancel.GetComponent<UIButton>().onClick = list2;
 				}
 			}
-			return uIMessage;
+			return message;
 		}
 		return null;
 	}
@@ -170,7 +170,7 @@ public class MessageManager : SingletonMonoBehaviour<MessageManager>
 	public void ClosePop(UIMessage message)
 	{
 		message.m_SortNumber = m_DefaultSortNumber;
-		message.transform.parent = base.transform;
+		message.transform.parent = transform;
 		message.m_IsPopOn = false;
 		SingletonMonoBehaviour<SpawnManager>.Instance.DeSpawn(m_MessagePrefabSort, message.m_UIMessageBox.transform, false, null);
 	}
@@ -192,30 +192,30 @@ public class MessageManager : SingletonMonoBehaviour<MessageManager>
 
 	public bool OnClosePopMaxDepth()
 	{
-		int num = m_DefaultSortNumber;
-		bool flag = false;
+		int maxSortNumber = m_DefaultSortNumber;
+		bool anyPopOn = false;
 		if (m_MessageList.Count > 0)
 		{
 			for (int i = 0; i < m_MessageList.Count; i++)
 			{
 				if (m_MessageList[i].m_IsPopOn)
 				{
-					if (num < m_MessageList[i].m_SortNumber)
+					if (maxSortNumber < m_MessageList[i].m_SortNumber)
 					{
-						num = m_MessageList[i].m_SortNumber;
+						maxSortNumber = m_MessageList[i].m_SortNumber;
 					}
-					flag = true;
+					anyPopOn = true;
 				}
 			}
 		}
-		if (flag)
+		if (anyPopOn)
 		{
 			bool result = false;
 			if (m_MessageList.Count > 0)
 			{
 				for (int j = 0; j < m_MessageList.Count; j++)
 				{
-					if (m_MessageList[j].m_SortNumber == num && m_MessageList[j].m_IsPopOn)
+					if (m_MessageList[j].m_SortNumber == maxSortNumber && m_MessageList[j].m_IsPopOn)
 					{
 						ClosePop(m_MessageList[j]);
 						result = true;

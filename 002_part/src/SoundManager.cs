@@ -25,7 +25,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 
 	private bool m_Mute;
 
-	private bool m_isPlayAlreay;
+	private bool m_FoundSource;
 
 	private void Start()
 	{
@@ -33,7 +33,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		{
 			m_OneShotObject = new GameObject("OneShotSound");
 		}
-		m_OneShotObject.transform.parent = base.transform;
+		m_OneShotObject.transform.parent = transform;
 		m_Sound = m_OneShotObject.GetComponent<AudioSource>();
 		if (m_Sound == null)
 		{
@@ -45,10 +45,10 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 
 	private void CheckListener()
 	{
-		m_Listener = base.gameObject.GetComponent<AudioListener>();
+		m_Listener = gameObject.GetComponent<AudioListener>();
 		if (m_Listener == null)
 		{
-			m_Listener = base.gameObject.AddComponent<AudioListener>();
+			m_Listener = gameObject.AddComponent<AudioListener>();
 		}
 		if (!m_Listener.enabled)
 		{
@@ -62,7 +62,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		if (m_OneShotObject == null)
 		{
 			m_OneShotObject = new GameObject("OneShotSound");
-			m_OneShotObject.transform.parent = base.transform;
+			m_OneShotObject.transform.parent = transform;
 		}
 		if (m_OneShot == null)
 		{
@@ -73,28 +73,27 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 			m_OneShot = m_OneShotObject.AddComponent<AudioSource>();
 		}
 		AudioClip clip = (AudioClip)Resources.Load("Audio/" + fileName);
-		if (!(m_Listener != null) || !m_Listener.enabled || !EnableSoundEffect)
+		if (m_Listener == null || !m_Listener.enabled || !EnableSoundEffect)
 		{
 			return;
 		}
-		m_OneShot.volume = PlayerPrefs.GetFloat("config_sound_effect", 1f);
+		m_OneShot.volume = PlayerPrefs.GetFloat(m_SaveSoundEffect, 1f);
 		m_OneShot.PlayOneShot(clip);
 	}
 
 	public AudioSource FindAudioSource(string fileName, bool loop = false)
 	{
 		CheckListener();
-		m_isPlayAlreay = false;
+		m_FoundSource = false;
 		if (m_Sound == null)
 		{
 			if (m_SoundList == null || m_SoundList.Count <= 0)
 			{
-				GameObject gameObject = new GameObject("Sound" + m_ListNumber);
+				GameObject soundObject = new GameObject("Sound" + m_ListNumber);
 				m_ListNumber++;
-				gameObject.transform.parent = base.transform;
-				m_SoundList.Add(gameObject);
-				AudioSource audioSource = gameObject.AddComponent<AudioSource>();
-				m_Sound = audioSource;
+				soundObject.transform.parent = transform;
+				m_SoundList.Add(soundObject);
+				m_Sound = soundObject.AddComponent<AudioSource>();
 			}
 			else
 			{
@@ -110,7 +109,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 				{
 					m_SoundList[i].AddComponent<AudioSource>();
 				}
-				if (!(m_SoundList[i].GetComponent<AudioSource>() != null))
+				if (m_SoundList[i].GetComponent<AudioSource>() == null)
 				{
 					continue;
 				}
@@ -119,7 +118,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 					if (m_SoundList[i].GetComponent<AudioSource>().clip.name == System.IO.Path.GetFileName(fileName))
 					{
 						m_Sound = m_SoundList[i].GetComponent<AudioSource>();
-						m_isPlayAlreay = true;
+						m_FoundSource = true;
 						break;
 					}
 				}
@@ -130,29 +129,21 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 					{
 						m_SoundList[i].AddComponent<AudioSource>();
 					}
-					m_isPlayAlreay = true;
+					m_FoundSource = true;
 					break;
 				}
 			}
-			if (!m_isPlayAlreay)
+			if (!m_FoundSource)
 			{
-				GameObject gameObject2 = new GameObject("Sound" + m_ListNumber);
+				GameObject soundObject = new GameObject("Sound" + m_ListNumber);
 				m_ListNumber++;
-				gameObject2.transform.parent = base.transform;
-				m_SoundList.Add(gameObject2);
-				AudioSource audioSource2 = gameObject2.AddComponent<AudioSource>();
-				m_Sound = audioSource2;
+				soundObject.transform.parent = transform;
+				m_SoundList.Add(soundObject);
+				m_Sound = soundObject.AddComponent<AudioSource>();
 			}
 			m_Sound.clip = audioClip;
-			if (loop)
-			{
-				m_Sound.loop = true;
-			}
-			else
-			{
-				m_Sound.loop = false;
-			}
-			m_Sound.volume = PlayerPrefs.GetFloat("config_sound_effect", 1f);
+			m_Sound.loop = loop;
+			m_Sound.volume = PlayerPrefs.GetFloat(m_SaveSoundEffect, 1f);
 		}
 		else
 		{
@@ -171,7 +162,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		{
 			if (m_SoundList[i].GetComponent<AudioSource>() != null && m_SoundList[i].GetComponent<AudioSource>() == source)
 			{
-				source.volume = PlayerPrefs.GetFloat("config_sound_effect", 1f);
+				source.volume = PlayerPrefs.GetFloat(m_SaveSoundEffect, 1f);
 				source.Play();
 			}
 		}
@@ -200,7 +191,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		}
 		for (int i = 0; i < m_SoundList.Count; i++)
 		{
-			if (!(m_SoundList[i] != null))
+			if (m_SoundList[i] == null)
 			{
 				continue;
 			}
@@ -239,7 +230,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		}
 		for (int i = 0; i < m_SoundList.Count; i++)
 		{
-			if (!(m_SoundList[i] != null))
+			if (m_SoundList[i] == null)
 			{
 				continue;
 			}
@@ -261,7 +252,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 				if (m_PauseSoundList[i] != null)
 				{
 					AudioSource audioSource = m_PauseSoundList[i].GetComponent<AudioSource>();
-					if (audioSource != null && (bool)audioSource)
+					if (audioSource != null)
 					{
 						audioSource.Play();
 					}
@@ -285,11 +276,11 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		m_ListNumber = 0;
 		for (int j = 0; j < createObjectCount; j++)
 		{
-			GameObject gameObject = new GameObject("Sound" + m_ListNumber);
+			GameObject soundObject = new GameObject("Sound" + m_ListNumber);
 			m_ListNumber++;
-			gameObject.transform.parent = base.transform;
-			gameObject.AddComponent<AudioSource>();
-			m_SoundList.Add(gameObject);
+			soundObject.transform.parent = transform;
+			soundObject.AddComponent<AudioSource>();
+			m_SoundList.Add(soundObject);
 		}
 	}
 
@@ -323,13 +314,13 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		{
 			if (m_BGM == null)
 			{
-				m_BGM = base.gameObject.AddComponent<AudioSource>();
+				m_BGM = gameObject.AddComponent<AudioSource>();
 			}
 			if (audioClip != null)
 			{
 				m_BGM.clip = audioClip;
 				m_BGM.loop = true;
-				m_BGM.volume = PlayerPrefs.GetFloat("config_sound_bgm", 1f);
+				m_BGM.volume = PlayerPrefs.GetFloat(m_SaveSoundBgm, 1f);
 				m_BGM.Play();
 			}
 			return m_BGM;
@@ -340,19 +331,19 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 	public void SetVolumeAll(float volume)
 	{
 		SetBGMVolume(volume);
-		PlayerPrefs.SetFloat("config_sound_bgm", volume);
+		PlayerPrefs.SetFloat(m_SaveSoundBgm, volume);
 		SetVolume(volume);
-		PlayerPrefs.SetFloat("config_sound_effect", volume);
+		PlayerPrefs.SetFloat(m_SaveSoundEffect, volume);
 	}
 
 	public float GetEffectVolume()
 	{
-		return PlayerPrefs.GetFloat("config_sound_effect", 1f);
+		return PlayerPrefs.GetFloat(m_SaveSoundEffect, 1f);
 	}
 
 	public float GetBGMVolume()
 	{
-		return PlayerPrefs.GetFloat("config_sound_bgm", 1f);
+		return PlayerPrefs.GetFloat(m_SaveSoundBgm, 1f);
 	}
 
 	public void SetBGMVolume(float volume)
@@ -377,8 +368,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 	{
 		get
 		{
-			float @float = PlayerPrefs.GetFloat("config_sound_bgm", 1f);
-			if (@float != 0f && !m_Mute)
+			float bgmVolume = PlayerPrefs.GetFloat(m_SaveSoundBgm, 1f);
+			if (bgmVolume != 0f && !m_Mute)
 			{
 				return true;
 			}
@@ -388,20 +379,20 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 		{
 			if (!value)
 			{
-				PlayerPrefs.SetFloat("config_sound_bgm", 0f);
+				PlayerPrefs.SetFloat(m_SaveSoundBgm, 0f);
 				PlayerPrefs.Save();
 			}
 			else
 			{
-				PlayerPrefs.SetFloat("config_sound_bgm", 1f);
+				PlayerPrefs.SetFloat(m_SaveSoundBgm, 1f);
 				PlayerPrefs.Save();
 			}
-			float @float = PlayerPrefs.GetFloat("config_sound_bgm", 1f);
-			if (!(m_BGM != null))
+			float bgmVolume = PlayerPrefs.GetFloat(m_SaveSoundBgm, 1f);
+			if (m_BGM == null)
 			{
 				return;
 			}
-			if (@float > 0f)
+			if (bgmVolume > 0f)
 			{
 				if (!m_BGM.isPlaying)
 				{
@@ -417,8 +408,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 
 	public void SetMuteBGM(bool mute)
 	{
-		float @float = PlayerPrefs.GetFloat("config_sound_bgm", 1f);
-		if (!(m_BGM != null) || !(@float > 0f))
+		float bgmVolume = PlayerPrefs.GetFloat(m_SaveSoundBgm, 1f);
+		if (m_BGM == null || !(bgmVolume > 0f))
 		{
 			return;
 		}
@@ -438,8 +429,8 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 	{
 		get
 		{
-			float @float = PlayerPrefs.GetFloat("config_sound_effect", 1f);
-			if (@float == 0f)
+			float effectVolume = PlayerPrefs.GetFloat(m_SaveSoundEffect, 1f);
+			if (effectVolume == 0f)
 			{
 				return false;
 			}

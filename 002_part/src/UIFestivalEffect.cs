@@ -16,7 +16,7 @@ public class UIFestivalEffect : UIMenu
 	public UILabel m_UILabelLV;
 	public UILabel m_UILabelFLV;
 	
-	private Transform m_nowLevelPefabs;
+	private Transform m_NowLevelRow;
 	public Transform m_UserCurrentLevel; 
 
 	public List<Transform> m_SpawnObjectList = new List<Transform>();
@@ -67,19 +67,19 @@ public class UIFestivalEffect : UIMenu
 			{
 				//위치 잡아줄 Grid, pName은 프리팹의 이름이 Text와 같다는 전제로 사용하는 컨트롤합니다.
 				Transform t = SingletonMonoBehaviour<SpawnManager>.Instance.Spawn("UI", pName, DirectoryPath.Prefabs_UI, m_UIGridFestivalLevel.transform);
-				string name = string.Empty;
+				string rowName = string.Empty;
 				if(m_FestivalLevelList[i].Idx < 10)
 				{
-					name = "0" + m_FestivalLevelList[i].Idx.ToString();
+					rowName = "0" + m_FestivalLevelList[i].Idx.ToString();
 				}
 				else
 				{
-					name = m_FestivalLevelList[i].Idx.ToString();
+					rowName = m_FestivalLevelList[i].Idx.ToString();
 				}
 
-				t.transform.name = name;
-				t.transform.localPosition = new Vector3(0 , (float)i, 0);
-				t.transform.localScale = Vector3.one;
+				t.name = rowName;
+				t.localPosition = new Vector3(0 , i, 0);
+				t.localScale = Vector3.one;
 				MUtil.FindChildCompoenet<UILabel>(t, "Level").text = m_FestivalLevelList[i].Idx.ToString();
 
 				MUtil.FindChildCompoenet<UILabel>(t, "UILabelRange_Min").text = m_FestivalLevelList[i].RatioMin.ToString();
@@ -96,9 +96,9 @@ public class UIFestivalEffect : UIMenu
 			
 			m_UIGridFestivalLevel.Reposition();
 
-			m_nowLevelPefabs = SingletonMonoBehaviour<SpawnManager>.Instance.Spawn("UI", "UILabelNowLevelEffect", DirectoryPath.Prefabs_UI, m_UIGridFestivalLevel.transform);
-			m_nowLevelPefabs.transform.localPosition = Vector3.zero;
-			m_nowLevelPefabs.transform.localScale = Vector3.one;
+			m_NowLevelRow = SingletonMonoBehaviour<SpawnManager>.Instance.Spawn("UI", "UILabelNowLevelEffect", DirectoryPath.Prefabs_UI, m_UIGridFestivalLevel.transform);
+			m_NowLevelRow.localPosition = Vector3.zero;
+			m_NowLevelRow.localScale = Vector3.one;
 		}
 	}
 	
@@ -121,35 +121,35 @@ public class UIFestivalEffect : UIMenu
 
 			m_UILabelFestivalLevel.text = bestFestivalLevel.ToString ();
 			
-			string temp = string.Empty;
+			string levelName = string.Empty;
 			if(bestFestivalLevel < 10)
 			{
-				temp = "0" + bestFestivalLevel.ToString();
+				levelName = "0" + bestFestivalLevel.ToString();
 			}
 			else
 			{
-				temp = bestFestivalLevel.ToString();
+				levelName = bestFestivalLevel.ToString();
 			}
 			
 			if(m_SpawnObjectList.Count > 0)
 			{
 				for(int i=0; i<m_SpawnObjectList.Count; i++)
 				{
-					if(m_SpawnObjectList[i].name.Equals(temp))
+					if(m_SpawnObjectList[i].name.Equals(levelName))
 					{
-						m_nowLevelPefabs.transform.position = m_SpawnObjectList[i].transform.position;
+						m_NowLevelRow.position = m_SpawnObjectList[i].position;
 						
-						m_nowLevelPefabs.transform.name = m_SpawnObjectList[i].transform.name;
-						MUtil.FindChildCompoenet<UILabel>(m_nowLevelPefabs, "Level").text = festivalLevelInfo.Idx.ToString();
+						m_NowLevelRow.name = m_SpawnObjectList[i].name;
+						MUtil.FindChildCompoenet<UILabel>(m_NowLevelRow, "Level").text = festivalLevelInfo.Idx.ToString();
 						
-						MUtil.FindChildCompoenet<UILabel>(m_nowLevelPefabs, "UILabelRange_Min").text = festivalLevelInfo.RatioMin.ToString();
-						MUtil.FindChildCompoenet<UILabel>(m_nowLevelPefabs, "UILabelRange_Max").text = festivalLevelInfo.RatioMax.ToString();
+						MUtil.FindChildCompoenet<UILabel>(m_NowLevelRow, "UILabelRange_Min").text = festivalLevelInfo.RatioMin.ToString();
+						MUtil.FindChildCompoenet<UILabel>(m_NowLevelRow, "UILabelRange_Max").text = festivalLevelInfo.RatioMax.ToString();
 						
-						MUtil.FindChildCompoenet<UILabel>(m_nowLevelPefabs, "UILabelTime_Min").text = festivalLevelInfo.TimeMin.ToString();
-						MUtil.FindChildCompoenet<UILabel>(m_nowLevelPefabs, "UILabelTime_Max").text = festivalLevelInfo.TimeMax.ToString();
+						MUtil.FindChildCompoenet<UILabel>(m_NowLevelRow, "UILabelTime_Min").text = festivalLevelInfo.TimeMin.ToString();
+						MUtil.FindChildCompoenet<UILabel>(m_NowLevelRow, "UILabelTime_Max").text = festivalLevelInfo.TimeMax.ToString();
 						
-						MUtil.FindChildCompoenet<UILabel>(m_nowLevelPefabs, "UILabelResultCount_Min").text = festivalLevelInfo.ADResultCountMin.ToString();
-						MUtil.FindChildCompoenet<UILabel>(m_nowLevelPefabs, "UILabelResultCount_Max").text = festivalLevelInfo.ADResultCountMax.ToString();
+						MUtil.FindChildCompoenet<UILabel>(m_NowLevelRow, "UILabelResultCount_Min").text = festivalLevelInfo.ADResultCountMin.ToString();
+						MUtil.FindChildCompoenet<UILabel>(m_NowLevelRow, "UILabelResultCount_Max").text = festivalLevelInfo.ADResultCountMax.ToString();
 
 						m_SpawnObjectList[i].gameObject.SetActive(false);
 						

@@ -14,7 +14,7 @@ public class UIOption : UIMenu
 	public GameObject m_UISoundOn;
 	public GameObject m_UISoundOff;
 	public UIPopupList m_LanguageList;
-	private string[] m_Ranguage = new string[]{"한국어","English","简体中文","繁體中文","日本語","bahasa Indonesia","ไทย","tiếng Việt"};
+	private string[] m_LanguageNames = new string[]{"한국어","English","简体中文","繁體中文","日本語","bahasa Indonesia","ไทย","tiếng Việt"};
 	private GameObject m_Go = null;
 	private string m_CurrentLanguage;
 	
@@ -42,59 +42,59 @@ public class UIOption : UIMenu
 				m_UISoundOff.SetActive(true);
 			}
 
-			EventDelegate volume = new EventDelegate(this, "OnValueChanged");
-			volume.parameters[0] = new EventDelegate.Parameter(m_UISliderVolue, "value");
-			EventDelegate.Add(m_UISliderVolue.onChange, volume);
+			EventDelegate onVolumeChange = new EventDelegate(this, "OnValueChanged");
+			onVolumeChange.parameters[0] = new EventDelegate.Parameter(m_UISliderVolue, "value");
+			EventDelegate.Add(m_UISliderVolue.onChange, onVolumeChange);
 		}	
 		
 		if(SingletonMonoBehaviour<TableManager>.Instance.Language == "US") 
 		{
-			m_Ranguage[0] = "English";
-			m_Ranguage[1] = "한국어";
+			m_LanguageNames[0] = "English";
+			m_LanguageNames[1] = "한국어";
 		}
 		else if(SingletonMonoBehaviour<TableManager>.Instance.Language == "CN") 
 		{
-			m_Ranguage[0] = "简体中文";
-			m_Ranguage[2] = "한국어";
+			m_LanguageNames[0] = "简体中文";
+			m_LanguageNames[2] = "한국어";
 		}
 		else if(SingletonMonoBehaviour<TableManager>.Instance.Language == "TW") 
 		{
-			m_Ranguage[0] = "繁體中文";
-			m_Ranguage[3] = "한국어";
+			m_LanguageNames[0] = "繁體中文";
+			m_LanguageNames[3] = "한국어";
 		}
 		else if(SingletonMonoBehaviour<TableManager>.Instance.Language == "JP") 
 		{
-			m_Ranguage[0] = "日本語";
-			m_Ranguage[4] = "한국어";
+			m_LanguageNames[0] = "日本語";
+			m_LanguageNames[4] = "한국어";
 		}
 		else if(SingletonMonoBehaviour<TableManager>.Instance.Language == "ID") 
 		{
-			m_Ranguage[0] = "bahasa Indonesia";
-			m_Ranguage[5] = "한국어";
+			m_LanguageNames[0] = "bahasa Indonesia";
+			m_LanguageNames[5] = "한국어";
 		}
 		else if(SingletonMonoBehaviour<TableManager>.Instance.Language == "TR") 
 		{
-			m_Ranguage[0] = "ไทย";
-			m_Ranguage[6] = "한국어";
+			m_LanguageNames[0] = "ไทย";
+			m_LanguageNames[6] = "한국어";
 		}
 		else if(SingletonMonoBehaviour<TableManager>.Instance.Language == "VN") 
 		{
-			m_Ranguage[0] = "tiếng Việt";
-			m_Ranguage[7] = "한국어";
+			m_LanguageNames[0] = "tiếng Việt";
+			m_LanguageNames[7] = "한국어";
 		}
 		
 		
 		m_LanguageList.Clear();
-		for(int i=0; i<m_Ranguage.Length; i++)
+		for(int i=0; i<m_LanguageNames.Length; i++)
 		{
-			m_LanguageList.AddItem(m_Ranguage[i]);
+			m_LanguageList.AddItem(m_LanguageNames[i]);
 		}
 		
-		m_LanguageList.Set(m_Ranguage[0], true);
+		m_LanguageList.Set(m_LanguageNames[0], true);
 		
-		m_CurrentLanguage = m_Ranguage[0];
-		EventDelegate ed = new EventDelegate(this, "ChangeRanguage");
-		EventDelegate.Add(m_LanguageList.onChange, ed);
+		m_CurrentLanguage = m_LanguageNames[0];
+		EventDelegate onLanguageChange = new EventDelegate(this, "ChangeRanguage");
+		EventDelegate.Add(m_LanguageList.onChange, onLanguageChange);
 		
 		MUtil.FindChildCompoenet<UILabel>(m_LanguageList.transform, "UILabelButtonName").text = 
 			SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_LanguageChange");
@@ -124,35 +124,35 @@ public class UIOption : UIMenu
 	{
 		if(m_CurrentLanguage != m_LanguageList.value)
 		{
-			EventDelegate ed_ = new EventDelegate(this, "SetChangeRanguage");
+			EventDelegate agree = new EventDelegate(this, "SetChangeRanguage");
 			EventDelegate.Parameter param = new EventDelegate.Parameter();
 			param.value = m_LanguageList.value;
 			param.expectedType = typeof(string);
-			ed_.parameters[0] = param;
+			agree.parameters[0] = param;
 			
-			string language_1 = "";
+			string languageCode = "";
 			if(m_LanguageList.value == "한국어")
-				language_1 = "KR";
+				languageCode = "KR";
 			else if(m_LanguageList.value == "English") 
-				language_1 = "US";
+				languageCode = "US";
 			else if(m_LanguageList.value == "日本語")
-				language_1 = "JP";
+				languageCode = "JP";
 			else if(m_LanguageList.value == "简体中文")
-				language_1 = "CN";
+				languageCode = "CN";
 			else if(m_LanguageList.value == "繁體中文")
-				language_1 = "TW";
+				languageCode = "TW";
 			else if(m_LanguageList.value == "bahasa Indonesia")
-				language_1 = "ID";
+				languageCode = "ID";
 			else if(m_LanguageList.value == "ไทย")
-				language_1 = "TR";
+				languageCode = "TR";
 			else if(m_LanguageList.value == "tiếng Việt")
-				language_1 = "VN";		
+				languageCode = "VN";		
 			
-			EventDelegate ed_2 = new EventDelegate(this, "NoChangeRanguage");
+			EventDelegate cancel = new EventDelegate(this, "NoChangeRanguage");
 			SingletonMonoBehaviour<GameManager>.Instance.UIManager.PopTextMessage(
-				string.Format(SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_ChangeLanguage", language_1), m_LanguageList.value), 
+				string.Format(SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_ChangeLanguage", languageCode), m_LanguageList.value), 
 				SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_LanguageChange"),
-				"", "", "", ed_, true, ed_2);
+				"", "", "", agree, true, cancel);
 		}
 	}
 	

@@ -18,8 +18,6 @@ public class UIResurrection : UIMenu
 
     private GameObject m_Go;
 
-    public UIResurrection() {}
-
     public override void Awake() {}
 
     public override void Init()
@@ -47,7 +45,7 @@ public class UIResurrection : UIMenu
             m_PointValue.text = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint.ToString();
 
             SetButtonCity();
-            SetButtonRP();
+            SetButtonPR();
             SetButtonTap();
             SetButtonTax();
             SetButtonTimeResult();
@@ -81,7 +79,7 @@ public class UIResurrection : UIMenu
         MUtil.FindChildCompoenet<UILabel>(m_RivivalUpCity, "UILabelEffect").text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Decrease");
     }
 
-    private void SetButtonRP()
+    private void SetButtonPR()
     {
         MUtil.AddNGUIButtonOnClickEvent(m_RivivalUpPR, SingletonMonoBehaviour<GameManager>.Instance.GameController, "RevivalUpPRLevel");
         MUtil.FindChildCompoenet<UILabel>(m_RivivalUpPR, "UILabelCaption").text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("RevivalUP_PR_Caption");

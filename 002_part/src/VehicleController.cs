@@ -94,10 +94,10 @@ public class VehicleController : MonoBehaviour
                     m_VehicleManager.ResetArdorVehicle(m_ArdorKey); 
                 }
 
-                long temp = (m_TaxCoin + SingletonMonoBehaviour<GameManager>.Instance.GetTaxBoost(m_TaxCoin));
-                temp = SingletonMonoBehaviour<GameManager>.Instance.GetFestivalBoost(temp);
+                long tax = (m_TaxCoin + SingletonMonoBehaviour<GameManager>.Instance.GetTaxBoost(m_TaxCoin));
+                tax = SingletonMonoBehaviour<GameManager>.Instance.GetFestivalBoost(tax);
 
-                SingletonMonoBehaviour<GameManager>.Instance.GameController.m_TaxCoin += temp;
+                SingletonMonoBehaviour<GameManager>.Instance.GameController.m_TaxCoin += tax;
                 
                 if (m_FixLane == true)
                 {
