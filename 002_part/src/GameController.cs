@@ -45,7 +45,7 @@ public class GameController : MonoBehaviour
     private List<TBEvent> m_EventList;
     private Ray m_Ray;
     private RaycastHit m_RayHit;
-    private int m_TapboxNum;
+    private int m_TapboxLayerMask;
 
     // gyro check
     private List<DateTime> m_GyroTimeList = new List<DateTime>();
@@ -106,7 +106,7 @@ public class GameController : MonoBehaviour
         SingletonMonoBehaviour<GameManager>.Instance.GameController = this;
 
         SingletonMonoBehaviour<GameManager>.Instance.InitGameScene();
-        m_TapboxNum = 1 << LayerMask.NameToLayer ("TapBox") | 1 << LayerMask.NameToLayer ("TapBlock");
+        m_TapboxLayerMask = 1 << LayerMask.NameToLayer ("TapBox") | 1 << LayerMask.NameToLayer ("TapBlock");
 		Singleton<DataManager>.Instance.Load(string.Empty);
         
         if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.SpecialItem != null)
@@ -149,7 +149,7 @@ public class GameController : MonoBehaviour
             SingletonMonoBehaviour<GameManager>.Instance.CloseBanner();
         }
 		
-		if(SingletonMonoBehaviour<GameManager>.Instance.transform.gameObject.activeSelf &&
+		if(SingletonMonoBehaviour<GameManager>.Instance.gameObject.activeSelf &&
 		   SingletonMonoBehaviour<GameManager>.Instance.GetComponent<GameManagerTest>() != null &&
 		   SingletonMonoBehaviour<GameManager>.Instance.GetComponent<GameManagerTest>().enabled)
 		{
@@ -304,10 +304,10 @@ public class GameController : MonoBehaviour
             SingletonMonoBehaviour<GameManager>.Instance.VehicleManager.m_isSpawn = false;
             SingletonMonoBehaviour<GameManager>.Instance.UIManager.PopGameTip();
 
-            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.Ruby = 15;
-            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.AutoCount = 5;
-            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalPoint = 5;
-            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.PassionPoint = 8;
+            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.Ruby = Global.FirstLoginRewardRuby;
+            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.AutoCount = Global.FirstLoginRewardAuto;
+            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalPoint = Global.FirstLoginRewardFestival;
+            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.PassionPoint = Global.FirstLoginRewardArdor;
         }
         else
         {
@@ -366,13 +366,13 @@ public class GameController : MonoBehaviour
         StartCoroutine("NPCNotice");
         StartCoroutine("TryAcheivementComplete");
         m_AutoPos = SingletonMonoBehaviour<GameManager>.Instance.UIManager.m_AutoTouchEffectPoint.position;
-        GameObject t = new GameObject("emptyObject");
-        t.transform.parent = SingletonMonoBehaviour<GameManager>.Instance.UIManager.m_AutoTouchEffectPoint;
-        t.transform.localScale = Vector3.one;
-        t.transform.parent = null;
-        Vector3 t2 = t.transform.localScale;
-        DestroyImmediate(t);
-        m_AutoPosRange = new Vector3(t2.x * 0.5f, t2.y * 0.5f, 1f);
+        GameObject _emptyObject = new GameObject("emptyObject");
+        _emptyObject.transform.parent = SingletonMonoBehaviour<GameManager>.Instance.UIManager.m_AutoTouchEffectPoint;
+        _emptyObject.transform.localScale = Vector3.one;
+        _emptyObject.transform.parent = null;
+        Vector3 _effectPointScale = _emptyObject.transform.localScale;
+        DestroyImmediate(_emptyObject);
+        m_AutoPosRange = new Vector3(_effectPointScale.x * 0.5f, _effectPointScale.y * 0.5f, 1f);
         SetAutoCondition(true);
 
         if (!m_NoAd)
@@ -397,26 +397,26 @@ public class GameController : MonoBehaviour
 
     public void SetAutoCondition(bool start = false)
     {
-        int t = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_ItemGetCondition"));
-        int t2 = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_ConditionUp_ValueAdditive"));
+        int _conditionValue = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_ItemGetCondition"));
+        int _conditionAdditive = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_ConditionUp_ValueAdditive"));
 
-        int t3 = 0;
-        int t4 = 0;
-        int t5 = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.AutoConditionLevel;
+        int _conditionReduction = 0;
+        int _conditionReductionAdditive = 0;
+        int _level = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.AutoConditionLevel;
 
-        if (t5 > 1)
+        if (_level > 1)
         {
-            t3 = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_ConditionUp_Value")) * (t5 - 1);
-            if (t5 > 2)
+            _conditionReduction = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_ConditionUp_Value")) * (_level - 1);
+            if (_level > 2)
             {
-                for (int i = 1; i < (t5 - 1); i++)
+                for (int i = 1; i < (_level - 1); i++)
                 {
-                    t4 += (t2 * i);
+                    _conditionReductionAdditive += (_conditionAdditive * i);
                 }
             }
         }
 
-        m_AutoItemGetCount = t - t3 - t4;
+        m_AutoItemGetCount = _conditionValue - _conditionReduction - _conditionReductionAdditive;
 
         if (start)
         {
@@ -426,9 +426,9 @@ public class GameController : MonoBehaviour
 
         if (!m_StartAutoTouch)
         {
-            long t6 = m_AutoItemGetCount - m_AutoItemGetCurrCount;
-            float t7 = ((float)m_AutoItemGetCurrCount / (float)m_AutoItemGetCount);
-            SingletonMonoBehaviour<GameManager>.Instance.UIManager.UpdateAutoSave(t7, t6);
+            long _remain = m_AutoItemGetCount - m_AutoItemGetCurrCount;
+            float _condition = ((float)m_AutoItemGetCurrCount / (float)m_AutoItemGetCount);
+            SingletonMonoBehaviour<GameManager>.Instance.UIManager.UpdateAutoSave(_condition, _remain);
         }
     }
 
@@ -515,15 +515,14 @@ public class GameController : MonoBehaviour
         int _index = 0;
         if (_list.Count > 1)
         {
-            _index = (int)((float)_list.Count * UnityEngine.Random.value);
+            _index = (int)(_list.Count * UnityEngine.Random.value);
             if (_index == _list.Count)
             {
                 _index--;
             }
         }
 
-        TBNPCCaption _value = _list[_index];
-        m_ByforceNPCCaption = _value;
+        m_ByforceNPCCaption = _list[_index];
         StopCoroutine("NPCNotice");
         StartCoroutine("NPCNotice");
     }
@@ -551,7 +550,7 @@ public class GameController : MonoBehaviour
                 int _index = 0;
                 if (_list.Count > 1)
                 {
-                    _index = (int)((float)_list.Count * UnityEngine.Random.value);
+                    _index = (int)(_list.Count * UnityEngine.Random.value);
                     if (_index == _list.Count)
                     {
                         _index--;
@@ -669,8 +668,8 @@ public class GameController : MonoBehaviour
         {
             if (SingletonMonoBehaviour<GameManager>.Instance.ShowCountShop)
             {
-                int t = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("CountShop_Limit"));
-                if (t > SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CountShopUsedCount)
+                int _countShopLimit = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("CountShop_Limit"));
+                if (_countShopLimit > SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CountShopUsedCount)
                 {
                     SingletonMonoBehaviour<GameManager>.Instance.UIManager.PopAcountShop();
                 }
@@ -680,7 +679,7 @@ public class GameController : MonoBehaviour
 
     void CompleteMission(int idx, bool start)
     {
-        TBMission _temp = SingletonMonoBehaviour<TableManager>.Instance.GetMission(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList[idx]);
+        TBMission _mission = SingletonMonoBehaviour<TableManager>.Instance.GetMission(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList[idx]);
 
         EventDelegate ok = new EventDelegate(this, "GetMissionReward");
         EventDelegate.Parameter tempIdx = new EventDelegate.Parameter();
@@ -695,14 +694,14 @@ public class GameController : MonoBehaviour
         ok.parameters[1] = tempStart;
         m_MissionCompleteOnStart = start;
 
-        SingletonMonoBehaviour<AnalyticsManager>.Instance.SendEvent("미션완료", _temp.ETC, SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel.ToString(), 1);
+        SingletonMonoBehaviour<AnalyticsManager>.Instance.SendEvent("미션완료", _mission.ETC, SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel.ToString(), 1);
         m_MissionComplete = true;
         SingletonMonoBehaviour<GameManager>.Instance.UIManager.PopTextMessage
         (
             string.Empty,
             SingletonMonoBehaviour<TableManager>.Instance.GetCaption("UiMission_01") + SingletonMonoBehaviour<TableManager>.Instance.GetCaption("UiMission_03"),
-            "[ffe400]" + SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_" + _temp.Reward) + " " + _temp.RewardValue.ToString() + "[-]",
-            SingletonMonoBehaviour<TableManager>.Instance.GetCaption(_temp.Discription),
+            "[ffe400]" + SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_" + _mission.Reward) + " " + _mission.RewardValue.ToString() + "[-]",
+            SingletonMonoBehaviour<TableManager>.Instance.GetCaption(_mission.Discription),
             "idle",
             ok
         );
@@ -713,15 +712,15 @@ public class GameController : MonoBehaviour
         if (m_MissionComplete)
         {
             m_MissionComplete = false;
-            TBMission _temp = SingletonMonoBehaviour<TableManager>.Instance.GetMission(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList[idx]);
+            TBMission _mission = SingletonMonoBehaviour<TableManager>.Instance.GetMission(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList[idx]);
 
-            if (_temp.Reward == "Auto")
+            if (_mission.Reward == "Auto")
             {
-                SingletonMonoBehaviour<GameManager>.Instance.AddItem("AutoTouch", _temp.RewardValue);
+                SingletonMonoBehaviour<GameManager>.Instance.AddItem("AutoTouch", _mission.RewardValue);
             }
             else
             {
-                SingletonMonoBehaviour<GameManager>.Instance.AddItem(_temp.Reward, _temp.RewardValue);
+                SingletonMonoBehaviour<GameManager>.Instance.AddItem(_mission.Reward, _mission.RewardValue);
             }
 
             SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionCompleteList[idx] = true;
@@ -740,8 +739,8 @@ public class GameController : MonoBehaviour
         {
             for (int i = 0; i < SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList.Count; i++)
             {
-                TBMission _temp = SingletonMonoBehaviour<TableManager>.Instance.GetMission(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList[i]);
-                if (_temp.Effect.Equals(Effect) && !SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionCompleteList[i])
+                TBMission _mission = SingletonMonoBehaviour<TableManager>.Instance.GetMission(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList[i]);
+                if (_mission.Effect.Equals(Effect) && !SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionCompleteList[i])
                 {
                     SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionEffectList[i]++;
                 }
@@ -755,8 +754,8 @@ public class GameController : MonoBehaviour
         {
             for (int i = 0; i < SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList.Count; i++)
             {
-                TBMission _temp = SingletonMonoBehaviour<TableManager>.Instance.GetMission(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList[i]);
-                if (_temp.Effect.Equals(Effect) && !SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionCompleteList[i] && _temp.EffetValue <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionEffectList[i])
+                TBMission _mission = SingletonMonoBehaviour<TableManager>.Instance.GetMission(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList[i]);
+                if (_mission.Effect.Equals(Effect) && !SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionCompleteList[i] && _mission.EffetValue <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionEffectList[i])
                 {
                     CompleteMission(i, start);
                     return true;
@@ -772,10 +771,10 @@ public class GameController : MonoBehaviour
         {
             for (int i = 0; i < SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList.Count; i++)
             {
-                TBMission _temp = SingletonMonoBehaviour<TableManager>.Instance.GetMission(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList[i]);
-                if (_temp.Effect.Equals("CityLv") && !SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionCompleteList[i])
+                TBMission _mission = SingletonMonoBehaviour<TableManager>.Instance.GetMission(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList[i]);
+                if (_mission.Effect.Equals("CityLv") && !SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionCompleteList[i])
                 {
-                    SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionEffectList[i] = (long)SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel;
+                    SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionEffectList[i] = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel;
                 }
             }
         }
@@ -787,8 +786,8 @@ public class GameController : MonoBehaviour
         {
             for (int i = 0; i < SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList.Count; i++)
             {
-                TBMission _temp = SingletonMonoBehaviour<TableManager>.Instance.GetMission(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList[i]);
-                if (_temp.Effect.Equals("CityLv") && !SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionCompleteList[i] && _temp.EffetValue == SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionEffectList[i])
+                TBMission _mission = SingletonMonoBehaviour<TableManager>.Instance.GetMission(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionList[i]);
+                if (_mission.Effect.Equals("CityLv") && !SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionCompleteList[i] && _mission.EffetValue == SingletonMonoBehaviour<GameManager>.Instance.UserInfo.MissionEffectList[i])
                 {
                     CompleteMission(i, Start);
                     return true;
@@ -1008,7 +1007,7 @@ public class GameController : MonoBehaviour
                             m_Ray = m_UICamera.ScreenPointToRay(Input.touches[_index].position);
                         }
 
-                        if (Physics.Raycast(m_Ray, out m_RayHit, 50, m_TapboxNum) && m_RayHit.transform.name.Equals("TapBox"))
+                        if (Physics.Raycast(m_Ray, out m_RayHit, 50, m_TapboxLayerMask) && m_RayHit.transform.name.Equals("TapBox"))
                         {
                             long _value = SingletonMonoBehaviour<GameManager>.Instance.VehicleManager.GetTapGold();
                             _value += SingletonMonoBehaviour<GameManager>.Instance.GetTapBoost(_value);
@@ -1098,7 +1097,7 @@ public class GameController : MonoBehaviour
                     float _percent = m_CurrTimeEventTime / m_TargetTimeEventTime;
                     SingletonMonoBehaviour<GameManager>.Instance.UIManager.SetTimeEvent(_percent);
 
-                    long _feverGold = (long)((float)(m_TimeEventTargetGold + SingletonMonoBehaviour<GameManager>.Instance.GetTimeResultBoost(m_TimeEventTargetGold)) * _percent);
+                    long _feverGold = (long)((m_TimeEventTargetGold + SingletonMonoBehaviour<GameManager>.Instance.GetTimeResultBoost(m_TimeEventTargetGold)) * _percent);
                     SingletonMonoBehaviour<GameManager>.Instance.UIManager.TimeresultCoinLabelUp(_feverGold);
 
                     if (m_TargetTimeEventTime < m_CurrTimeEventTime + Time.deltaTime)
@@ -1447,41 +1446,41 @@ public class GameController : MonoBehaviour
             CityLevelUp();
             UpdateMissionCityLevel();
 
-            long _temp3 = 0;
+            long _bonusArdor = 0;
             if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.ArdorAdditive)
             {
                 float[] _percent = new float[2];
-                float _compare = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Ardor_Acquirement_Percent"));
-                _percent[0] = 100f - _compare;
-                _percent[1] = _compare;
+                float _ardorPercent = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Ardor_Acquirement_Percent"));
+                _percent[0] = 100f - _ardorPercent;
+                _percent[1] = _ardorPercent;
 
                 int _answerIndex = MUtil.Choose(_percent);
 
                 if (_answerIndex == 1)
                 {
-                    _temp3++;
+                    _bonusArdor++;
                 }
             }
 
             if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.ArdorAdditive2)
             {
                 float[] _percent = new float[2];
-                float _compare = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Ardor_Acquirement_Percent2"));
-                _percent[0] = 100f - _compare;
-                _percent[1] = _compare;
+                float _ardorPercent = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Ardor_Acquirement_Percent2"));
+                _percent[0] = 100f - _ardorPercent;
+                _percent[1] = _ardorPercent;
 
                 int _answerIndex = MUtil.Choose(_percent);
 
                 if (_answerIndex == 1)
                 {
-                    _temp3++;
+                    _bonusArdor++;
                 }
             }
 
-            long _temp = Global.GetLevelUpAddArdorCount(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel);
-            _temp += _temp3; 
-            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.PassionPoint += _temp;
-            SingletonMonoBehaviour<GameManager>.Instance.UIManager.AdditiveArdorPoint(_temp);
+            long _ardorCount = Global.GetLevelUpAddArdorCount(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel);
+            _ardorCount += _bonusArdor; 
+            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.PassionPoint += _ardorCount;
+            SingletonMonoBehaviour<GameManager>.Instance.UIManager.AdditiveArdorPoint(_ardorCount);
 
             CheckAchievement();
             SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot("UpgradeComplete");
@@ -1829,43 +1828,43 @@ public class GameController : MonoBehaviour
             {
                 for (int i = 0, max = m_EventList.Count; i < max; i++)
                 {
-                    TBEvent _temp = m_EventList[i];
+                    TBEvent _event = m_EventList[i];
 
-                    if (!m_AlreadyDie && _temp.Effect.Equals("LoginCount"))
+                    if (!m_AlreadyDie && _event.Effect.Equals("LoginCount"))
                     {
-                        int _effectTime = int.Parse(_temp.EffectValue02);
+                        int _effectTime = int.Parse(_event.EffectValue02);
                         if (_effectTime > maxTime)
                         {
                             maxTime = _effectTime;
                         }
 
-                        if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel >= _temp.CityLevel)
+                        if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel >= _event.CityLevel)
                         {
-                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] >= 1f)
+                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] >= 1f)
                             {
-                                if (_temp.MinProbability > 0f)
+                                if (_event.MinProbability > 0f)
                                 {
                                     List<DateTime> _timeList = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LoginTimeList;
 
                                     if(_timeList.Count - _effectTime >= 0)
                                     {      
-                                        TimeSpan _subTime = UnbiasedTime.Instance.Now() - new DateTime(_timeList[_timeList.Count - _effectTime].Ticks);
+                                        TimeSpan _subTime = UnbiasedTime.Instance.Now() - _timeList[_timeList.Count - _effectTime];
 
-                                        if (_subTime < TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01, CultureInfo.InvariantCulture)))
+                                        if (_subTime < TimeSpan.FromSeconds(double.Parse(_event.EffectValue01, CultureInfo.InvariantCulture)))
                                         {
                                             float[] _value = new float[2];
-                                            _value[0] = 1f - _temp.MinProbability;
-                                            _value[1] = _temp.MinProbability;
+                                            _value[0] = 1f - _event.MinProbability;
+                                            _value[1] = _event.MinProbability;
 
                                             int _answer = MUtil.Choose(_value);
 
                                             if (_answer == 1)
                                             {
                                                 m_AlreadyDie = true;
-                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] = 1f;
+                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] = 1f;
                                                 SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount++;
-                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _temp.RewardPoint;
-                                                StartCoroutine(NexframePopImage(_temp.Caption, _temp.Discription, _temp.Image, _temp.Title, _temp.Idx));
+                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _event.RewardPoint;
+                                                StartCoroutine(NexframePopImage(_event.Caption, _event.Discription, _event.Image, _event.Title, _event.Idx));
                                                 break;
                                             }
                                         }
@@ -1878,18 +1877,18 @@ public class GameController : MonoBehaviour
 
                                 if (_timeList.Count - _effectTime >= 0)
                                 {
-                                    TimeSpan _subTime = UnbiasedTime.Instance.Now() - new DateTime(_timeList[_timeList.Count - _effectTime].Ticks);
+                                    TimeSpan _subTime = UnbiasedTime.Instance.Now() - _timeList[_timeList.Count - _effectTime];
 
-                                    if (_subTime < TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01, CultureInfo.InvariantCulture)))
+                                    if (_subTime < TimeSpan.FromSeconds(double.Parse(_event.EffectValue01, CultureInfo.InvariantCulture)))
                                     {
-                                        float _compareValue = _temp.Probability;
-                                        if (_temp.Challenge > 0f && _temp.Challenge <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount)
+                                        float _compareValue = _event.Probability;
+                                        if (_event.Challenge > 0f && _event.Challenge <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount)
                                         {
-                                            _compareValue = _temp.ChallengeProbability;
+                                            _compareValue = _event.ChallengeProbability;
                                         }
 
                                         float[] _value = new float[2];
-                                        float _tempValue = (_compareValue * (1f - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx]));
+                                        float _tempValue = (_compareValue * (1f - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx]));
                                         _value[0] = 1f - _tempValue;
                                         _value[1] = _tempValue;
 
@@ -1898,14 +1897,14 @@ public class GameController : MonoBehaviour
                                         if (_answer == 1)
                                         {
                                             m_AlreadyDie = true;
-                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] += _temp.Defence;
-                                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] > 1f)
+                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] += _event.Defence;
+                                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] > 1f)
                                             {
-                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] = 1f;
+                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] = 1f;
                                             }
                                             SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount++;
-                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _temp.RewardPoint;
-                                            StartCoroutine(NexframePopImage(_temp.Caption, _temp.Discription, _temp.Image, _temp.Title, _temp.Idx));
+                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _event.RewardPoint;
+                                            StartCoroutine(NexframePopImage(_event.Caption, _event.Discription, _event.Image, _event.Title, _event.Idx));
                                             break;
                                         }
                                     }
@@ -1939,33 +1938,33 @@ public class GameController : MonoBehaviour
                     {
                         for (int i = 0, max = m_EventList.Count; i < max; i++)
                         {
-                            TBEvent _temp = m_EventList[i];
+                            TBEvent _event = m_EventList[i];
 
-                            if (_temp.Effect.Equals("OutTime"))
+                            if (_event.Effect.Equals("OutTime"))
                             {
-                                if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel >= _temp.CityLevel)
+                                if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel >= _event.CityLevel)
                                 {
-                                    if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] >= 1f)
+                                    if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] >= 1f)
                                     {
-                                        if (_temp.MinProbability > 0f)
+                                        if (_event.MinProbability > 0f)
                                         {
-                                            TimeSpan _subTime = UnbiasedTime.Instance.Now() - new DateTime(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastLogoutTime.Ticks);
+                                            TimeSpan _subTime = UnbiasedTime.Instance.Now() - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastLogoutTime;
 
-                                            if (_subTime > TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01, CultureInfo.InvariantCulture)))
+                                            if (_subTime > TimeSpan.FromSeconds(double.Parse(_event.EffectValue01, CultureInfo.InvariantCulture)))
                                             {
                                                 float[] _value = new float[2];
-                                                _value[0] = 1f - _temp.MinProbability;
-                                                _value[1] = _temp.MinProbability;
+                                                _value[0] = 1f - _event.MinProbability;
+                                                _value[1] = _event.MinProbability;
 
                                                 int _answer = MUtil.Choose(_value);
 
                                                 if (_answer == 1)
                                                 {
                                                     m_AlreadyDie = true;
-                                                    SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] = 1f;
+                                                    SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] = 1f;
                                                     SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount++;
-                                                    SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _temp.RewardPoint;
-                                                    StartCoroutine(NexframePopImage(_temp.Caption, _temp.Discription, _temp.Image, _temp.Title, _temp.Idx));
+                                                    SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _event.RewardPoint;
+                                                    StartCoroutine(NexframePopImage(_event.Caption, _event.Discription, _event.Image, _event.Title, _event.Idx));
                                                     break;
                                                 }
                                             }
@@ -1973,18 +1972,18 @@ public class GameController : MonoBehaviour
                                     }
                                     else
                                     {
-                                        TimeSpan _subTime = UnbiasedTime.Instance.Now() - new DateTime(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastLogoutTime.Ticks);
+                                        TimeSpan _subTime = UnbiasedTime.Instance.Now() - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastLogoutTime;
 
-                                        if (_subTime > TimeSpan.FromSeconds(double.Parse(_temp.EffectValue01, CultureInfo.InvariantCulture)))
+                                        if (_subTime > TimeSpan.FromSeconds(double.Parse(_event.EffectValue01, CultureInfo.InvariantCulture)))
                                         {
-                                            float _compareValue = _temp.Probability;
-                                            if (_temp.Challenge > 0f && _temp.Challenge <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount)
+                                            float _compareValue = _event.Probability;
+                                            if (_event.Challenge > 0f && _event.Challenge <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount)
                                             {
-                                                _compareValue = _temp.ChallengeProbability;
+                                                _compareValue = _event.ChallengeProbability;
                                             }
 
                                             float[] _value = new float[2];
-                                            float _tempValue = (_compareValue * (1f - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx]));
+                                            float _tempValue = (_compareValue * (1f - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx]));
                                             _value[0] = 1f - _tempValue;
                                             _value[1] = _tempValue;
 
@@ -1993,14 +1992,14 @@ public class GameController : MonoBehaviour
                                             if (_answer == 1)
                                             {
                                                 m_AlreadyDie = true;
-                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] += _temp.Defence;
-                                                if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] > 1f)
+                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] += _event.Defence;
+                                                if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] > 1f)
                                                 {
-                                                    SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] = 1f;
+                                                    SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] = 1f;
                                                 }
                                                 SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount++;
-                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _temp.RewardPoint;
-                                                StartCoroutine(NexframePopImage(_temp.Caption, _temp.Discription, _temp.Image, _temp.Title, _temp.Idx));
+                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _event.RewardPoint;
+                                                StartCoroutine(NexframePopImage(_event.Caption, _event.Discription, _event.Image, _event.Title, _event.Idx));
                                                 break;
                                             }
                                         }
@@ -2021,14 +2020,14 @@ public class GameController : MonoBehaviour
         UpdateMission("RuinedCount");
         SingletonMonoBehaviour<GameManager>.Instance.UserInfo.TotalLevel += SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel;
 
-        long _temp = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastScore;
+        long _score = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastScore;
         for (int i = 1, max = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel; i <= max; i++)
         {
-            _temp += i;
+            _score += i;
         }
-        SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastScore = _temp;
+        SingletonMonoBehaviour<GameManager>.Instance.UserInfo.LastScore = _score;
 
-        Singleton<GooglePlayManager>.Instance.SetScoreOnLeaderBoard(_temp);
+        Singleton<GooglePlayManager>.Instance.SetScoreOnLeaderBoard(_score);
         long _ardor = Global.GetMayorBankArdorCount(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel);
         long _auto = Global.GetMayorBankAutoCount(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel);
         long _festival = Global.GetMayorBankFestivalCount(SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel);
@@ -2084,19 +2083,19 @@ public class GameController : MonoBehaviour
                 {
                     for (int i = 0, max = m_EventList.Count; i < max; i++)
                     {
-                        TBEvent _temp = m_EventList[i];
+                        TBEvent _event = m_EventList[i];
 
-                        if (_temp.Effect.Equals("FestivalCount"))
+                        if (_event.Effect.Equals("FestivalCount"))
                         {
-                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel >= _temp.CityLevel)
+                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel >= _event.CityLevel)
                             {
-                                if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] >= 1f)
+                                if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] >= 1f)
                                 {
-                                    if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalCount % int.Parse(_temp.EffectValue01) == 0 && _temp.MinProbability > 0f)
+                                    if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalCount % int.Parse(_event.EffectValue01) == 0 && _event.MinProbability > 0f)
                                     {
                                         float[] _value = new float[2];
-                                        _value[0] = 1f - _temp.MinProbability;
-                                        _value[1] = _temp.MinProbability;
+                                        _value[0] = 1f - _event.MinProbability;
+                                        _value[1] = _event.MinProbability;
 
                                         int _answer = MUtil.Choose(_value);
 
@@ -2104,26 +2103,26 @@ public class GameController : MonoBehaviour
                                         {
                                             m_AlreadyDie = true;
                                             die = true;
-                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] = 1f;
+                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] = 1f;
                                             SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount++;
-                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _temp.RewardPoint;
-                                            StartCoroutine(NexframePopImage(_temp.Caption, _temp.Discription, _temp.Image, _temp.Title, _temp.Idx));
+                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _event.RewardPoint;
+                                            StartCoroutine(NexframePopImage(_event.Caption, _event.Discription, _event.Image, _event.Title, _event.Idx));
                                             break;
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalCount % int.Parse(_temp.EffectValue01) == 0)
+                                    if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.FestivalCount % int.Parse(_event.EffectValue01) == 0)
                                     {
-                                        float _compareValue = _temp.Probability;
-                                        if (_temp.Challenge > 0f && _temp.Challenge <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount)
+                                        float _compareValue = _event.Probability;
+                                        if (_event.Challenge > 0f && _event.Challenge <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount)
                                         {
-                                            _compareValue = _temp.ChallengeProbability;
+                                            _compareValue = _event.ChallengeProbability;
                                         }
 
                                         float[] _value = new float[2];
-                                        float _tempValue = (_compareValue * (1f - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx]));
+                                        float _tempValue = (_compareValue * (1f - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx]));
                                         _value[0] = 1f - _tempValue;
                                         _value[1] = _tempValue;
 
@@ -2133,14 +2132,14 @@ public class GameController : MonoBehaviour
                                         {
                                             m_AlreadyDie = true;
                                             die = true;
-                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] += _temp.Defence;
-                                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] > 1f)
+                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] += _event.Defence;
+                                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] > 1f)
                                             {
-                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] = 1f;
+                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] = 1f;
                                             }
                                             SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount++;
-                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _temp.RewardPoint;
-                                            StartCoroutine(NexframePopImage(_temp.Caption, _temp.Discription, _temp.Image, _temp.Title, _temp.Idx));
+                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _event.RewardPoint;
+                                            StartCoroutine(NexframePopImage(_event.Caption, _event.Discription, _event.Image, _event.Title, _event.Idx));
                                             break;
                                         }
                                     }
@@ -2170,13 +2169,13 @@ public class GameController : MonoBehaviour
             {
                 for (int i = 0, max = m_EventList.Count; i < max; i++)
                 {
-                    TBEvent _temp = m_EventList[i];
+                    TBEvent _event = m_EventList[i];
 
-                    if (_temp.Effect.Equals("Gyro"))
+                    if (_event.Effect.Equals("Gyro"))
                     {
-                        if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] >= 1f)
+                        if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] >= 1f)
                         {
-                            if (_temp.MinProbability > 0f)
+                            if (_event.MinProbability > 0f)
                             {
                                 _value = true;
                             }
@@ -2209,56 +2208,56 @@ public class GameController : MonoBehaviour
                     int maxTime = 0;
                     for (int i = 0, max = m_EventList.Count; i < max; i++)
                     {
-                        TBEvent _temp = m_EventList[i];
+                        TBEvent _event = m_EventList[i];
 
-                        if (_temp.Effect.Equals("Gyro"))
+                        if (_event.Effect.Equals("Gyro"))
                         {
-                            int _effectTime = int.Parse(_temp.EffectValue02);
+                            int _effectTime = int.Parse(_event.EffectValue02);
                             if (_effectTime > maxTime)
                             {
                                 maxTime = _effectTime;
                             }
 
-                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel >= _temp.CityLevel && m_GyroTimeList.Count - _effectTime > 0)
+                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel >= _event.CityLevel && m_GyroTimeList.Count - _effectTime > 0)
                             {
                                 List<DateTime> _timeList = m_GyroTimeList;
 
-                                TimeSpan _subTime = UnbiasedTime.Instance.Now() - new DateTime(_timeList[_timeList.Count - _effectTime].Ticks);
+                                TimeSpan _subTime = UnbiasedTime.Instance.Now() - _timeList[_timeList.Count - _effectTime];
 
-                                if (_subTime < TimeSpan.FromSeconds(int.Parse(_temp.EffectValue01)))
+                                if (_subTime < TimeSpan.FromSeconds(int.Parse(_event.EffectValue01)))
                                 {
-                                    if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] >= 1f)
+                                    if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] >= 1f)
                                     {
-                                        if (_temp.MinProbability > 0f)
+                                        if (_event.MinProbability > 0f)
                                         {
                                             float[] _value = new float[2];
-                                            _value[0] = 1f - _temp.MinProbability;
-                                            _value[1] = _temp.MinProbability;
+                                            _value[0] = 1f - _event.MinProbability;
+                                            _value[1] = _event.MinProbability;
 
                                             int _answer = MUtil.Choose(_value);
 
                                             if (_answer == 1)
                                             {
                                                 m_AlreadyDie = true;
-                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] = 1f;
+                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] = 1f;
                                                 SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount++;
-                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _temp.RewardPoint;
+                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _event.RewardPoint;
                                                 MakeAchievement("CgkI1fqwjcAOEAIQAg");
-                                                StartCoroutine(NexframePopImage(_temp.Caption, _temp.Discription, _temp.Image, _temp.Title, _temp.Idx));
+                                                StartCoroutine(NexframePopImage(_event.Caption, _event.Discription, _event.Image, _event.Title, _event.Idx));
                                                 break;
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        float _compareValue = _temp.Probability;
-                                        if (_temp.Challenge > 0f && _temp.Challenge <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount)
+                                        float _compareValue = _event.Probability;
+                                        if (_event.Challenge > 0f && _event.Challenge <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount)
                                         {
-                                            _compareValue = _temp.ChallengeProbability;
+                                            _compareValue = _event.ChallengeProbability;
                                         }
 
                                         float[] _value = new float[2];
-                                        float _tempValue = (_compareValue * (1f - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx]));
+                                        float _tempValue = (_compareValue * (1f - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx]));
                                         _value[0] = 1f - _tempValue;
                                         _value[1] = _tempValue;
 
@@ -2267,15 +2266,15 @@ public class GameController : MonoBehaviour
                                         if (_answer == 1)
                                         {
                                             m_AlreadyDie = true;
-                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] += _temp.Defence;
-                                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] > 1f)
+                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] += _event.Defence;
+                                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] > 1f)
                                             {
-                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] = 1f;
+                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] = 1f;
                                             }
                                             SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount++;
-                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _temp.RewardPoint;
+                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _event.RewardPoint;
                                             MakeAchievement("CgkI1fqwjcAOEAIQAg");
-                                            StartCoroutine(NexframePopImage(_temp.Caption, _temp.Discription, _temp.Image, _temp.Title, _temp.Idx));
+                                            StartCoroutine(NexframePopImage(_event.Caption, _event.Discription, _event.Image, _event.Title, _event.Idx));
                                             break;
                                         }
                                     }
@@ -2315,43 +2314,43 @@ public class GameController : MonoBehaviour
                 {
                     for (int i = 0, max = m_EventList.Count; i < max; i++)
                     {
-                        TBEvent _temp = m_EventList[i];
+                        TBEvent _event = m_EventList[i];
 
-                        if (_temp.Effect.Equals("Final"))
+                        if (_event.Effect.Equals("Final"))
                         {
-                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel >= _temp.CityLevel)
+                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel >= _event.CityLevel)
                             {
-                                if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] >= 1f)
+                                if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] >= 1f)
                                 {
-                                    if (_temp.MinProbability > 0f)
+                                    if (_event.MinProbability > 0f)
                                     {
                                         float[] _value = new float[2];
-                                        _value[0] = 1f - _temp.MinProbability;
-                                        _value[1] = _temp.MinProbability;
+                                        _value[0] = 1f - _event.MinProbability;
+                                        _value[1] = _event.MinProbability;
 
                                         int _answer = MUtil.Choose(_value);
 
                                         if (_answer == 1)
                                         {
                                             m_AlreadyDie = true;
-                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] = 1f;
+                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] = 1f;
                                             SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount += 1;
-                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _temp.RewardPoint;
-                                            StartCoroutine(NexframePopImage(_temp.Caption, _temp.Discription, _temp.Image, _temp.Title, _temp.Idx, true));
+                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _event.RewardPoint;
+                                            StartCoroutine(NexframePopImage(_event.Caption, _event.Discription, _event.Image, _event.Title, _event.Idx, true));
                                             return true;
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    float _compareValue = _temp.Probability;
-                                    if (_temp.Challenge > 0f && _temp.Challenge <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount)
+                                    float _compareValue = _event.Probability;
+                                    if (_event.Challenge > 0f && _event.Challenge <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount)
                                     {
-                                        _compareValue = _temp.ChallengeProbability;
+                                        _compareValue = _event.ChallengeProbability;
                                     }
 
                                     float[] _value = new float[2];
-                                    float _tempValue = (_compareValue * (1f - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx]));
+                                    float _tempValue = (_compareValue * (1f - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx]));
                                     _value[0] = 1f - _tempValue;
                                     _value[1] = _tempValue;
 
@@ -2360,14 +2359,14 @@ public class GameController : MonoBehaviour
                                     if (_answer == 1)
                                     {
                                         m_AlreadyDie = true;
-                                        SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] += _temp.Defence;
-                                        if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] > 1f)
+                                        SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] += _event.Defence;
+                                        if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] > 1f)
                                         {
-                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] = 1f;
+                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] = 1f;
                                         }
                                         SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount += 1;
-                                        SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _temp.RewardPoint;
-                                        StartCoroutine(NexframePopImage(_temp.Caption, _temp.Discription, _temp.Image, _temp.Title, _temp.Idx, true));
+                                        SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _event.RewardPoint;
+                                        StartCoroutine(NexframePopImage(_event.Caption, _event.Discription, _event.Image, _event.Title, _event.Idx, true));
                                         return true;
                                     }
                                 }
@@ -2396,19 +2395,19 @@ public class GameController : MonoBehaviour
                 {
                     for (int i = 0, max = m_EventList.Count; i < max; i++)
                     {
-                        TBEvent _temp = m_EventList[i];
+                        TBEvent _event = m_EventList[i];
 
-                        if (_temp.Effect.Equals("PercentNPC") || _temp.Effect.Equals("Percent"))
+                        if (_event.Effect.Equals("PercentNPC") || _event.Effect.Equals("Percent"))
                         {
-                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel >= _temp.CityLevel)
+                            if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.CityLevel >= _event.CityLevel)
                             {
-                                if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] >= 1f)
+                                if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] >= 1f)
                                 {
-                                    if (_temp.MinProbability > 0f)
+                                    if (_event.MinProbability > 0f)
                                     {
                                         float[] _value = new float[2];
-                                        _value[0] = 1f - _temp.MinProbability;
-                                        _value[1] = _temp.MinProbability;
+                                        _value[0] = 1f - _event.MinProbability;
+                                        _value[1] = _event.MinProbability;
 
                                         int _answer = MUtil.Choose(_value);
 
@@ -2416,34 +2415,34 @@ public class GameController : MonoBehaviour
                                         {
                                             m_AlreadyDie = true;
 
-                                            if (_temp.Effect.Equals("PercentNPC"))
+                                            if (_event.Effect.Equals("PercentNPC"))
                                             {
                                                  SingletonMonoBehaviour<GameManager>.Instance.UIManager.m_NPC = null;
 
-                                                if (_temp.EffectValue01.Equals("nowNPC"))
+                                                if (_event.EffectValue01.Equals("nowNPC"))
                                                 {
-                                                    SingletonMonoBehaviour<GameManager>.Instance.UserInfo.Secretary = _temp.EffectValue02;
+                                                    SingletonMonoBehaviour<GameManager>.Instance.UserInfo.Secretary = _event.EffectValue02;
                                                 }
                                             }
 								
-                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] = 1f;
+                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] = 1f;
                                             SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount += 1;
-                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _temp.RewardPoint;
-                                            StartCoroutine(NexframePopImage(_temp.Caption, _temp.Discription, _temp.Image, _temp.Title, _temp.Idx));
+                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _event.RewardPoint;
+                                            StartCoroutine(NexframePopImage(_event.Caption, _event.Discription, _event.Image, _event.Title, _event.Idx));
                                             return true;
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    float _compareValue = _temp.Probability;
-                                    if (_temp.Challenge > 0f && _temp.Challenge <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount)
+                                    float _compareValue = _event.Probability;
+                                    if (_event.Challenge > 0f && _event.Challenge <= SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount)
                                     {
-                                        _compareValue = _temp.ChallengeProbability;
+                                        _compareValue = _event.ChallengeProbability;
                                     }
 
                                     float[] _value = new float[2];
-                                    float _tempValue = (_compareValue * (1f - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx]));
+                                    float _tempValue = (_compareValue * (1f - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx]));
                                     _value[0] = 1f - _tempValue;
                                     _value[1] = _tempValue;
 
@@ -2453,23 +2452,23 @@ public class GameController : MonoBehaviour
                                     {
                                         m_AlreadyDie = true;
 
-                                        if (_temp.Effect.Equals("PercentNPC"))
+                                        if (_event.Effect.Equals("PercentNPC"))
                                         {
                                             SingletonMonoBehaviour<GameManager>.Instance.UIManager.m_NPC = null;
 
-                                            if (_temp.EffectValue01.Equals("nowNPC"))
+                                            if (_event.EffectValue01.Equals("nowNPC"))
                                             {
-                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.Secretary = _temp.EffectValue02;
+                                                SingletonMonoBehaviour<GameManager>.Instance.UserInfo.Secretary = _event.EffectValue02;
                                             }
                                         }
-                                        SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] += _temp.Defence;
-                                        if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] > 1f)
+                                        SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] += _event.Defence;
+                                        if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] > 1f)
                                         {
-                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_temp.Idx] = 1f;
+                                            SingletonMonoBehaviour<GameManager>.Instance.UserInfo.EventProgress[_event.Idx] = 1f;
                                         }
                                         SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount += 1;
-                                        SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _temp.RewardPoint;
-                                        StartCoroutine(NexframePopImage(_temp.Caption, _temp.Discription, _temp.Image, _temp.Title, _temp.Idx));
+                                        SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalPoint += _event.RewardPoint;
+                                        StartCoroutine(NexframePopImage(_event.Caption, _event.Discription, _event.Image, _event.Title, _event.Idx));
                                         return true;
                                     }
                                 }
@@ -2661,7 +2660,7 @@ public class GameController : MonoBehaviour
 
     void AddFestivalPoint()
     {
-        SingletonMonoBehaviour<GameManager>.Instance.AddItem("FestivalPoint", (long)MUtil.RandomInt(m_tbFestivalLevel.ADResultCountMin, m_tbFestivalLevel.ADResultCountMax));
+        SingletonMonoBehaviour<GameManager>.Instance.AddItem("FestivalPoint", MUtil.RandomInt(m_tbFestivalLevel.ADResultCountMin, m_tbFestivalLevel.ADResultCountMax));
         SingletonMonoBehaviour<AnalyticsManager>.Instance.SendEvent("광고보기", "페스티벌획득", SingletonMonoBehaviour<GameManager>.Instance.UserInfo.RevivalCount.ToString());
     }
 
