@@ -157,8 +157,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
             // makes the next line throw NullReferenceException. The TableFileInfo takes the
             // asset's own name.
             textAsset = Resources.Load( path, typeof( TextAsset ) ) as TextAsset;
-            TableFileInfo tableFileInfo = new TableFileInfo( textAsset.name, textAsset.text );
-            return tableFileInfo;
+            return new TableFileInfo( textAsset.name, textAsset.text );
         }
         else
         {
@@ -168,8 +167,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
             // rows.
             if( text != string.Empty )
             {
-                TableFileInfo tableFileInfo = new TableFileInfo( fileName, text );
-                return tableFileInfo;
+                return new TableFileInfo( fileName, text );
             }
             else
                 return new TableFileInfo( string.Empty, string.Empty );
@@ -193,8 +191,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
             // reading an entry lands in the catch below.
             zipInputStream.Password = "1234";
 
-            ICSharpCode.SharpZipLib.Zip.ZipEntry zipEntry;
-            zipEntry = zipInputStream.GetNextEntry();
+            ZipEntry zipEntry = zipInputStream.GetNextEntry();
             // Copy buffer of 102400 bytes; a larger entry is gathered over several passes of the
             // read loop.
             byte[] data = new byte[ 102400 ];
@@ -202,9 +199,9 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
             while( zipEntry != null )
             {
                 string name = zipEntry.Name;
-                string tableN = Path.GetFileNameWithoutExtension( name );
+                string entryTableName = Path.GetFileNameWithoutExtension( name );
 
-                if( tableName.Equals( tableN ) )
+                if( tableName.Equals( entryTableName ) )
                 {
                     using( MemoryStream memoryStream = new MemoryStream() )
                     {
@@ -245,7 +242,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
     /// reads tableFileInfo.m_Data; otherwise it uses the trimmed textData. It returns false only
     /// for empty text, while other malformed input throws.
     /// </summary>
-    private bool Analysis( TableFileInfo tableFileInfo, string index = "idx", string textData = "" )
+    private bool Analysis( TableFileInfo tableFileInfo, string indexColumnName = "idx", string textData = "" )
     {
         if( textData == string.Empty )
         {
@@ -276,7 +273,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
         // Everything before the first occurrence of the index column name is dropped, so the
         // header row is found by its key column. If the name never occurs, IndexOf returns -1 and
         // Substring throws ArgumentOutOfRangeException.
-        int indexColumnPos = text.IndexOf( index );
+        int indexColumnPos = text.IndexOf( indexColumnName );
 
         string lineText = text.Substring( indexColumnPos );
 
@@ -312,7 +309,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
     private int GetInt( string[] fields, string columnName )
     {
         if( !m_ParseColumnDic.ContainsKey( columnName ) )
-            MUtil.LogError( "Not Exist Key:" + m_AnalysisTableName + " " + columnName.ToString() );
+            MUtil.LogError( "Not Exist Key:" + m_AnalysisTableName + " " + columnName );
 
         int column = m_ParseColumnDic[columnName];
 
@@ -320,7 +317,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
         bool ret = int.TryParse( fields[column], out returnValue );
 
         if( !ret && !fields[column].Equals( string.Empty ) )
-            MUtil.LogError( "Parse Error:" + m_AnalysisTableName + " " + columnName.ToString() + " " + fields[column].ToString() );
+            MUtil.LogError( "Parse Error:" + m_AnalysisTableName + " " + columnName + " " + fields[column] );
 
         return returnValue;
     }
@@ -332,7 +329,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
     private long GetLong( string[] fields, string columnName )
     {
         if( !m_ParseColumnDic.ContainsKey( columnName ) )
-            MUtil.LogError( "Not Exist Key:" + m_AnalysisTableName + " " + columnName.ToString() );
+            MUtil.LogError( "Not Exist Key:" + m_AnalysisTableName + " " + columnName );
 
         int column = m_ParseColumnDic[columnName];
 
@@ -340,7 +337,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
         bool ret = long.TryParse( fields[column], out returnValue );
 
         if( !ret && !fields[column].Equals( string.Empty ) )
-            MUtil.LogError( "Parse Error:" + m_AnalysisTableName + " " + columnName.ToString() + " " + fields[column].ToString() );
+            MUtil.LogError( "Parse Error:" + m_AnalysisTableName + " " + columnName + " " + fields[column] );
 
         return returnValue;
     }
@@ -351,7 +348,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
     private float GetFloat( string[] fields, string columnName )
     {
         if( !m_ParseColumnDic.ContainsKey( columnName ) )
-            MUtil.LogError( "Not Exist Key:" + columnName.ToString() );
+            MUtil.LogError( "Not Exist Key:" + columnName );
 
         int column = m_ParseColumnDic[columnName];
 
@@ -359,7 +356,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
         bool ret = float.TryParse( fields[column], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out returnValue );
 
         if( !ret && !fields[column].Equals( string.Empty ) )
-            MUtil.LogError( "Parse Error:" + m_AnalysisTableName + " " + columnName.ToString() + " " + fields[column].ToString() );
+            MUtil.LogError( "Parse Error:" + m_AnalysisTableName + " " + columnName + " " + fields[column] );
 
         return returnValue;
     }
@@ -372,7 +369,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
     private string GetString( string[] fields, string columnName )
     {
         if( !m_ParseColumnDic.ContainsKey( columnName ) )
-            MUtil.LogError( "Not Exist Key:" + columnName.ToString() );
+            MUtil.LogError( "Not Exist Key:" + columnName );
 
         int column = m_ParseColumnDic[columnName];
 
@@ -383,7 +380,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
         }
         else
         {
-            returnValue = returnValue.Trim( new char[] { '\r', '\r', ' ' } ).Replace( "\\n", "\n" );
+            returnValue = returnValue.Trim( new char[] { '\r', ' ' } ).Replace( "\\n", "\n" );
         }
         return returnValue;
     }
@@ -394,7 +391,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
     private string GetStringOriginal( string[] fields, string columnName )
     {
         if( !m_ParseColumnDic.ContainsKey( columnName ) )
-            MUtil.LogError( "Not Exist Key:" + columnName.ToString() );
+            MUtil.LogError( "Not Exist Key:" + columnName );
 
         int column = m_ParseColumnDic[columnName];
 
@@ -481,17 +478,17 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
     /// </summary>
     public TBCityLevel GetMaxCityLevel()
     {
-        int TBCityLevelIdx = -1;
+        int maxIdx = -1;
 
         foreach( KeyValuePair<int, TBCityLevel> dic in m_TBCityLevelDic )
         {
-            if( dic.Value.Idx > TBCityLevelIdx )
+            if( dic.Value.Idx > maxIdx )
             {
-                TBCityLevelIdx = dic.Value.Idx;
+                maxIdx = dic.Value.Idx;
             }
         }
 
-        return m_TBCityLevelDic[TBCityLevelIdx];
+        return m_TBCityLevelDic[maxIdx];
     }
 
     /// <summary>
@@ -552,17 +549,17 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
     /// </summary>
     public TBPRLevel GetMaxPRLevel()
     {
-        int TBPRLevelIdx = -1;
+        int maxIdx = -1;
 
         foreach( KeyValuePair<int, TBPRLevel> dic in m_TBPRLevelDic )
         {
-            if( dic.Value.Idx > TBPRLevelIdx )
+            if( dic.Value.Idx > maxIdx )
             {
-                TBPRLevelIdx = dic.Value.Idx;
+                maxIdx = dic.Value.Idx;
             }
         }
 
-        return m_TBPRLevelDic[TBPRLevelIdx];
+        return m_TBPRLevelDic[maxIdx];
     }
 
     /// <summary>
@@ -637,17 +634,17 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
     /// </summary>
     public TBTapBoosterLevel GetMaxTapBoosterLevel()
     {
-        int TBTapBoosterLevelIdx = -1;
+        int maxIdx = -1;
 
         foreach( KeyValuePair<int, TBTapBoosterLevel> dic in m_TBTapboosterLevelDic )
         {
-            if( dic.Value.Idx > TBTapBoosterLevelIdx )
+            if( dic.Value.Idx > maxIdx )
             {
-                TBTapBoosterLevelIdx = dic.Value.Idx;
+                maxIdx = dic.Value.Idx;
             }
         }
 
-        return m_TBTapboosterLevelDic[TBTapBoosterLevelIdx];
+        return m_TBTapboosterLevelDic[maxIdx];
     }
 
     /// <summary>
@@ -696,17 +693,17 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 
     public TBTaxBoosterLevel GetMaxTaxBoosterLevel()
     {
-        int TBTaxBoosterLevelIdx = -1;
+        int maxIdx = -1;
 
         foreach( KeyValuePair<int, TBTaxBoosterLevel> dic in m_TBTaxBoosterLevelDic )
         {
-            if( dic.Value.Idx > TBTaxBoosterLevelIdx )
+            if( dic.Value.Idx > maxIdx )
             {
-                TBTaxBoosterLevelIdx = dic.Value.Idx;
+                maxIdx = dic.Value.Idx;
             }
         }
 
-        return m_TBTaxBoosterLevelDic[TBTaxBoosterLevelIdx];
+        return m_TBTaxBoosterLevelDic[maxIdx];
     }
 
     /// <summary>
@@ -757,17 +754,17 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
 
     public TBTimeResult GetMaxTimeResult()
     {
-        int TBTimeResultIdx = -1;
+        int maxIdx = -1;
 
         foreach( KeyValuePair<int, TBTimeResult> dic in m_TBTimeResultDic )
         {
-            if( dic.Value.Idx > TBTimeResultIdx )
+            if( dic.Value.Idx > maxIdx )
             {
-                TBTimeResultIdx = dic.Value.Idx;
+                maxIdx = dic.Value.Idx;
             }
         }
 
-        return m_TBTimeResultDic[TBTimeResultIdx];
+        return m_TBTimeResultDic[maxIdx];
     }
 
     /// <summary>
@@ -1261,11 +1258,11 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
             if( lineString[0].Equals( string.Empty ) )
                 break;
 
-            TBCoupon tbMail = new TBCoupon();
+            TBCoupon tbCoupon = new TBCoupon();
 
-            tbMail.Idx = GetInt( lineString, "IDX" );
-            tbMail.CouponCode = GetString( lineString, "CouponCode" );
-            tbMail.CouponType = GetString( lineString, "CouponType" );
+            tbCoupon.Idx = GetInt( lineString, "IDX" );
+            tbCoupon.CouponCode = GetString( lineString, "CouponCode" );
+            tbCoupon.CouponType = GetString( lineString, "CouponType" );
 
             string startTimeString = GetString( lineString, "StartTime" );
             // StartTime and EndTime are 12-character digit strings read by position: characters
@@ -1273,16 +1270,16 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
             // with seconds set to 0. A shorter string throws ArgumentOutOfRangeException, and an
             // out-of-range part throws from the DateTime constructor. The result has an
             // unspecified DateTimeKind.
-            tbMail.StartTime = new DateTime( int.Parse( startTimeString.Substring( 0, 4 ) ), int.Parse( startTimeString.Substring( 4, 2 ) ), int.Parse( startTimeString.Substring( 6, 2 ) ), int.Parse( startTimeString.Substring( 8, 2 ) ), int.Parse( startTimeString.Substring( 10, 2 ) ), 0 );
+            tbCoupon.StartTime = new DateTime( int.Parse( startTimeString.Substring( 0, 4 ) ), int.Parse( startTimeString.Substring( 4, 2 ) ), int.Parse( startTimeString.Substring( 6, 2 ) ), int.Parse( startTimeString.Substring( 8, 2 ) ), int.Parse( startTimeString.Substring( 10, 2 ) ), 0 );
             string endTimeString = GetString( lineString, "EndTime" );
-            tbMail.EndTime = new DateTime( int.Parse( endTimeString.Substring( 0, 4 ) ), int.Parse( endTimeString.Substring( 4, 2 ) ), int.Parse( endTimeString.Substring( 6, 2 ) ), int.Parse( endTimeString.Substring( 8, 2 ) ), int.Parse( endTimeString.Substring( 10, 2 ) ), 0 );
-            tbMail.ItemType = GetString( lineString, "ItemType" );
-            tbMail.ItemCode = GetString( lineString, "ItemCode" );
-            tbMail.ItemValue = GetLong( lineString, "ItemValue" );
-            tbMail.Caption = GetString( lineString, "Caption" );
-            tbMail.CaptionOrder = GetInt( lineString, "CaptionOrder" );
+            tbCoupon.EndTime = new DateTime( int.Parse( endTimeString.Substring( 0, 4 ) ), int.Parse( endTimeString.Substring( 4, 2 ) ), int.Parse( endTimeString.Substring( 6, 2 ) ), int.Parse( endTimeString.Substring( 8, 2 ) ), int.Parse( endTimeString.Substring( 10, 2 ) ), 0 );
+            tbCoupon.ItemType = GetString( lineString, "ItemType" );
+            tbCoupon.ItemCode = GetString( lineString, "ItemCode" );
+            tbCoupon.ItemValue = GetLong( lineString, "ItemValue" );
+            tbCoupon.Caption = GetString( lineString, "Caption" );
+            tbCoupon.CaptionOrder = GetInt( lineString, "CaptionOrder" );
 
-            m_TBCouponDic.Add( tbMail.Idx, tbMail );
+            m_TBCouponDic.Add( tbCoupon.Idx, tbCoupon );
         }
         if( m_TBCouponDic != null && m_TBCouponDic.Count > 0 )
             return true;
@@ -1395,17 +1392,17 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
     /// </summary>
     public TBFestivalLevel GetMaxFestivalLevel()
     {
-        int TBFestivalLevelIdx = -1;
+        int maxIdx = -1;
 
         foreach( KeyValuePair<int, TBFestivalLevel> dic in m_TBFestivalLevelDic )
         {
-            if( dic.Value.Idx > TBFestivalLevelIdx )
+            if( dic.Value.Idx > maxIdx )
             {
-                TBFestivalLevelIdx = dic.Value.Idx;
+                maxIdx = dic.Value.Idx;
             }
         }
 
-        return m_TBFestivalLevelDic[TBFestivalLevelIdx];
+        return m_TBFestivalLevelDic[maxIdx];
     }
 
     /// <summary>
@@ -1483,7 +1480,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
     {
         List<TBArdorVehicle> ardorShopVehicleList = new List<TBArdorVehicle>();
 
-        if( m_TBFestivalLevelDic != null )
+        if( m_TBArdorShopVehicleDic != null )
         {
             foreach( KeyValuePair<string, TBArdorVehicle> dic in m_TBArdorShopVehicleDic )
             {
@@ -1504,7 +1501,7 @@ public class TableManager : SingletonMonoBehaviour<TableManager>
     /// </summary>
     public Dictionary<string, TBArdorVehicle> GetArdorVehicleDic()
     {
-        if( m_TBFestivalLevelDic != null && m_TBArdorShopVehicleDic.Count >0)
+        if( m_TBArdorShopVehicleDic != null && m_TBArdorShopVehicleDic.Count >0)
         {
             return m_TBArdorShopVehicleDic;
         }

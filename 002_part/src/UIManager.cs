@@ -76,7 +76,7 @@ public class UIManager : MonoBehaviour
     public UISprite m_UISpriteTimeEvent;
     public UISprite m_UISpriteFestival;
 
-    private UIMenu m_LastPopTr;
+    private UIMenu m_LastPopMenu;
 
     public GameObject m_FestivalLogo;
     public GameObject m_FestivalLevelUp;
@@ -182,7 +182,7 @@ public class UIManager : MonoBehaviour
         m_Networking.SetActive( false );
 
         m_UILableFestvialProgress.gameObject.SetActive( false );
-        m_SimpleMessage.transform.position = m_SimpleMessagePosOff.position;
+        m_SimpleMessage.position = m_SimpleMessagePosOff.position;
         m_UISpriteSimpleMessage.spriteName = GameManager.Instance.UserInfo.Secretary.ToLower();
 
         m_ShowPopup = false;
@@ -325,7 +325,7 @@ public class UIManager : MonoBehaviour
             if( !justValue ) CloseFestival();            
             return true;
         }
-        else if( m_LastPopTr != null && m_LastPopTr.gameObject.activeSelf )
+        else if( m_LastPopMenu != null && m_LastPopMenu.gameObject.activeSelf )
         {
             if( !justValue ) ClosePop();            
             return true;
@@ -346,7 +346,7 @@ public class UIManager : MonoBehaviour
         if( m_UIAcountShop.gameObject.activeSelf ) CloseAcountShop();
         if( m_UIPackageShop.gameObject.activeSelf ) ClosePackageShop();
         if( m_UIFestival.gameObject.activeSelf ) CloseFestival();                        
-        if( m_LastPopTr != null && m_LastPopTr.gameObject.activeSelf ) ClosePop(bgm);                        
+        if( m_LastPopMenu != null && m_LastPopMenu.gameObject.activeSelf ) ClosePop(bgm);                        
     }
     
     void Start () 
@@ -489,9 +489,9 @@ public class UIManager : MonoBehaviour
 
     public void UpdateFestivalLevel()
     {
-        TBFestivalLevel nextLevel = TableManager.Instance.GetFestivalLevel( GameManager.Instance.UserInfo.FestivalLevel );
-        m_UILabelFestivalLevel.text = nextLevel.Idx.ToString();
-        m_UISliderFestivalExp.value = (float)GameManager.Instance.UserInfo.FestivalEXP / (float)nextLevel.Exp;
+        TBFestivalLevel festivalLevel = TableManager.Instance.GetFestivalLevel( GameManager.Instance.UserInfo.FestivalLevel );
+        m_UILabelFestivalLevel.text = festivalLevel.Idx.ToString();
+        m_UISliderFestivalExp.value = (float)GameManager.Instance.UserInfo.FestivalEXP / (float)festivalLevel.Exp;
     }
 
     public void UpdateFestivalCount()
@@ -718,7 +718,7 @@ public class UIManager : MonoBehaviour
         m_TargetUIMenu = target;        
         if( !GameManager.Instance.GameController.CheckAdPopup()  )
         {
-            m_LastPopTr = target;
+            m_LastPopMenu = target;
             target.gameObject.SetActive( true );
             target.Popup( true );
 
@@ -734,7 +734,7 @@ public class UIManager : MonoBehaviour
     {
         CloseFestival();        
         
-        m_LastPopTr = m_TargetUIMenu;
+        m_LastPopMenu = m_TargetUIMenu;
         m_TargetUIMenu.gameObject.SetActive( true );
         m_TargetUIMenu.Popup( true );
 
@@ -749,9 +749,9 @@ public class UIManager : MonoBehaviour
     {
         if( playGameBGM ) GameManager.Instance.GameController.PlayGameBGM();
 
-        if( m_LastPopTr )
+        if( m_LastPopMenu )
         {
-            m_LastPopTr.Popup(false);
+            m_LastPopMenu.Popup(false);
         }
         
         //팝업 닫힐시 점수가 있으면 아답트 포인트 날림.        
@@ -1010,7 +1010,7 @@ public class UIManager : MonoBehaviour
 
     void EndLabelAnim( Transform obj )
     {
-        obj.transform.localPosition = Vector3.zero;
+        obj.localPosition = Vector3.zero;
         SpawnManager.Instance.DeSpawn( "UI", obj,true, m_PrefabPreSpawnPoint );
     }
 
