@@ -32,7 +32,6 @@ public class AndroidPluginManager : SingletonMonoBehaviour<AndroidPluginManager>
         }
     }
 
-    bool test = false;
     private AndroidJavaClass m_Permission;
     public List<InAppItem> m_InappItemList = new List<InAppItem>();
 
@@ -111,9 +110,9 @@ public class AndroidPluginManager : SingletonMonoBehaviour<AndroidPluginManager>
                 return true;
             }
         }
-        catch (UnityException Exception)
+        catch (UnityException e)
         {
-            Debug.Log(Exception.ToString());
+            Debug.Log(e.ToString());
         }
         return false;
     }
@@ -138,9 +137,9 @@ public class AndroidPluginManager : SingletonMonoBehaviour<AndroidPluginManager>
             else
                 Debug.Log("aobject null");
         }
-        catch (UnityException Exception)
+        catch (UnityException e)
         {
-            Debug.Log(Exception.ToString());
+            Debug.Log(e.ToString());
         }
     }
 

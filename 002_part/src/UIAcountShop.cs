@@ -36,7 +36,6 @@ public class UIAcountShop : UIMenu
 	public UILabel m_UILabelGoods4Title;
 	public UILabel m_UILabelGoods4Description;
 
-	private int m_UseCount;
 	private int m_BuyLimit;
 
 	private TBShop m_TBShopGoods1;
@@ -161,12 +160,12 @@ public class UIAcountShop : UIMenu
 		paramter.expectedType = typeof(string);
 		ev.parameters[0]= paramter;
 		EventDelegate agreeClose = new EventDelegate(SingletonMonoBehaviour<GameManager>.Instance.UIManager, "CloseTextMessage");
-		string use = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Auto");
+		string itemName = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Auto");
 		if(tbShop.Item.Equals("Ardor"))
 		{
-			use = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Ardor");
+			itemName = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Ardor");
 		}
-		SingletonMonoBehaviour<GameManager>.Instance.UIManager.PopTextMessage ("", SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_Title_ItemBuy"), string.Format(SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_Ruby_Buy"), tbShop.Cost), use + tbShop.Value, "idle", ev, true, agreeClose);
+		SingletonMonoBehaviour<GameManager>.Instance.UIManager.PopTextMessage ("", SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_Title_ItemBuy"), string.Format(SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_Ruby_Buy"), tbShop.Cost), itemName + tbShop.Value, "idle", ev, true, agreeClose);
 	}
 
 	private void AgreeBuyArdorItem(string idx)
@@ -213,13 +212,13 @@ public class UIAcountShop : UIMenu
 			SingletonMonoBehaviour<GameManager>.Instance.UIManager.UpdateAutoLabel ();
 		}
 		
-		string use = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Auto");
+		string itemName = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Auto");
 		if(tbShop.Item.Equals("Ardor"))
 		{
-			use = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Ardor");
+			itemName = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Ardor");
 		}
 		
-		SingletonMonoBehaviour<GameManager>.Instance.UIManager.PopTextMessage ("", SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_Title_ItemBuy"), string.Format(SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_ItemBuy"), use, value.ToString()));
+		SingletonMonoBehaviour<GameManager>.Instance.UIManager.PopTextMessage ("", SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_Title_ItemBuy"), string.Format(SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_ItemBuy"), itemName, value.ToString()));
 		
 		SingletonMonoBehaviour<GameManager>.Instance.UIManager.CloseAcountShop();
 	}

@@ -30,7 +30,7 @@ public class UIArdor : UIMenu {
 
 	public Transform m_CloseButton;
 
-	private int m_ActiveCarShop;
+	private int m_ActiveTab;
 
 	public Transform m_AutoCondition;
 	private long m_AutoConditionUpNeedPoint;
@@ -113,7 +113,7 @@ public class UIArdor : UIMenu {
 		// 루비로 열정 구매하는 버튼
 		BuyRandomArdorButtonSet();
 
-		SetToggle(m_ActiveCarShop = 1);
+		SetToggle(m_ActiveTab = 1);
 
 		SetArdorCarList();
 
@@ -565,9 +565,9 @@ public class UIArdor : UIMenu {
 			return;
 		}
 
-		long randomLong = MUtil.RandomLong( shop.Min , shop.Max );
+		long ardorAmount = MUtil.RandomLong( shop.Min , shop.Max );
 		
-		SingletonMonoBehaviour<GameManager>.Instance.AddItem("Ardor", randomLong);
+		SingletonMonoBehaviour<GameManager>.Instance.AddItem("Ardor", ardorAmount);
 		SingletonMonoBehaviour<GameManager>.Instance.AddItem("Ruby", -shop.Cost);
 		SingletonMonoBehaviour<GameManager>.Instance.GameController.SaveDelayed();
 		SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot("UpgradeComplete");
@@ -577,7 +577,7 @@ public class UIArdor : UIMenu {
 		SingletonMonoBehaviour<GameManager>.Instance.UIManager.PopTextMessage(
 			string.Empty
 			,SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_Title_ItemBuy")
-			,string.Format(SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_ItemPluck"),SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Ardor") , randomLong.ToString())
+			,string.Format(SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_ItemPluck"),SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Ardor") , ardorAmount.ToString())
 			,string.Empty
 			,"idle"
 			,null, false, null );
@@ -632,7 +632,7 @@ public class UIArdor : UIMenu {
 	}
 
 	public void ButtonRemove() {
-		if ( m_RubyParent.gameObject.activeSelf && SingletonMonoBehaviour<GameManager>.Instance.GameController.m_NoAd && m_RemoveAdButton.gameObject.activeSelf ) {
+		if ( m_RubyParent.activeSelf && SingletonMonoBehaviour<GameManager>.Instance.GameController.m_NoAd && m_RemoveAdButton.gameObject.activeSelf ) {
 			m_RemoveAdButton.gameObject.SetActive( false );
 			m_UIGridRuby.Reposition();
 		}
@@ -662,15 +662,15 @@ public class UIArdor : UIMenu {
 		int listCount = m_ArdorVehicleList.Count;
 		if ( listCount > 0 ) {
 			for ( int i=0; i<listCount; ++i ) {
-				string SpawnPrefabs = "UIButtonArdorCar";
-				Transform setParent = m_UIGridCar.transform;
+				string prefabName = "UIButtonArdorCar";
+				Transform parent = m_UIGridCar.transform;
 
 				if ( m_ArdorVehicleList[i].Type != "Car" ) {
-					SpawnPrefabs = "UIButtonArdorTSP";
-					setParent = m_UIGridTSP.transform;
+					prefabName = "UIButtonArdorTSP";
+					parent = m_UIGridTSP.transform;
 				}
 
-				Transform tr = SingletonMonoBehaviour<SpawnManager>.Instance.Spawn("UI", SpawnPrefabs, DirectoryPath.Prefabs_UI, setParent );
+				Transform tr = SingletonMonoBehaviour<SpawnManager>.Instance.Spawn("UI", prefabName, DirectoryPath.Prefabs_UI, parent );
 				tr.position = new Vector3( 0.0f, i , 0.0f );
 				tr.localScale = Vector3.one;
 
@@ -847,18 +847,18 @@ public class UIArdor : UIMenu {
 		SetButtonLabel(1);
 	}
 
-	private Transform SpawnAuto(int pos , string middle) {
+	private Transform SpawnAuto(int pos , string upgradeKind) {
 		Transform tr = SingletonMonoBehaviour<SpawnManager>.Instance.Spawn("UI", "UIButtonArdorAuto", DirectoryPath.Prefabs_UI, m_UIGridETC.transform);
 		tr.position = new Vector3( 0.0f, pos , 0.0f );
 		tr.localScale = Vector3.one;
 		MUtil.FindChildCompoenet<UILabel>(tr, "UILabelButtonName").text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Auto_English");
-		MUtil.FindChildCompoenet<UILabel>(tr, "UILabelTitle").text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Auto_" + middle + "_Name");
-		MUtil.FindChildCompoenet<UILabel>(tr, "UILabelDiscription").text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Auto_" + middle + "_Discription");
-		MUtil.FindChildCompoenet<UILabel>(tr, "UILabelMaxLevel").text = SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_" + middle + "_MaxLevel");
+		MUtil.FindChildCompoenet<UILabel>(tr, "UILabelTitle").text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Auto_" + upgradeKind + "_Name");
+		MUtil.FindChildCompoenet<UILabel>(tr, "UILabelDiscription").text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Auto_" + upgradeKind + "_Discription");
+		MUtil.FindChildCompoenet<UILabel>(tr, "UILabelMaxLevel").text = SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_" + upgradeKind + "_MaxLevel");
 
-		if ( middle.Equals("ConditionUp") ) {
+		if ( upgradeKind.Equals("ConditionUp") ) {
 			MUtil.AddNGUIButtonOnClickEvent( tr, this, "TryAutoConditionUpgrade" );
-		} else if ( middle.Equals("TimeUp") ) {
+		} else if ( upgradeKind.Equals("TimeUp") ) {
 			MUtil.AddNGUIButtonOnClickEvent( tr, this, "TryAutoTimeUpgrade" );
 		}
 
@@ -989,28 +989,28 @@ public class UIArdor : UIMenu {
 		SetButtonLabel(3);
 	}
 
-	private Transform SpawnPoint(int pos , string last) {
-		long price = long.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Ardor_Acquirement_Cost" + last));
+	private Transform SpawnPoint(int pos , string suffix) {
+		long price = long.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Ardor_Acquirement_Cost" + suffix));
 		Transform tr = SingletonMonoBehaviour<SpawnManager>.Instance.Spawn("UI", "UIButtonArdorPoint", DirectoryPath.Prefabs_UI, m_UIGridETC.transform);
 		tr.position = new Vector3( 0.0f, pos , 0.0f );
 		tr.localScale = Vector3.one;
 		MUtil.FindChildCompoenet<UILabel>(tr, "UILabelTitle").text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Ardor_Acquirement_Name");
-		MUtil.FindChildCompoenet<UILabel>(tr, "UILabelDiscription").text = string.Format(SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Ardor_Acquirement_Discription"),SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Ardor_Acquirement_Percent" + last));
+		MUtil.FindChildCompoenet<UILabel>(tr, "UILabelDiscription").text = string.Format(SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Ardor_Acquirement_Discription"),SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Ardor_Acquirement_Percent" + suffix));
 		MUtil.FindChildCompoenet<UILabel>(tr, "UILabelCostPoint").text = price.ToString();
 		MUtil.FindChildCompoenet<UILabel>(tr, "UILabelMax").text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Possession");
 
-		if ( last.Equals( string.Empty ) ) {
+		if ( suffix.Equals( string.Empty ) ) {
 			m_ArdorUpNeedPoint = price;
 			MUtil.AddNGUIButtonOnClickEvent( tr, this, "TryArdorAdditive" , typeof(int) , 1 );
-		} else if ( last.Equals( "2" ) ) {
+		} else if ( suffix.Equals( "2" ) ) {
 			m_ArdorUpNeedPoint2 = price;
 			MUtil.AddNGUIButtonOnClickEvent( tr, this, "TryArdorAdditive" , typeof(int) , 2 );
 		}
 		return tr;
 	}
 
-	private void TryArdorAdditive(int value) {
-		if ( value == 1 ) {
+	private void TryArdorAdditive(int slot) {
+		if ( slot == 1 ) {
 			if ( SingletonMonoBehaviour<GameManager>.Instance.UserInfo.ArdorAdditive ) {
 				SingletonMonoBehaviour<GameManager>.Instance.UIManager.PopTextMessage(
 					SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_Ardor_E_AlreadyBuy")
@@ -1028,7 +1028,7 @@ public class UIArdor : UIMenu {
 			} else {
 				EventDelegate ed = new EventDelegate(this, "AgreeBuyAdditive");
 				EventDelegate.Parameter parameter1 = new EventDelegate.Parameter();
-				parameter1.value = value;
+				parameter1.value = slot;
 				parameter1.expectedType = typeof(int);
 				ed.parameters[0] = parameter1;
 
@@ -1043,7 +1043,7 @@ public class UIArdor : UIMenu {
 					,ed, true, ed2);
 
 			}
-		} else if ( value == 2 ) {
+		} else if ( slot == 2 ) {
 			if ( SingletonMonoBehaviour<GameManager>.Instance.UserInfo.ArdorAdditive2 ) {
 				SingletonMonoBehaviour<GameManager>.Instance.UIManager.PopTextMessage(
 					SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_Ardor_E_AlreadyBuy")
@@ -1061,7 +1061,7 @@ public class UIArdor : UIMenu {
 			} else {
 				EventDelegate ed = new EventDelegate(this, "AgreeBuyAdditive");
 				EventDelegate.Parameter parameter1 = new EventDelegate.Parameter();
-				parameter1.value = value;
+				parameter1.value = slot;
 				parameter1.expectedType = typeof(int);
 				ed.parameters[0] = parameter1;
 
@@ -1078,8 +1078,8 @@ public class UIArdor : UIMenu {
 		}
 	}
 
-	private void AgreeBuyAdditive(int value) {
-		if ( value == 1 ) {
+	private void AgreeBuyAdditive(int slot) {
+		if ( slot == 1 ) {
 			if ( SingletonMonoBehaviour<GameManager>.Instance.UserInfo.ArdorAdditive ) {
 				SingletonMonoBehaviour<GameManager>.Instance.UIManager.PopTextMessage(
 					SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_Ardor_E_AlreadyBuy")
@@ -1101,7 +1101,7 @@ public class UIArdor : UIMenu {
 				SingletonMonoBehaviour<GameManager>.Instance.GameController.SaveDelayed();
 				SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot("UpgradeComplete");
 			}
-		} else if ( value == 2 ) {
+		} else if ( slot == 2 ) {
 			if ( SingletonMonoBehaviour<GameManager>.Instance.UserInfo.ArdorAdditive2 ) {
 				SingletonMonoBehaviour<GameManager>.Instance.UIManager.PopTextMessage(
 					SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Msg_Ardor_E_AlreadyBuy")
@@ -1129,15 +1129,15 @@ public class UIArdor : UIMenu {
 		SetButtonLabel(3);
 	}
 
-	private void SetAutoButton(Transform auto , string middle) {
+	private void SetAutoButton(Transform auto , string upgradeKind) {
 		long price = 0;
 
-		int MaxLevel = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_" + middle + "_MaxLevel"));
+		int maxLevel = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_" + upgradeKind + "_MaxLevel"));
 		int autoLevel = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.AutoConditionLevel;
-		if ( middle.Equals("TimeUp") ) {
+		if ( upgradeKind.Equals("TimeUp") ) {
 			autoLevel = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.AutoTimeLevel;
 		}
-		bool isMax = autoLevel >= MaxLevel;
+		bool isMax = autoLevel >= maxLevel;
 
 		// 최대로 업글 했는지 확인
 		if ( isMax ) {
@@ -1159,8 +1159,8 @@ public class UIArdor : UIMenu {
 			}
 
 			// 값 넣기
-			long basicPrice = long.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_" + middle + "_Cost"));
-			long basicPriceAdd = long.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_" + middle + "_CostAdditive"));
+			long basicPrice = long.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_" + upgradeKind + "_Cost"));
+			long basicPriceAdd = long.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_" + upgradeKind + "_CostAdditive"));
 			if ( autoLevel > 1 ) {
 				basicPriceAdd *= ( autoLevel-1 );
 			} else {
@@ -1169,7 +1169,6 @@ public class UIArdor : UIMenu {
 
 			price = basicPrice + basicPriceAdd;
 
-			long playerHas = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.PassionPoint;
 			string colorCharacters=string.Empty;
 			if (SingletonMonoBehaviour<GameManager>.Instance.UserInfo.PassionPoint < price)
 				colorCharacters="[ff0000]";
@@ -1185,13 +1184,13 @@ public class UIArdor : UIMenu {
 		MUtil.FindChildCompoenet<UILabel>(auto, "UILabelCurrLevel").text = autoLevel.ToString();
 
 		// 컨디는 음수 / 타임업그레이드는 시간
-		int nOri = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_" + middle + "_Value"));
-		int nAdditive = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_" + middle + "_ValueAdditive"));
+		int nOri = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_" + upgradeKind + "_Value"));
+		int nAdditive = int.Parse(SingletonMonoBehaviour<TableManager>.Instance.GetBasic("Auto_" + upgradeKind + "_ValueAdditive"));
 		int nAdd=0;
 
 		if ( isMax ) {
 			if ( autoLevel > 1 ) {
-				int nMax = MaxLevel - 1;
+				int nMax = maxLevel - 1;
 				nOri *= nMax;
 				for ( int i = 1; i < nMax; i++ ) {
 					nAdd += ( nAdditive * i );
@@ -1206,32 +1205,32 @@ public class UIArdor : UIMenu {
 			}
 		}
 
-		if ( middle.Equals("ConditionUp") ) {
+		if ( upgradeKind.Equals("ConditionUp") ) {
 			m_AutoConditionUpNeedPoint = price;
 			MUtil.FindChildCompoenet<UILabel>(auto, "UILabelValue").text = "-" + (nOri + nAdd).ToString();
 			MUtil.FindChildCompoenet<UILabel>(auto, "UILabelValueUnit").text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Count");
-		} else if ( middle.Equals("TimeUp") ) {
+		} else if ( upgradeKind.Equals("TimeUp") ) {
 			m_AutoTimeUpNeedPoint = price;
 			MUtil.FindChildCompoenet<UILabel>(auto, "UILabelValue").text = (nOri + nAdd).ToString();
 			MUtil.FindChildCompoenet<UILabel>(auto, "UILabelValueUnit").text = SingletonMonoBehaviour<TableManager>.Instance.GetCaption("Name_Second");
 		}
 	}
 
-	private void SetPointButton(Transform point , bool built , long price) {
+	private void SetPointButton(Transform row , bool owned , long price) {
 
 		// 최대로 업글 했는지 확인
-		if ( built ) {
-			GameObject objMaxLevel = MUtil.FindChild(point,"UILabelMax").gameObject;
+		if ( owned ) {
+			GameObject objMaxLevel = MUtil.FindChild(row,"UILabelMax").gameObject;
 			if ( (objMaxLevel != null) && !objMaxLevel.activeSelf ) {
 				objMaxLevel.SetActive( true );
 			}
 
-			GameObject objLabelCostPoint = MUtil.FindChild(point,"UILabelCostPoint").gameObject;
+			GameObject objLabelCostPoint = MUtil.FindChild(row,"UILabelCostPoint").gameObject;
 			if ( (objLabelCostPoint != null) && objLabelCostPoint.activeSelf ) {
 				objLabelCostPoint.SetActive( false );
 			}
 		} else {
-			GameObject objLabelCostPoint = MUtil.FindChild(point,"UILabelCostPoint").gameObject;
+			GameObject objLabelCostPoint = MUtil.FindChild(row,"UILabelCostPoint").gameObject;
 			if ( (objLabelCostPoint != null) && !objLabelCostPoint.activeSelf ) {
 				objLabelCostPoint.SetActive( true );
 			}
@@ -1244,107 +1243,107 @@ public class UIArdor : UIMenu {
 				objLabelCostPoint.GetComponent<UILabel>().text = colorCharacters + price.ToString();
 			}
 
-			GameObject objMaxLevel = MUtil.FindChild(point,"UILabelMax").gameObject;
+			GameObject objMaxLevel = MUtil.FindChild(row,"UILabelMax").gameObject;
 			if ( (objMaxLevel != null) && objMaxLevel.activeSelf ) {
 				objMaxLevel.SetActive( false );
 			}
 		}
 	}
 
-	private void SetToggle(int idx) {
-		if ( idx == 1 ) {
+	private void SetToggle(int page) {
+		if ( page == 1 ) {
 			m_CarParent.SetActive( true );
 			m_CarOn.SetActive( true );
 			m_CarOff.SetActive( false );
 			m_UIButtonCar.isEnabled = false;
 
-			m_TSPParent.gameObject.SetActive( false );
+			m_TSPParent.SetActive( false );
 			m_TSPOn.SetActive( false );
 			m_TSPOff.SetActive( true );
 			m_UIButtonTSP.isEnabled = true;
 
-			m_ETCParent.gameObject.SetActive( false );
+			m_ETCParent.SetActive( false );
 			m_ETCOn.SetActive( false );
 			m_ETCOff.SetActive( true );
 			m_UIButtonETC.isEnabled = true;
 
-			m_RubyParent.gameObject.SetActive( false );
+			m_RubyParent.SetActive( false );
 			m_RubyOn.SetActive( false );
 			m_RubyOff.SetActive( true );
 			m_UIButtonRuby.isEnabled = true;
 
-		} else if ( idx == 2 ) {
+		} else if ( page == 2 ) {
 			m_CarParent.SetActive( false );
 			m_CarOn.SetActive( false );
 			m_CarOff.SetActive( true );
 			m_UIButtonCar.isEnabled = true;
 
-			m_TSPParent.gameObject.SetActive( true );
+			m_TSPParent.SetActive( true );
 			m_TSPOn.SetActive( true );
 			m_TSPOff.SetActive( false );
 			m_UIButtonTSP.isEnabled = false;
 
-			m_ETCParent.gameObject.SetActive( false );
+			m_ETCParent.SetActive( false );
 			m_ETCOn.SetActive( false );
 			m_ETCOff.SetActive( true );
 			m_UIButtonETC.isEnabled = true;
 
-			m_RubyParent.gameObject.SetActive( false );
+			m_RubyParent.SetActive( false );
 			m_RubyOn.SetActive( false );
 			m_RubyOff.SetActive( true );
 			m_UIButtonRuby.isEnabled = true;
 
-		} else if ( idx == 3 ) {
+		} else if ( page == 3 ) {
 			m_CarParent.SetActive( false );
 			m_CarOn.SetActive( false );
 			m_CarOff.SetActive( true );
 			m_UIButtonCar.isEnabled = true;
 
-			m_TSPParent.gameObject.SetActive( false );
+			m_TSPParent.SetActive( false );
 			m_TSPOn.SetActive( false );
 			m_TSPOff.SetActive( true );
 			m_UIButtonTSP.isEnabled = true;
 
-			m_ETCParent.gameObject.SetActive( true );
+			m_ETCParent.SetActive( true );
 			m_ETCOn.SetActive( true );
 			m_ETCOff.SetActive( false );
 			m_UIButtonETC.isEnabled = false;
 
-			m_RubyParent.gameObject.SetActive( false );
+			m_RubyParent.SetActive( false );
 			m_RubyOn.SetActive( false );
 			m_RubyOff.SetActive( true );
 			m_UIButtonRuby.isEnabled = true;
 
-		} else if ( idx == 4 ) {
+		} else if ( page == 4 ) {
 			m_CarParent.SetActive( false );
 			m_CarOn.SetActive( false );
 			m_CarOff.SetActive( true );
 			m_UIButtonCar.isEnabled = true;
 
-			m_TSPParent.gameObject.SetActive( false );
+			m_TSPParent.SetActive( false );
 			m_TSPOn.SetActive( false );
 			m_TSPOff.SetActive( true );
 			m_UIButtonTSP.isEnabled = true;
 
-			m_ETCParent.gameObject.SetActive( false );
+			m_ETCParent.SetActive( false );
 			m_ETCOn.SetActive( false );
 			m_ETCOff.SetActive( true );
 			m_UIButtonETC.isEnabled = true;
 
-			m_RubyParent.gameObject.SetActive( true );
+			m_RubyParent.SetActive( true );
 			m_RubyOn.SetActive( true );
 			m_RubyOff.SetActive( false );
 			m_UIButtonRuby.isEnabled = false;
 		}
-		SetButtonLabel( idx );
+		SetButtonLabel( page );
 	}
 
 	private void SetArdorCarButton() {
 		int listCount = m_ArdorVehicleTrList.Count;
-		List<string> buildArdorCarIdx = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.ArdorCarList;
+		List<string> ownedArdorCars = SingletonMonoBehaviour<GameManager>.Instance.UserInfo.ArdorCarList;
 		if ( listCount > 0 ) {
 			for ( int i=0; i<listCount; ++i ) {
-				if ( buildArdorCarIdx.Contains(m_ArdorVehicleTrList[i].name) ) {
+				if ( ownedArdorCars.Contains(m_ArdorVehicleTrList[i].name) ) {
 					( MUtil.FindChild(m_ArdorVehicleTrList[i],"UILabelMax") ).gameObject.SetActive( true );
 
 					( MUtil.FindChild(m_ArdorVehicleTrList[i],"Buy_Icon_Ruby") ).gameObject.SetActive( false );
@@ -1388,12 +1387,12 @@ public class UIArdor : UIMenu {
 				SingletonMonoBehaviour<GameManager>.Instance.InAppManager.InitializePurchasing();
 			}
 			SetRubyList();
-			SetToggle(m_ActiveCarShop);
+			SetToggle(m_ActiveTab);
 		} else {
-			if ( m_ActiveCarShop < 4 ) {
-				m_ActiveCarShop++;
+			if ( m_ActiveTab < 4 ) {
+				m_ActiveTab++;
 			} else {
-				m_ActiveCarShop = 1;
+				m_ActiveTab = 1;
 			}
 			SingletonMonoBehaviour<GameManager>.Instance.GameController.CheckMission("ArdorShopBuy");
 			gameObject.SetActive(false);
@@ -1404,14 +1403,14 @@ public class UIArdor : UIMenu {
 		// 광고 보기
 		// for ardor
 		if( m_UILabelAdViewArdorTimer != null && m_UILabelAdViewArdorTimer.isActiveAndEnabled ) {
-			System.TimeSpan restTime = UnbiasedTime.Instance.Now() - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.AdViewArdorGetTime;
-			if( restTime.TotalSeconds >= m_AdViewArdorTime ) {
+			System.TimeSpan elapsed = UnbiasedTime.Instance.Now() - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.AdViewArdorGetTime;
+			if( elapsed.TotalSeconds >= m_AdViewArdorTime ) {
 				m_UILabelAdViewArdorTimer.text = string.Empty;
 				if( !m_AdViewGetArdor.GetComponent<UIButton>().isEnabled ) {
 					m_AdViewGetArdor.GetComponent<UIButton>().isEnabled = true;
 				}
 			} else {
-				System.TimeSpan restTimeSpan = new System.TimeSpan( 0, 0, m_AdViewArdorTime ) - restTime;
+				System.TimeSpan restTimeSpan = new System.TimeSpan( 0, 0, m_AdViewArdorTime ) - elapsed;
 
 				m_UILabelAdViewArdorTimer.text = string.Format( SingletonMonoBehaviour<TableManager>.Instance.GetCaption("AdView_RestTime"), restTimeSpan.Minutes.ToString( "0" ), restTimeSpan.Seconds.ToString( "00" ) );
 				if( m_AdViewGetArdor.GetComponent<UIButton>().isEnabled ) {
@@ -1422,14 +1421,14 @@ public class UIArdor : UIMenu {
 
 		// ruby
 		if( m_UILabelAdViewRubyTimer != null && m_UILabelAdViewRubyTimer.isActiveAndEnabled ) {
-			System.TimeSpan restTime = UnbiasedTime.Instance.Now() - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.AdViewRubyGetTime;
-			if( restTime.TotalSeconds >= m_AdViewRubyTime ) {
+			System.TimeSpan elapsed = UnbiasedTime.Instance.Now() - SingletonMonoBehaviour<GameManager>.Instance.UserInfo.AdViewRubyGetTime;
+			if( elapsed.TotalSeconds >= m_AdViewRubyTime ) {
 				m_UILabelAdViewRubyTimer.text = string.Empty;
 				if( !m_AdViewGetRuby.GetComponent<UIButton>().isEnabled ) {
 					m_AdViewGetRuby.GetComponent<UIButton>().isEnabled = true;
 				}
 			} else {
-				System.TimeSpan restTimeSpan = new System.TimeSpan( 0, 0, m_AdViewRubyTime ) - restTime;
+				System.TimeSpan restTimeSpan = new System.TimeSpan( 0, 0, m_AdViewRubyTime ) - elapsed;
 
 				m_UILabelAdViewRubyTimer.text = string.Format( SingletonMonoBehaviour<TableManager>.Instance.GetCaption("AdView_RestTime"), restTimeSpan.Minutes.ToString( "0" ), restTimeSpan.Seconds.ToString( "00" ) );
 				if( m_AdViewGetRuby.GetComponent<UIButton>().isEnabled ) {

@@ -181,7 +181,7 @@ public class UIPackageShop : UIMenu
         }
         else
         {
-            base.gameObject.SetActive(false);
+            gameObject.SetActive(false);
         }
     }
 }

@@ -102,7 +102,7 @@ public class UIShopVehicle : UIMenu
     /// Tab index passed to SetToggle from Init and Popup, using the same numbering as SetToggle: 1
     /// car, 2 TSP, 3 ETC, 4 Ruby.
     /// </summary>
-    private int m_ActiveCarShop = 1;
+    private int m_ActiveTab = 1;
 
     /// <summary>
     /// ETC row for the auto condition upgrade, returned by SpawnAuto and redrawn by SetAutoButton
@@ -345,7 +345,7 @@ public class UIShopVehicle : UIMenu
         BuyRandomArdorButtonSet();
 
         // 차량 상점 토글 세팅
-        SetToggle(m_ActiveCarShop = 1);
+        SetToggle(m_ActiveTab = 1);
 
         // 열정 차량 상점 세팅
         SetArdorCarList();
@@ -653,19 +653,19 @@ public class UIShopVehicle : UIMenu
         // Spawns one ETC row per shop entry whose Item is Auto, whose Value is not zero and whose
         // Idx is not count_Auto01. Each row shows Value as the item count and Cost in rubies, and
         // stores the row in m_AutoTrList under its Idx.
-        List<TBShop> tableShop = TableManager.Instance.GetShopTableList();
+        List<TBShop> shopList = TableManager.Instance.GetShopTableList();
 
-        int shopCount = tableShop.Count;
+        int shopCount = shopList.Count;
 
         if(shopCount > 0)
         {
             for (int i = 0; i < shopCount; i++)
             {
-                if(tableShop[i].Item.Equals("Auto"))
+                if(shopList[i].Item.Equals("Auto"))
                 {
-                    if(tableShop[i].Value != 0)
+                    if(shopList[i].Value != 0)
                     {
-                        if(tableShop[i].Idx!="count_Auto01")
+                        if(shopList[i].Idx!="count_Auto01")
                         {
                             Transform tr = SpawnManager.Instance.Spawn("UI", "UIButtonArdorAutoBuy", DirectoryPath.Prefabs_UI, m_UIGridETC.transform);
 
@@ -681,25 +681,25 @@ public class UIShopVehicle : UIMenu
 
                             MUtil.FindChildCompoenet<UILabel>(tr, "UILabelButtonNameSmall").text = TableManager.Instance.GetCaption("Name_Auto_English", string.Empty);
 
-                            MUtil.FindChildCompoenet<UILabel>(tr, "UILabelItemCount").text = tableShop[i].Value.ToString();
+                            MUtil.FindChildCompoenet<UILabel>(tr, "UILabelItemCount").text = shopList[i].Value.ToString();
 
                             string buycolor = string.Empty;
 
                             // [ff0000] is an NGUI colour tag placed before the number so the cost
                             // renders red when rubies are short; an empty prefix keeps the
                             // prefab's colour.
-                            if(GameManager.Instance.UserInfo.Ruby < tableShop[i].Cost)
+                            if(GameManager.Instance.UserInfo.Ruby < shopList[i].Cost)
                             {
                                 buycolor = "[ff0000]";
                             }
 
-                            MUtil.FindChildCompoenet<UILabel>(tr, "UILabelCostPoint").text = buycolor + tableShop[i].Cost.ToString();
+                            MUtil.FindChildCompoenet<UILabel>(tr, "UILabelCostPoint").text = buycolor + shopList[i].Cost.ToString();
 
                             // The row's Idx is the click argument, so TryBuyAutoItem looks up the
                             // same table row when the button is pressed.
-                            MUtil.AddNGUIButtonOnClickEvent(tr, this, "TryBuyAutoItem", typeof(string), tableShop[i].Idx, false);
+                            MUtil.AddNGUIButtonOnClickEvent(tr, this, "TryBuyAutoItem", typeof(string), shopList[i].Idx, false);
 
-                            m_AutoTrList.Add(tableShop[i].Idx, tr);
+                            m_AutoTrList.Add(shopList[i].Idx, tr);
                         }
                     }
                 }
@@ -713,26 +713,26 @@ public class UIShopVehicle : UIMenu
         // Walks the shop table again with the same Auto and Value filters and only touches rows
         // present in m_AutoTrList, so the excluded count_Auto01 entry is skipped. Only the cost
         // text changes. Example: Cost 50 with 30 rubies gives [ff0000]50, with 60 rubies plain 50.
-        List<TBShop> tableShop = TableManager.Instance.GetShopTableList();
+        List<TBShop> shopList = TableManager.Instance.GetShopTableList();
 
-        int shopCount = tableShop.Count;
+        int shopCount = shopList.Count;
 
         for (int i = 0; i < shopCount; i++)
         {
-            if (tableShop[i].Item.Equals("Auto"))
+            if (shopList[i].Item.Equals("Auto"))
             {
-                if (tableShop[i].Value != 0)
+                if (shopList[i].Value != 0)
                 {
-                    if (m_AutoTrList.ContainsKey(tableShop[i].Idx))
+                    if (m_AutoTrList.ContainsKey(shopList[i].Idx))
                     {
                         string buycolor = string.Empty;
 
-                        if (GameManager.Instance.UserInfo.Ruby < tableShop[i].Cost)
+                        if (GameManager.Instance.UserInfo.Ruby < shopList[i].Cost)
                         {
                             buycolor = "[ff0000]";
                         }
 
-                        MUtil.FindChildCompoenet<UILabel>(m_AutoTrList[tableShop[i].Idx], "UILabelCostPoint").text = buycolor + tableShop[i].Cost.ToString();
+                        MUtil.FindChildCompoenet<UILabel>(m_AutoTrList[shopList[i].Idx], "UILabelCostPoint").text = buycolor + shopList[i].Cost.ToString();
                     }
                 }
             }
@@ -768,13 +768,13 @@ public class UIShopVehicle : UIMenu
         // so AgreeBuyAutoItem has to keep a single string parameter.
         EventDelegate agreeDelegate = new EventDelegate(this, "AgreeBuyAutoItem");
 
-        EventDelegate.Parameter paramIdx2 = new EventDelegate.Parameter();
+        EventDelegate.Parameter paramIdx = new EventDelegate.Parameter();
 
-        paramIdx2.value = idx;
+        paramIdx.value = idx;
 
-        paramIdx2.expectedType = typeof(string);
+        paramIdx.expectedType = typeof(string);
 
-        agreeDelegate.parameters[0] = paramIdx2;
+        agreeDelegate.parameters[0] = paramIdx;
 
         // Cancelling only closes the message through the UIManager; no state changes.
         EventDelegate popupDelegate = new EventDelegate(GameManager.Instance.UIManager, "CloseTextMessage");
@@ -831,17 +831,17 @@ public class UIShopVehicle : UIMenu
         // Spawns one ETC row per shop entry whose Item is Ardor and whose Min and Max are both
         // non-zero, showing the range and the ruby cost, and stores each row in m_ArdorTrList
         // under its Idx.
-        List<TBShop> tableShop = TableManager.Instance.GetShopTableList();
+        List<TBShop> shopList = TableManager.Instance.GetShopTableList();
 
-        int shopCount = tableShop.Count;
+        int shopCount = shopList.Count;
 
         if (shopCount > 0)
         {
             for (int i = 0; i < shopCount; i++)
             {
-                if (tableShop[i].Item.Equals("Ardor"))
+                if (shopList[i].Item.Equals("Ardor"))
                 {
-                    if (tableShop[i].Min != 0 && tableShop[i].Max != 0)
+                    if (shopList[i].Min != 0 && shopList[i].Max != 0)
                     {
                         Transform tr = SpawnManager.Instance.Spawn("UI", "UIButtonArdorPointPluck", DirectoryPath.Prefabs_UI, m_UIGridETC.transform);
 
@@ -853,24 +853,24 @@ public class UIShopVehicle : UIMenu
 
                         MUtil.FindChildCompoenet<UILabel>(tr, "UILabelDiscription").text = TableManager.Instance.GetCaption("Name_GetRandom", string.Empty);
 
-                        MUtil.FindChildCompoenet<UILabel>(tr, "UILabelMinValue").text = tableShop[i].Min.ToString();
+                        MUtil.FindChildCompoenet<UILabel>(tr, "UILabelMinValue").text = shopList[i].Min.ToString();
 
-                        MUtil.FindChildCompoenet<UILabel>(tr, "UILabelMaxValue").text = tableShop[i].Max.ToString();
+                        MUtil.FindChildCompoenet<UILabel>(tr, "UILabelMaxValue").text = shopList[i].Max.ToString();
 
                         string buycolor = string.Empty;
 
-                        if (GameManager.Instance.UserInfo.Ruby < tableShop[i].Cost)
+                        if (GameManager.Instance.UserInfo.Ruby < shopList[i].Cost)
                         {
                             buycolor = "[ff0000]";
                         }
 
-                        MUtil.FindChildCompoenet<UILabel>(tr, "UILabelCostPoint").text = buycolor + tableShop[i].Cost.ToString();
+                        MUtil.FindChildCompoenet<UILabel>(tr, "UILabelCostPoint").text = buycolor + shopList[i].Cost.ToString();
 
                         // The Idx is passed to TryBuyArdorPoint so the click works from the same
                         // table row.
-                        MUtil.AddNGUIButtonOnClickEvent(tr, this, "TryBuyArdorPoint", typeof(string), tableShop[i].Idx, false);
+                        MUtil.AddNGUIButtonOnClickEvent(tr, this, "TryBuyArdorPoint", typeof(string), shopList[i].Idx, false);
 
-                        m_ArdorTrList.Add(tableShop[i].Idx, tr);
+                        m_ArdorTrList.Add(shopList[i].Idx, tr);
                     }
                 }
             }
@@ -882,26 +882,26 @@ public class UIShopVehicle : UIMenu
     {
         // Same recolouring as AutoItemButtonCostSet for the random ardor rows, using the Item and
         // Min and Max filter that created them.
-        List<TBShop> tableShop = TableManager.Instance.GetShopTableList();
+        List<TBShop> shopList = TableManager.Instance.GetShopTableList();
 
-        int shopCount = tableShop.Count;
+        int shopCount = shopList.Count;
 
         for (int i = 0; i < shopCount; i++)
         {
-            if (tableShop[i].Item.Equals("Ardor"))
+            if (shopList[i].Item.Equals("Ardor"))
             {
-                if (tableShop[i].Min != 0 && tableShop[i].Max != 0)
+                if (shopList[i].Min != 0 && shopList[i].Max != 0)
                 {
-                    if (m_ArdorTrList.ContainsKey(tableShop[i].Idx))
+                    if (m_ArdorTrList.ContainsKey(shopList[i].Idx))
                     {
                         string buycolor = string.Empty;
 
-                        if (GameManager.Instance.UserInfo.Ruby < tableShop[i].Cost)
+                        if (GameManager.Instance.UserInfo.Ruby < shopList[i].Cost)
                         {
                             buycolor = "[ff0000]";
                         }
 
-                        MUtil.FindChildCompoenet<UILabel>(m_ArdorTrList[tableShop[i].Idx], "UILabelCostPoint").text = buycolor + tableShop[i].Cost.ToString();
+                        MUtil.FindChildCompoenet<UILabel>(m_ArdorTrList[shopList[i].Idx], "UILabelCostPoint").text = buycolor + shopList[i].Cost.ToString();
                     }
                 }
             }
@@ -1027,11 +1027,11 @@ public class UIShopVehicle : UIMenu
                     {
                         // The store product id doubles as the TBShop Idx, so the store catalogue
                         // and the shop table must use the same ids.
-                        TBShop Tableshop = TableManager.Instance.GetShop(productlist[i]);
+                        TBShop tableShop = TableManager.Instance.GetShop(productlist[i]);
                         
                         // The remove-ad entry is hidden when m_NoAd is set; otherwise it receives
                         // the store price and the RemoveAd click handler.
-                        if (Tableshop.Item.Equals("RemoveAD"))
+                        if (tableShop.Item.Equals("RemoveAD"))
                         {
                             if (GameManager.Instance.GameController.m_NoAd)
                             {
@@ -1046,7 +1046,7 @@ public class UIShopVehicle : UIMenu
 
                         // Ruby rows need Item Ruby and an Idx whose first four characters are
                         // ruby.
-                        if (Tableshop.Item.Equals("Ruby") && Tableshop.Idx.Substring(0, 4).Equals("ruby"))
+                        if (tableShop.Item.Equals("Ruby") && tableShop.Idx.Substring(0, 4).Equals("ruby"))
                         {
                             Transform tr = SpawnManager.Instance.Spawn("UI", "UIButtonBuyRuby", DirectoryPath.Prefabs_UI, m_UIGridRuby.transform);
 
@@ -1057,7 +1057,7 @@ public class UIShopVehicle : UIMenu
 
                             MUtil.FindChildCompoenet<UILabel>(tr, "UILabelTitle").text = TableManager.Instance.GetCaption("Name_BuyRuby", string.Empty);
 
-                            MUtil.FindChildCompoenet<UILabel>(tr, "UILabelValue").text = Tableshop.Value.ToString();
+                            MUtil.FindChildCompoenet<UILabel>(tr, "UILabelValue").text = tableShop.Value.ToString();
 
                             MUtil.FindChildCompoenet<UILabel>(tr, "UILabelCostPoint").text = price;
 
@@ -1072,9 +1072,9 @@ public class UIShopVehicle : UIMenu
                     {
                         // With no price the table row is still read, and an entry whose Item is
                         // RemoveAd hides the remove-ad button.
-                        TBShop Tableshop = TableManager.Instance.GetShop(productlist[i]);
+                        TBShop tableShop = TableManager.Instance.GetShop(productlist[i]);
 
-                        if (Tableshop.Item.Equals("RemoveAd"))
+                        if (tableShop.Item.Equals("RemoveAd"))
                         {
                             m_RemoveAdButton.gameObject.SetActive(false);
                         }
@@ -1089,7 +1089,7 @@ public class UIShopVehicle : UIMenu
     {
         // Hides the remove-ad button only when the ruby page root is active, ads are off and the
         // button is still visible, so repeated calls change nothing once it is hidden.
-        if (m_RubyParent.gameObject.activeSelf)
+        if (m_RubyParent.activeSelf)
         {
             if (GameManager.Instance.GameController.m_NoAd)
             {
@@ -1479,7 +1479,7 @@ public class UIShopVehicle : UIMenu
             return;
         }
 
-        GameManager.Instance.AddItem("Ardor", (long)-m_AutoConditionUpNeedPoint);
+        GameManager.Instance.AddItem("Ardor", -m_AutoConditionUpNeedPoint);
 
         GameManager.Instance.UserInfo.AutoConditionLevel++;
 
@@ -1544,7 +1544,7 @@ public class UIShopVehicle : UIMenu
             return;
         }
 
-        GameManager.Instance.AddItem("Ardor", (long)-m_AutoTimeUpNeedPoint);
+        GameManager.Instance.AddItem("Ardor", -m_AutoTimeUpNeedPoint);
 
         GameManager.Instance.UserInfo.AutoTimeLevel++;
 
@@ -1694,9 +1694,9 @@ public class UIShopVehicle : UIMenu
             {
                 GameManager.Instance.UserInfo.ArdorAdditive = true;
 
-                GameManager.Instance.AddItem("Ardor", (long)-m_ArdorUpNeedPoint);
+                GameManager.Instance.AddItem("Ardor", -m_ArdorUpNeedPoint);
 
-                AnalyticsManager.Instance.SendEvent("열정추가확률", 1.ToString(), (GameManager.Instance.UserInfo.RevivalCount - 1).ToString(), 1, false, "0");
+                AnalyticsManager.Instance.SendEvent("열정추가확률", "1", (GameManager.Instance.UserInfo.RevivalCount - 1).ToString(), 1, false, "0");
 
                 GameManager.Instance.GameController.SaveDelayed();
 
@@ -1717,9 +1717,9 @@ public class UIShopVehicle : UIMenu
             {
                 GameManager.Instance.UserInfo.ArdorAdditive2 = true;
 
-                GameManager.Instance.AddItem("Ardor", (long)-m_ArdorUpNeedPoint2);
+                GameManager.Instance.AddItem("Ardor", -m_ArdorUpNeedPoint2);
 
-                AnalyticsManager.Instance.SendEvent("열정추가확률", 2.ToString(), (GameManager.Instance.UserInfo.RevivalCount - 1).ToString(), 1, false, "0");
+                AnalyticsManager.Instance.SendEvent("열정추가확률", "2", (GameManager.Instance.UserInfo.RevivalCount - 1).ToString(), 1, false, "0");
 
                 GameManager.Instance.GameController.SaveDelayed();
 
@@ -1810,8 +1810,6 @@ public class UIShopVehicle : UIMenu
 
             price = cost + add;
             
-            long havepoint = GameManager.Instance.UserInfo.PassionPoint;
-
             string buycolor = string.Empty;
 
             if(GameManager.Instance.UserInfo.PassionPoint < price)
@@ -1894,13 +1892,13 @@ public class UIShopVehicle : UIMenu
     }
 
     // 포인트 버튼 세팅
-    private void SetPointButton(Transform point, bool built, long price)
+    private void SetPointButton(Transform row, bool owned, long price)
     {
-        // built means the upgrade is owned: show the owned label and hide the price. Otherwise
-        // show the price, tinted red when PassionPoint is below it, and hide the owned label.
-        if(built)
+        // An owned upgrade shows the owned label and hides the price; otherwise it shows the
+        // price, tinted red when PassionPoint is below it, and hides the owned label.
+        if(owned)
         {
-            GameObject maxLabel = MUtil.FindChild(point, "UILabelMax").gameObject;
+            GameObject maxLabel = MUtil.FindChild(row, "UILabelMax").gameObject;
 
             if (maxLabel)
             {
@@ -1910,7 +1908,7 @@ public class UIShopVehicle : UIMenu
                 }
             }
 
-            GameObject priceLabel = MUtil.FindChild(point, "UILabelCostPoint").gameObject;
+            GameObject priceLabel = MUtil.FindChild(row, "UILabelCostPoint").gameObject;
 
             if (priceLabel)
             {
@@ -1922,7 +1920,7 @@ public class UIShopVehicle : UIMenu
         }
         else
         {
-            GameObject priceLabel = MUtil.FindChild(point, "UILabelCostPoint").gameObject;
+            GameObject priceLabel = MUtil.FindChild(row, "UILabelCostPoint").gameObject;
 
             if (priceLabel)
             {
@@ -1931,20 +1929,17 @@ public class UIShopVehicle : UIMenu
                     priceLabel.SetActive(true);
                 }
 
-                if (priceLabel)
+                string buycolor = string.Empty;
+
+                if (GameManager.Instance.UserInfo.PassionPoint < price)
                 {
-                    string buycolor = string.Empty;
-
-                    if (GameManager.Instance.UserInfo.PassionPoint < price)
-                    {
-                        buycolor = "[ff0000]";
-                    }
-
-                    priceLabel.GetComponent<UILabel>().text = buycolor + price.ToString();
+                    buycolor = "[ff0000]";
                 }
+
+                priceLabel.GetComponent<UILabel>().text = buycolor + price.ToString();
             }
 
-            GameObject maxLabel = MUtil.FindChild(point, "UILabelMax").gameObject;
+            GameObject maxLabel = MUtil.FindChild(row, "UILabelMax").gameObject;
 
             if (maxLabel)
             {
@@ -1957,13 +1952,13 @@ public class UIShopVehicle : UIMenu
     }
 
     // 토글 버튼 선택에 따라 처리
-    private void SetToggle(int idx)
+    private void SetToggle(int page)
     {
         // Each branch activates one page root, swaps its On/Off pair and disables its own tab
         // button, while the other three pages are hidden with their buttons enabled. Pages: 1 car,
-        // 2 TSP, 3 ETC, 4 Ruby. Any other index changes no visibility but still reaches
+        // 2 TSP, 3 ETC, 4 Ruby. Any other page changes no visibility but still reaches
         // SetButtonLabel.
-        if (idx == 1)
+        if (page == 1)
         {
             m_CarParent.SetActive(true);
 
@@ -1973,7 +1968,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonCar.isEnabled = false;
 
-            m_TSPParent.gameObject.SetActive(false);
+            m_TSPParent.SetActive(false);
 
             m_TSPOn.SetActive(false);
 
@@ -1981,7 +1976,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonTSP.isEnabled = true;
 
-            m_ETCParent.gameObject.SetActive(false);
+            m_ETCParent.SetActive(false);
 
             m_ETCOn.SetActive(false);
 
@@ -1989,7 +1984,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonETC.isEnabled = true;
 
-            m_RubyParent.gameObject.SetActive(false);
+            m_RubyParent.SetActive(false);
 
             m_RubyOn.SetActive(false);
 
@@ -1997,7 +1992,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonRuby.isEnabled = true;
         }
-        else if (idx == 2)
+        else if (page == 2)
         {
             m_CarParent.SetActive(false);
 
@@ -2007,7 +2002,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonCar.isEnabled = true;
 
-            m_TSPParent.gameObject.SetActive(true);
+            m_TSPParent.SetActive(true);
 
             m_TSPOn.SetActive(true);
 
@@ -2015,7 +2010,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonTSP.isEnabled = false;
 
-            m_ETCParent.gameObject.SetActive(false);
+            m_ETCParent.SetActive(false);
 
             m_ETCOn.SetActive(false);
 
@@ -2023,7 +2018,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonETC.isEnabled = true;
 
-            m_RubyParent.gameObject.SetActive(false);
+            m_RubyParent.SetActive(false);
 
             m_RubyOn.SetActive(false);
 
@@ -2031,7 +2026,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonRuby.isEnabled = true;
         }
-        else if (idx == 3)
+        else if (page == 3)
         {
             m_CarParent.SetActive(false);
 
@@ -2041,7 +2036,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonCar.isEnabled = true;
 
-            m_TSPParent.gameObject.SetActive(false);
+            m_TSPParent.SetActive(false);
 
             m_TSPOn.SetActive(false);
 
@@ -2049,7 +2044,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonTSP.isEnabled = true;
 
-            m_ETCParent.gameObject.SetActive(true);
+            m_ETCParent.SetActive(true);
 
             m_ETCOn.SetActive(true);
 
@@ -2057,7 +2052,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonETC.isEnabled = false;
 
-            m_RubyParent.gameObject.SetActive(false);
+            m_RubyParent.SetActive(false);
 
             m_RubyOn.SetActive(false);
 
@@ -2065,7 +2060,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonRuby.isEnabled = true;
         }
-        else if (idx == 4)
+        else if (page == 4)
         {
             m_CarParent.SetActive(false);
 
@@ -2075,7 +2070,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonCar.isEnabled = true;
 
-            m_TSPParent.gameObject.SetActive(false);
+            m_TSPParent.SetActive(false);
 
             m_TSPOn.SetActive(false);
 
@@ -2083,7 +2078,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonTSP.isEnabled = true;
 
-            m_ETCParent.gameObject.SetActive(false);
+            m_ETCParent.SetActive(false);
 
             m_ETCOn.SetActive(false);
 
@@ -2091,7 +2086,7 @@ public class UIShopVehicle : UIMenu
 
             m_UIButtonETC.isEnabled = true;
 
-            m_RubyParent.gameObject.SetActive(true);
+            m_RubyParent.SetActive(true);
 
             m_RubyOn.SetActive(true);
 
@@ -2101,7 +2096,7 @@ public class UIShopVehicle : UIMenu
         }
 
         // Refreshes the newly shown page so its prices and owned states match current balances.
-        SetButtonLabel(idx);
+        SetButtonLabel(page);
     }
 
     // 열정 차량 버튼 세팅
@@ -2177,7 +2172,7 @@ public class UIShopVehicle : UIMenu
     public override void Popup(bool on)
     {
         // Opening starts store setup, runs SetRubyList again, sets both notice markers, shows the
-        // tab in m_ActiveCarShop and starts coUpdateNotice. Closing checks the ArdorShopBuy
+        // tab in m_ActiveTab and starts coUpdateNotice. Closing checks the ArdorShopBuy
         // mission, hides the screen and stops the coroutine.
         if (on)
         {
@@ -2190,34 +2185,34 @@ public class UIShopVehicle : UIMenu
 
             SetRubyList();
 
-            // Notice markers show whether a vehicle of each kind can be bought; m_ActiveCarShop is
+            // Notice markers show whether a vehicle of each kind can be bought; m_ActiveTab is
             // set alongside them and passed to SetToggle below.
             if (GameManager.Instance.GameController.GetPossibleBuyEtcVehicle())
             {
                 EtcVehicleNotice.SetActive(true);
 
-                m_ActiveCarShop = 2;
+                m_ActiveTab = 2;
             }
             else
             {
                 EtcVehicleNotice.SetActive(false);
-                m_ActiveCarShop = 1;
+                m_ActiveTab = 1;
             }
 
             if (GameManager.Instance.GameController.GetPossibleBuyCar())
             {
                 CarNotice.SetActive(true);
 
-                m_ActiveCarShop = 1;
+                m_ActiveTab = 1;
             }
             else
             {
                 CarNotice.SetActive(false);
 
-                m_ActiveCarShop = 1;
+                m_ActiveTab = 1;
             }
 
-            SetToggle(m_ActiveCarShop);
+            SetToggle(m_ActiveTab);
             // Started by name so StopCoroutine with the same string can stop it when the screen
             // closes.
             StartCoroutine("coUpdateNotice");
@@ -2257,7 +2252,7 @@ public class UIShopVehicle : UIMenu
         }
         else
         {
-            m_ActiveCarShop = 1;
+            m_ActiveTab = 1;
         }
         yield return null;
     }
@@ -2273,11 +2268,11 @@ public class UIShopVehicle : UIMenu
             {
                 // Elapsed time since the last ardor reward, taken from UnbiasedTime just as in
                 // TryAdview, so the button state and the click check agree.
-                TimeSpan temp = UnbiasedTime.Instance.Now() - GameManager.Instance.UserInfo.AdViewArdorGetTime;
+                TimeSpan elapsed = UnbiasedTime.Instance.Now() - GameManager.Instance.UserInfo.AdViewArdorGetTime;
 
                 // Once the cooldown has passed the label is cleared and the button enabled; the
                 // isEnabled test avoids setting it again every frame.
-                if (temp.TotalSeconds >= m_AdViewArdorTime)
+                if (elapsed.TotalSeconds >= m_AdViewArdorTime)
                 {
                     m_UILabelAdViewArdorTimer.text = string.Empty;
 
@@ -2293,9 +2288,9 @@ public class UIShopVehicle : UIMenu
                     // seconds elapsed leaves 175 seconds, passed in as 2 and 55.
                     TimeSpan cooltime = new TimeSpan(0, 0, m_AdViewArdorTime);
 
-                    TimeSpan passedTime = cooltime - temp;
+                    TimeSpan remainingTime = cooltime - elapsed;
 
-                    m_UILabelAdViewArdorTimer.text = string.Format(TableManager.Instance.GetCaption("AdView_RestTime", string.Empty), passedTime.Minutes.ToString("0"), passedTime.Seconds.ToString("00"));
+                    m_UILabelAdViewArdorTimer.text = string.Format(TableManager.Instance.GetCaption("AdView_RestTime", string.Empty), remainingTime.Minutes.ToString("0"), remainingTime.Seconds.ToString("00"));
 
                     if (m_AdViewGetArdor.GetComponent<UIButton>().isEnabled == true)
                     {
@@ -2311,9 +2306,9 @@ public class UIShopVehicle : UIMenu
         {
             if (m_UILabelAdViewRubyTimer.isActiveAndEnabled)
             {
-                TimeSpan temp = UnbiasedTime.Instance.Now() - GameManager.Instance.UserInfo.AdViewRubyGetTime;
+                TimeSpan elapsed = UnbiasedTime.Instance.Now() - GameManager.Instance.UserInfo.AdViewRubyGetTime;
 
-                if (temp.TotalSeconds >= m_AdViewRubyTime)
+                if (elapsed.TotalSeconds >= m_AdViewRubyTime)
                 {
                     m_UILabelAdViewRubyTimer.text = string.Empty;
 
@@ -2326,9 +2321,9 @@ public class UIShopVehicle : UIMenu
                 {
                     TimeSpan cooltime = new TimeSpan(0, 0, m_AdViewRubyTime);
 
-                    TimeSpan passedTime = cooltime - temp;
+                    TimeSpan remainingTime = cooltime - elapsed;
 
-                    m_UILabelAdViewRubyTimer.text = string.Format(TableManager.Instance.GetCaption("AdView_RestTime", string.Empty), passedTime.Minutes.ToString("0"), passedTime.Seconds.ToString("00"));
+                    m_UILabelAdViewRubyTimer.text = string.Format(TableManager.Instance.GetCaption("AdView_RestTime", string.Empty), remainingTime.Minutes.ToString("0"), remainingTime.Seconds.ToString("00"));
 
                     if (m_AdViewGetRuby.GetComponent<UIButton>().isEnabled == true)
                     {
