@@ -20,14 +20,14 @@ public class CameraController : MonoBehaviour
         SingletonMonoBehaviour<GameManager>.Instance.CameraController = this;
     }
 
-    public bool SetTarget(int cameraIndex)
+    public bool SetTarget(int cameraNumber)
     {
-        if (m_TargetNumber == cameraIndex)
+        if (m_TargetNumber == cameraNumber)
         {
             return false;
         }
 
-        m_TargetNumber = cameraIndex;
+        m_TargetNumber = cameraNumber;
         return true;
     }
 

@@ -8,9 +8,8 @@ using UnityEngine;
 /// <summary>
 /// The player's save: UserInfo's public fields as MiniJSON text in a file under
 /// persistentDataPath, read back into GameManager.UserInfo; also the tables' text.
-/// The shipped game hid both behind a keyed cipher; by this project's rule no working cipher is
-/// written here: Decrypt and Encrypt hand the text on unchanged, so the tables and the save are
-/// plain text.
+/// The shipped game hid both behind a keyed cipher, which is not written here: Decrypt and
+/// Encrypt hand the text on unchanged, so the tables and the save are plain text.
 /// </summary>
 public class DataManager
 {

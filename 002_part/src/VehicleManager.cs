@@ -142,9 +142,9 @@ public class VehicleManager : MonoBehaviour
         m_PlaneLaneNumber = tbCityLevel.Plane;
     }
 
-    public void SetMovePointNumber(int camera)
+    public void SetMovePointNumber(int cameraNumber)
     {
-        m_MovePointNumber = camera;
+        m_MovePointNumber = cameraNumber;
     }
 
     public void UpdateArdorCarList()

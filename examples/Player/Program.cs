@@ -108,7 +108,7 @@ public static class Scenes
     {
         Managers( couponUrl );
 
-        CameraController cameraController = Add<CameraController>( "CameraController", camera =>
+        Add<CameraController>( "CameraController", camera =>
         {
             for( int i = 0; i < 3; i++ )
             {
@@ -207,7 +207,7 @@ public static class Scenes
     }
 
     /// <summary>
-    /// The camera rig of the first part: a main camera following a target, a second camera, and a
+    /// The CameraControl rig: a main camera following a target, a second camera, and a
     /// location to jump to.
     /// </summary>
     static void CameraControlRig()

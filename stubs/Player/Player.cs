@@ -29,7 +29,7 @@ namespace Stubs
                 Engine.Guard(() => Command(line, output));
             }
             if (!Engine.QuitRequested && !Engine.Quit())
-                for (int i = 0; i < 60 * 30 && !Engine.QuitRequested; i++) Engine.Step();
+                Engine.Run(60);
         }
 
         static void Command(string line, TextWriter output)
@@ -44,7 +44,7 @@ namespace Stubs
                 case "wait": Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture)); return;
                 case "tap": Input.Device.Tap(rest); break;
                 case "click": Click(rest); break;
-                case "type": Type(rest.Split(' ')[0], rest.Contains(' ') ? rest.Substring(rest.IndexOf(' ') + 1) : string.Empty); break;
+                case "type": TypeText(rest.Split(' ')[0], rest.Contains(' ') ? rest.Substring(rest.IndexOf(' ') + 1) : string.Empty); break;
                 case "choose": Find<UIPopupList>(rest.Split(' ')[0]).value = rest.Substring(rest.IndexOf(' ') + 1); break;
                 case "slide": Find<UISlider>(head).value = float.Parse(last, CultureInfo.InvariantCulture); break;
                 case "key": Input.Device.Key(rest); break;
@@ -94,7 +94,7 @@ namespace Stubs
             EventDelegate.Execute(button.onClick);
         }
 
-        static void Type(string path, string text)
+        static void TypeText(string path, string text)
         {
             UIInput input = Named<UIInput>(path).FirstOrDefault();
             if (input != null) input.value = text;

@@ -4,7 +4,7 @@ using Stubs;
 using UnityEngine;
 using Xunit;
 
-public class TimedJobTests : GameTest
+public class TimedEventTests : GameTest
 {
     static AdjustMent Adjust { get { return SingletonMonoBehaviour<GameManager>.Instance.AdjustMent; } }
 
